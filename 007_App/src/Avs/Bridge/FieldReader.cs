@@ -1,0 +1,164 @@
+using System;
+using System.Reflection;
+using EvsCore.Scripting;
+
+namespace Avs.Bridge
+{
+	[Obfuscation(Feature = "renaming", Exclude = true)]
+	public sealed partial class FieldReader : IFieldReader
+	{
+		internal IntPtr nativeOM_;
+
+		internal IntPtr nativeField_;
+
+		public unsafe FieldReader(void* omToEvsPointer)
+		{
+			// Both native pointers are captured here. nativeField_ comes from ReallocateBuffer on
+			// the same pointer.
+			this.nativeOM_ = new IntPtr(omToEvsPointer);
+			this.nativeField_ = new IntPtr(Module1.ReallocateBuffer(omToEvsPointer));
+			// Each GC.KeepAlive in this class keeps the instance reachable until the native call
+			// finishes, so cleanup cannot run while the pointer is still in use.
+			GC.KeepAlive(this);
+		}
+
+		private void ReleaseManagedResources()
+		{
+			this.hwl();
+		}
+
+		public unsafe int NumberOfCoordinates
+		{
+			get
+			{
+				int result = Module1.hlj(this.nativeField_.ToPointer());
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		public unsafe int NumberOfCells
+		{
+			get
+			{
+				int result = Module1.GetLastErrorCode(this.nativeField_.ToPointer());
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		public unsafe int NumberOfNodeData
+		{
+			get
+			{
+				int result = Module1.GetBufferSize(this.nativeField_.ToPointer());
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		public unsafe int NumberOfCellData
+		{
+			get
+			{
+				int result = Module1.GetSampleCount(this.nativeField_.ToPointer());
+				GC.KeepAlive(this);
+				return result;
+			}
+		}
+
+		public unsafe string GetCoordinateUnits()
+		{
+			// The native string is copied into a managed string before hmf frees it. Reversing
+			// these two steps would read freed memory.
+			sbyte* ptr = Module1.hlm(this.nativeField_.ToPointer());
+			string result = Module1.ToManaged(ptr);
+			Module1.hmf((void*)ptr);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public unsafe IFieldReader.FieldDataInfo GetNodeData(int index)
+		{
+			checked
+			{
+				IFieldReader.FieldDataInfo result;
+				// An index that is negative or not below the node data count returns null instead
+				// of throwing.
+				if (index < Module1.GetBufferSize(this.nativeField_.ToPointer()) && index >= 0)
+				{
+					sbyte* ptr = Module1.hls(index, this.nativeField_.ToPointer());
+					string name = Module1.ToManaged(ptr);
+					Module1.hmf((void*)ptr);
+					sbyte* ptr2 = Module1.hlu(index, this.nativeField_.ToPointer());
+					bool vectorData;
+					string units = Module1.ToManaged(ptr2);
+					Module1.hmf((void*)ptr2);
+					vectorData = Module1.hlk(index, this.nativeField_.ToPointer());
+					IFieldReader.FieldDataInfo fieldDataInfo = new IFieldReader.FieldDataInfo(name, units, vectorData);
+					GC.KeepAlive(this);
+					result = fieldDataInfo;
+				}
+				else
+				{
+					GC.KeepAlive(this);
+					result = null;
+				}
+				return result;
+			}
+		}
+
+		public unsafe IFieldReader.FieldDataInfo GetCellData(int index)
+		{
+			checked
+			{
+				IFieldReader.FieldDataInfo result;
+				// An out-of-range index returns null here too. The bound is the cell data count,
+				// not the node data count.
+				if (index < Module1.GetSampleCount(this.nativeField_.ToPointer()) && index >= 0)
+				{
+					sbyte* ptr = Module1.hlq(index, this.nativeField_.ToPointer());
+					string name = Module1.ToManaged(ptr);
+					Module1.hmf((void*)ptr);
+					sbyte* ptr2 = Module1.hli(index, this.nativeField_.ToPointer());
+					bool vectorData;
+					string units = Module1.ToManaged(ptr2);
+					Module1.hmf((void*)ptr2);
+					vectorData = Module1.hlt(index, this.nativeField_.ToPointer());
+					IFieldReader.FieldDataInfo fieldDataInfo = new IFieldReader.FieldDataInfo(name, units, vectorData);
+					GC.KeepAlive(this);
+					result = fieldDataInfo;
+				}
+				else
+				{
+					GC.KeepAlive(this);
+					result = null;
+				}
+				return result;
+			}
+		}
+
+		/// <summary>
+		/// Both branches release through hwl, so disposing and finalizing free the same resources.
+		/// </summary>
+		protected void Dispose(bool disposing)
+		{
+			bool flag = disposing;
+			if (flag)
+			{
+				this.ReleaseManagedResources();
+			}
+			else
+			{
+				this.hwl();
+			}
+		}
+
+		public void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+			GC.KeepAlive(this);
+		}
+	}
+}

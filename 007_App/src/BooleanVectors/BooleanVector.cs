@@ -1,0 +1,85 @@
+using System;
+using oZHNwghss1unq4ojf7Ig;
+using w0kbNeDsfTqVxHfd8S5m;
+using System.Reflection;
+using Avs.Bridge;
+using BNXUxiDsFLWwAPvGXDs6;
+using EvsCore.Scripting;
+
+namespace BooleanVectors
+{
+	[DefaultMember("Item")]
+	public partial class BooleanVector : IndexedValueCollectionBase<bool>, IDisposable
+	{
+		private unsafe koSebLDsSsZqtxK6uGsX* nativeValues;
+
+		private unsafe NativeHandleStruct* nativeHandle;
+
+		private void ReleaseManagedResources()
+		{
+			this.qQ2DbmBN8M2();
+		}
+
+		public override void FillFromAvs()
+		{
+			bool[] value = this.ReadAllValues();
+			base.p6hhs1cOWCx(value);
+		}
+
+		protected override unsafe void SetSingleValueToAvs(int index, bool value)
+		{
+			// The flag is stored as 1 or 0. The hlc call then runs after every single-value write.
+			Module1.hsy(this.nativeValues, index, value ? 1 : 0);
+			Module1.hlc(this.nativeValues, false);
+			GC.KeepAlive(this);
+		}
+
+		private unsafe bool[] ReadAllValues()
+		{
+			// hsz runs before the count is read, so the count reflects the state after that call.
+			Module1.hsz(this.nativeValues);
+			int num = Module1.hsv(this.nativeValues);
+			checked
+			{
+				// The array length is the native count. A count of 0 gives an empty array and
+				// skips the loop. A negative count throws because of the checked context.
+				bool[] array = new bool[num - 1 + 1];
+				int num2 = 0;
+				int num3 = num - 1;
+				int num4 = num2;
+				if (num4 <= num3)
+				{
+					do
+					{
+						// Any nonzero native value reads as true.
+						array[num4] = (Module1.hsx(this.nativeValues, num4) != 0);
+						num4++;
+					}
+					while (num4 != num3 + 1);
+				}
+				GC.KeepAlive(this);
+				return array;
+			}
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+			bool flag = disposing;
+			if (flag)
+			{
+				this.ReleaseManagedResources();
+			}
+			else
+			{
+				this.qQ2DbmBN8M2();
+			}
+		}
+
+		public sealed override void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+			GC.KeepAlive(this);
+		}
+	}
+}

@@ -1,0 +1,45 @@
+using System;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using BNXUxiDsFLWwAPvGXDs6;
+using K1bxRQhs7qkAuLXa0eHo;
+
+namespace Evs.Display
+{
+	[Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = false)]
+	public partial class EvsGroup : v0KspMhs85Q6emrCxcQO, IDisposable
+	{
+		private unsafe NativeHandleStruct* nativeHandle;
+
+		private void ReleaseManagedResources()
+		{
+			this.Ng8DbrYLuCs();
+		}
+
+		/// <summary>
+		/// Both branches call the same release method.
+		/// </summary>
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+		{
+			bool flag = disposing;
+			if (flag)
+			{
+				this.ReleaseManagedResources();
+			}
+			else
+			{
+				this.Ng8DbrYLuCs();
+			}
+		}
+
+		/// <summary>
+		/// Calling SuppressFinalize after the release prevents a second release from the finalizer.
+		/// </summary>
+		public sealed override void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+			GC.KeepAlive(this);
+		}
+	}
+}

@@ -1,0 +1,83 @@
+using System;
+using oZHNwghss1unq4ojf7Ig;
+using w0kbNeDsfTqVxHfd8S5m;
+using System.Reflection;
+using Avs.Bridge;
+using BNXUxiDsFLWwAPvGXDs6;
+using EvsCore.Scripting;
+
+namespace Int32Vectors
+{
+	[DefaultMember("Item")]
+	public partial class Int32Vector : IndexedValueCollectionBase<int>, IDisposable
+	{
+		private unsafe koSebLDsSsZqtxK6uGsX* nativeValues;
+
+		private unsafe NativeHandleStruct* nativeHandle;
+
+		private void ReleaseManagedResources()
+		{
+			this.LAkDbfoZ3nT();
+		}
+
+		public override void FillFromAvs()
+		{
+			int[] value = this.ReadAllValues();
+			base.p6hhs1cOWCx(value);
+		}
+
+		protected override unsafe void SetSingleValueToAvs(int index, int value)
+		{
+			// The hlc call with false follows every write.
+			Module1.hsy(this.nativeValues, index, value);
+			Module1.hlc(this.nativeValues, false);
+			GC.KeepAlive(this);
+		}
+
+		private unsafe int[] ReadAllValues()
+		{
+			// hsz is called before the count is taken.
+			Module1.hsz(this.nativeValues);
+			int num = Module1.hsv(this.nativeValues);
+			checked
+			{
+				// A count of 0 yields an empty array. A negative count throws.
+				int[] array = new int[num - 1 + 1];
+				int num2 = 0;
+				int num3 = num - 1;
+				int num4 = num2;
+				if (num4 <= num3)
+				{
+					do
+					{
+						array[num4] = Module1.hsx(this.nativeValues, num4);
+						num4++;
+					}
+					while (num4 != num3 + 1);
+				}
+				GC.KeepAlive(this);
+				return array;
+			}
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+			bool flag = disposing;
+			if (flag)
+			{
+				this.ReleaseManagedResources();
+			}
+			else
+			{
+				this.LAkDbfoZ3nT();
+			}
+		}
+
+		public sealed override void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+			GC.KeepAlive(this);
+		}
+	}
+}

@@ -1,0 +1,12 @@
+namespace ScriptLoading
+{
+	internal class ScriptInitializer
+	{
+		/// <summary>
+		/// This constructor holds no state and does nothing.
+		/// </summary>
+		public ScriptInitializer()
+		{
+		}
+	}
+}

@@ -1,0 +1,55 @@
+using System;
+using oZHNwghss1unq4ojf7Ig;
+using g0t3XwDeP7exh051BXbn;
+using System.Reflection;
+using Avs.Bridge;
+using EvsCore.Scripting;
+using BNXUxiDsFLWwAPvGXDs6;
+
+namespace StringVectors
+{
+	[DefaultMember("Item")]
+	public partial class StringVector : IndexedValueCollectionBase<string>, IDisposable
+	{
+		private unsafe jTm58jDeYA3MpZfdCBKH* nativeValues;
+
+		private unsafe NativeHandleStruct* nativeHandle;
+
+		private void ReleaseManagedResources()
+		{
+			this.OYxDyifQLsW();
+		}
+
+		/// <summary>
+		/// The native values are read in full and handed to the base collection in a single call.
+		/// </summary>
+		public override void FillFromAvs()
+		{
+			string[] value = this.ReadAllValues();
+			base.p6hhs1cOWCx(value);
+		}
+
+		/// <summary>
+		/// Both branches release through the same method.
+		/// </summary>
+		protected virtual void Dispose(bool disposing)
+		{
+			bool flag = disposing;
+			if (flag)
+			{
+				this.ReleaseManagedResources();
+			}
+			else
+			{
+				this.OYxDyifQLsW();
+			}
+		}
+
+		public sealed override void Dispose()
+		{
+			this.Dispose(true);
+			GC.SuppressFinalize(this);
+			GC.KeepAlive(this);
+		}
+	}
+}
