@@ -34,11 +34,11 @@ namespace TalteNix.Core.Extensions
             {
                 // The exponent starts at 1, so the smallest result is 2; for example 1 gives 2 and
                 // 5 gives 8.
-                int powerValue = Convert.ToInt32(Math.Pow(2, i));
-                int oldPowerValue = Convert.ToInt32(Math.Pow(2, i - 1));
+                int powerValue = Convert.ToInt32(System.Math.Pow(2, i));
+                int oldPowerValue = Convert.ToInt32(System.Math.Pow(2, i - 1));
                 // An input that is already a power of two is skipped at its own exponent and moves
                 // on to the next one, e.g. 4 gives 8 instead of 4.
-                if (number <= powerValue && number != oldPowerValue)
+                if (number <= powerValue && number != powerValue)
                 {
                     result = powerValue;
                     break;

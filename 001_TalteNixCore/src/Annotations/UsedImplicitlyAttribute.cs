@@ -1,0 +1,13 @@
+using System;
+
+namespace TalteNix.Core.Annotations
+{
+    /// <summary>
+    /// Indicates that the marked symbol is used implicitly (e.g. via reflection or binding), so it
+    /// is not reported as unused.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.All, AllowMultiple = false, Inherited = true)]
+    public sealed class UsedImplicitlyAttribute : Attribute
+    {
+    }
+}

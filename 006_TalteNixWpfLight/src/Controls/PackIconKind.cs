@@ -1,0 +1,10 @@
+namespace TalteNix.Wpf.Light.Controls
+{
+    /// <summary>
+    /// The icons PackIcon can show; each name is that of a Material Design icon.
+    /// </summary>
+    public enum PackIconKind
+    {
+        Abacus,
+    }
+}
