@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using bgxpAQuS3tYYsdxW6s1N;
 using Core.Layout;
 using InstructionEncoding;
 using Internal.HashingHelpers;
@@ -28,7 +27,7 @@ internal static class InstructionClassifier
 		// everywhere else it reports None instead of throwing.
 		if (operand == 4)
 		{
-			if (code != ExtendedOpcode || !InstructionEncoder.HasFieldAt24(instruction.GetTimestamp()))
+			if (code != ExtendedOpcode || !InstructionEncoder.IsTypeThreeEncoding(instruction.GetTimestamp()))
 			{
 				return HashSeedOption.None;
 			}
@@ -73,9 +72,9 @@ internal static class InstructionClassifier
 			result = instruction.GetBottom();
 			break;
 		case 4:
-			if (InstructionEncoder.HasFieldAt24(instruction.GetTimestamp()))
+			if (InstructionEncoder.IsTypeThreeEncoding(instruction.GetTimestamp()))
 			{
-				result = InstructionEncoder.GetFieldAt24(instruction.GetTimestamp());
+				result = InstructionEncoder.GetExtraField(instruction.GetTimestamp());
 				break;
 			}
 			throw new ArgumentOutOfRangeException(IntFormatter.Format(30175));
@@ -99,13 +98,13 @@ internal static class InstructionClassifier
 		// A delta encoding built from top, right and bottom takes priority over the timestamp
 		// encoding; when it succeeds, slot 0 is a register and exactly one of slots 1..3 is used,
 		// with size field 0 giving slot 1 and 2 giving slot 3.
-		if (InstructionEncoder.TryMakeDeltaEncoding(instruction.GetTop(), instruction.GetRight(), instruction.GetBottom(), out encoding))
+		if (InstructionEncoder.TryEncodeNegated(instruction.GetTop(), instruction.GetRight(), instruction.GetBottom(), out encoding))
 		{
 			if (operand == 0)
 			{
 				return HashSeedOption.Register;
 			}
-			int target = InstructionEncoder.GetSizeField(encoding) switch
+			int target = InstructionEncoder.GetCondition(encoding) switch
 			{
 				0 => 1, 
 				1 => 2, 
@@ -121,12 +120,12 @@ internal static class InstructionClassifier
 		{
 			throw new InvalidDataException(IntFormatter.Format(30158));
 		}
-		int tag = InstructionEncoder.GetLowTag(encoding);
+		int tag = InstructionEncoder.GetKind(encoding);
 		// Tag 0 marks two used slots chosen by the size field; for example size 3 uses slots 0 and
 		// 2.
 		if (tag == 0)
 		{
-			bool used = InstructionEncoder.GetSizeField(encoding) switch
+			bool used = InstructionEncoder.GetCondition(encoding) switch
 			{
 				0 or 1 => operand == 0 || operand == 1, 
 				2 => operand == 1 || operand == 2, 
@@ -137,13 +136,13 @@ internal static class InstructionClassifier
 		}
 		// The special-form checks run in this order, so moving one could change which branch
 		// claims an encoding.
-		if (tag == 1 && InstructionEncoder.IsSpecialFormOne(encoding))
+		if (tag == 1 && InstructionEncoder.IsSpecialOne(encoding))
 		{
 			if (operand == 0)
 			{
 				return HashSeedOption.Register;
 			}
-			bool used = InstructionEncoder.GetSizeField(encoding) switch
+			bool used = InstructionEncoder.GetCondition(encoding) switch
 			{
 				0 => operand == 1 || operand == 2, 
 				1 => operand == 2 || operand == 3, 
@@ -154,13 +153,13 @@ internal static class InstructionClassifier
 			return ToKind(used);
 		}
 		// Sizes 0 and 3 both select slot 1 here.
-		if (InstructionEncoder.IsSpecialFormThree(encoding))
+		if (InstructionEncoder.IsSpecialThree(encoding))
 		{
 			if (operand == 0)
 			{
 				return HashSeedOption.Register;
 			}
-			int target = InstructionEncoder.GetSizeField(encoding) switch
+			int target = InstructionEncoder.GetCondition(encoding) switch
 			{
 				0 or 3 => 1, 
 				1 => 2, 
@@ -169,13 +168,13 @@ internal static class InstructionClassifier
 			};
 			return ToKind(operand == target);
 		}
-		if (InstructionEncoder.IsSpecialFormThreeFlagged(encoding))
+		if (InstructionEncoder.IsSpecialThreeWide(encoding))
 		{
 			if (operand == 0)
 			{
 				return HashSeedOption.Register;
 			}
-			bool used = InstructionEncoder.GetSizeField(encoding) switch
+			bool used = InstructionEncoder.GetCondition(encoding) switch
 			{
 				0 or 3 => operand == 1 || operand == 2, 
 				1 => operand == 2 || operand == 3, 
@@ -186,7 +185,7 @@ internal static class InstructionClassifier
 		}
 		// Tagged-three encodings with the flag treat every slot, including those above 0, as a
 		// register.
-		if (InstructionEncoder.IsTagThreeWithFlag(encoding))
+		if (InstructionEncoder.IsKindThreeWithBit20(encoding))
 		{
 			return HashSeedOption.Register;
 		}
@@ -196,11 +195,11 @@ internal static class InstructionClassifier
 		}
 		// Any encoding left unmatched, other than tag 3 without flag 14, reports every slot as a
 		// register.
-		if (tag != 3 || InstructionEncoder.HasFlag14(encoding))
+		if (tag != 3 || InstructionEncoder.HasFlagBit14(encoding))
 		{
 			return HashSeedOption.Register;
 		}
-		bool usedLast = InstructionEncoder.GetSizeField(encoding) switch
+		bool usedLast = InstructionEncoder.GetCondition(encoding) switch
 		{
 			0 or 1 => operand == 1 || operand == 2, 
 			2 => operand == 2 || operand == 3, 

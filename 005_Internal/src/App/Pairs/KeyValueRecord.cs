@@ -44,7 +44,7 @@ internal struct KeyValueRecord : IEquatable<KeyValueRecord>
 
 	public override string ToString()
 	{
-		return Text.Formatting.IntFormatter.GetString(30228);
+		return global::Text.Formatting.IntFormatter.GetString(30228);
 	}
 
 	private bool PrintMembers(System.Text.StringBuilder o)

@@ -51,7 +51,7 @@ internal static class HashUtilities
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     internal static ulong ComputeHash64(ulong value, int seed)
     {
-        return Permutations.PermutationTools.MixHash(value, seed, 0, default(HashSeedOption), 1128679252u);
+        return App.IndexShuffle.PermutationMath.MixHash(value, seed, 0, default(HashSeedOption), 1128679252u);
     }
     
      /// <summary>
