@@ -90,7 +90,7 @@ internal partial class Module1
 
     internal static unsafe void ClearExecutingScriptName(ScriptNameHandle* handle)
     {
-        ServiceLocator.Current.GetService<IScriptExecutionState>().ExecutingScriptName = "";
+        ServiceLocator.Current.GetInstance<IScriptExecutionState>().ExecutingScriptName = "";
     }
 
     internal static unsafe void DisposeStdAf(std.StdBlockAf* handle) {}
@@ -528,7 +528,7 @@ internal partial class Module1
 
     internal static unsafe void SetScriptValueAsync(NativeString* value, NativeString* moduleDisplayName, NativeString* portName, NativeString* category, NativeString* propertyName)
     {
-        var valueQueue = ServiceLocator.Current.GetService<IScriptHostBase>();
+        var valueQueue = ServiceLocator.Current.GetInstance<IScriptHostBase>();
 
         // A null or empty port name is passed on as null rather than an empty string, so the
         // identifier can tell "no port" apart from a named port.
@@ -536,12 +536,12 @@ internal partial class Module1
         var id = new IScriptArgument(ToManaged(moduleDisplayName), maybePortName, ToManaged(category), ToManaged(propertyName));
         // Only queues the value; the script host applies it later, so the caller gets no result or
         // error from the assignment.
-        valueQueue.EnqueueValue(ToManaged(value), id);
+        valueQueue.QueueSetValue(ToManaged(value), id);
     }
 
     internal static unsafe void log_to_diagnostics(sbyte* message)
     {
-        ServiceLocator.Current.GetService<IMessageReporter>().Report(MessageType.Log, MessageSource.Application, MessageSeverity.Trace, ToManaged(message));
+        ServiceLocator.Current.GetInstance<IMessageReporter>().Report(MessageType.Log, MessageSource.Application, MessageSeverity.Trace, ToManaged(message));
     }
 
     /// <summary>
@@ -550,7 +550,7 @@ internal partial class Module1
     /// </summary>
     internal static int IncludesPdfLicense()
     {
-        var validator = ServiceLocator.Current.GetService<IApplicationContext>();
+        var validator = ServiceLocator.Current.GetInstance<IApplicationContext>();
         validator.WhenLicensingReady.Wait();
         // Waits at most 10 seconds for the PDF answer, unlike the licensing wait above, which has
         // no timeout; if this times out the feature check still runs on whatever state exists.
@@ -575,7 +575,7 @@ internal partial class Module1
     /// <summary>
     /// True while the splash-screen state is still present in the application state manager.
     /// </summary>
-    internal static bool IsApplicationLoading() => ServiceLocator.Current.GetService<EvsCore.Services.IApplicationStateManager>().ContainsState(ApplicationState.SplashScreen);
+    internal static bool IsApplicationLoading() => ServiceLocator.Current.GetInstance<EvsCore.Services.IApplicationStateManager>().ContainsState(ApplicationState.SplashScreen);
 
     /// <summary>
     /// Value comes from the user options and is read each time, so changes take effect on the next
