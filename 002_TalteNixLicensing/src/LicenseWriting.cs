@@ -15,7 +15,7 @@ namespace TalteNix.Licensing
       // type stay zero rather than keeping values from an earlier license.
       DongleData zeroOutBlock = Dongle.zeroOutBlock(dongleData);
       Dongle.writeKeyConstants(zeroOutBlock);
-      var reader = zeroOutBlock.Device.Reader;
+      var reader = zeroOutBlock.ls.lr;
       ushort num;
       // Reader tag 0 gets version 701 and every other reader gets 700; the same tag test later
       // decides whether a SuperPro-specific extra write is added.
@@ -62,7 +62,7 @@ namespace TalteNix.Licensing
             cliAutomationValue = 0;
           Dongle.writeCellAt(busyInput4, fromMap4, (ushort) cliAutomationValue);
           Dongle.writeDate(zeroOutBlock, TalteNixCell.MaintenanceDate, lifetime.MaintenanceDate);
-          if (zeroOutBlock.Device.Reader.Tag == 0)
+          if (zeroOutBlock.ls.lr.Tag == 0)
             Dongle.superproWriteFixedBitmask(zeroOutBlock);
         }
         else
@@ -97,7 +97,7 @@ namespace TalteNix.Licensing
             pdfCreatorValue = 0;
           Dongle.writeCellAt(busyInput7, fromMap7, (ushort) pdfCreatorValue);
           Dongle.writeDate(zeroOutBlock, TalteNixCell.MaintenanceDate, lifetime.MaintenanceDate);
-          if (zeroOutBlock.Device.Reader.Tag == 0)
+          if (zeroOutBlock.ls.lr.Tag == 0)
             Dongle.superproWriteEnterpriseLastRead(zeroOutBlock);
         }
       }
@@ -123,7 +123,7 @@ namespace TalteNix.Licensing
         Dongle.writeCellAt(busyInput5, fromMap5, customer);
         LicenseWriting.writeLifetime(zeroOutBlock, lifetime);
         Dongle.writeDate(zeroOutBlock, TalteNixCell.MaintenanceDate, lifetime.MaintenanceDate);
-        if (zeroOutBlock.Device.Reader.Tag == 0)
+        if (zeroOutBlock.ls.lr.Tag == 0)
           Dongle.superproWriteFloatingConstant(zeroOutBlock);
       }
       // The returned block has only been changed in memory; the caller must flush it to reach the
@@ -171,7 +171,7 @@ namespace TalteNix.Licensing
         // dropped; the block is returned only after a successful flush.
         FSharpResult<Microsoft.FSharp.Core.Unit, string> fsharpResult1 = Dongle.flush(data1);
         if (fsharpResult1.IsError)
-          return FSharpResult<DongleData, LicenseReadError>.NewError(LicenseReadError.NewDongleError(data.Device, fsharpResult1.ErrorValue));
+          return FSharpResult<DongleData, LicenseReadError>.NewError(LicenseReadError.NewDongleError(data.ls, fsharpResult1.ErrorValue));
         else
           return FSharpResult<DongleData, LicenseReadError>.NewOk(data1);
       }
@@ -194,7 +194,7 @@ namespace TalteNix.Licensing
       /// </summary>
       public override LicenseReadError Invoke(string s)
       {
-        return LicenseReadError.NewDongleError(this.dongleData.Device, s);
+        return LicenseReadError.NewDongleError(this.dongleData.ls, s);
       }
     }
 

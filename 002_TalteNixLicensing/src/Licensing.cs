@@ -866,5 +866,15 @@ namespace TalteNix.Licensing
             // Resets to gray rather than restoring the colour the console had before the call.
             Console.ForegroundColor = ConsoleColor.Gray;
         }
+
+        void ILogger.Log(string message)
+        {
+            this.log(LogType.Information, message);
+        }
+
+        void ILogger.Log(LogType type, string message)
+        {
+            this.log(type, message);
+        }
     }
 }

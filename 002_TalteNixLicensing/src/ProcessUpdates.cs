@@ -12,7 +12,7 @@ namespace TalteNix.Licensing
         {
             // A full update is refused as a whole when expired; otherwise only its maintenance
             // part is applied, through the same path as a plain maintenance update.
-            return ResultModule.Bind<FullUpdateInfo, string, string>(FSharpFunc<FullUpdateInfo, FSharpResult<string, string>>.FromConverter(x => applyMaintenanceUpdate<string>(x.maintenance)), checkExpiration<FullUpdateInfo>(update, update.validUpTo));
+            return ResultModule.Bind<FullUpdateInfo, string, string>(FSharpFunc<FullUpdateInfo, FSharpResult<string, string>>.FromConverter(x => applyMaintenanceUpdate<string>(new MaintenanceInfo(new[] { x.serialNumber }, x.maintenanceDate))), checkExpiration<FullUpdateInfo>(update, update.updateExpiration));
         }
         internal static FSharpFunc<SoftwareInfo, FSharpResult<string, TError>> applySoftwareUpdate<TError>()
         {
@@ -20,7 +20,7 @@ namespace TalteNix.Licensing
             {
                 // The new contents are written before the backup is saved; if replaceFileContents
                 // throws, saveBackup is never reached.
-                LicenseFile.replaceFileContents(update.newLicenseContents);
+                LicenseFile.replaceFileContents(update.softwareLicData);
                 LicenseFile.saveBackup();
                 return FSharpResult<string, TError>.NewOk("Successfully updated the license.\nThe license update file is no longer needed. Please delete the TalteNix license update file.");
             });
@@ -31,12 +31,12 @@ namespace TalteNix.Licensing
             {
              // Identical contents are reported as an Error rather than Ok, so a re-run update ends
              // the chain before any file is written.
-             return LicenseFile.fileIsApplied(LicenseFile.getLicenseFilePath, update2.newLicenseContents)?FSharpResult<SoftwareInfo, string>.NewError("The license from the TalteNix update file is identical to the current license.\nThis update has already been applied and the license update file is no longer needed. Please delete the TalteNix license update file."):FSharpResult<SoftwareInfo, string>.NewOk(update2);
+             return LicenseFile.fileIsApplied(LicenseFile.getLicenseFilePath, update2.softwareLicData)?FSharpResult<SoftwareInfo, string>.NewError("The license from the TalteNix update file is identical to the current license.\nThis update has already been applied and the license update file is no longer needed. Please delete the TalteNix license update file."):FSharpResult<SoftwareInfo, string>.NewOk(update2);
              });
             // Order matters: expiry is checked first, then the already-applied check, and only
             // then is the file replaced. An expired or identical update never touches the license
             // file or its backup.
-            return ResultModule.Bind<SoftwareInfo, string, string>(applySoftwareUpdate<string>(), ResultModule.Bind<SoftwareInfo, SoftwareInfo, string>(validate, checkExpiration<SoftwareInfo>(update, update.validUpTo)));
+            return ResultModule.Bind<SoftwareInfo, string, string>(applySoftwareUpdate<string>(), ResultModule.Bind<SoftwareInfo, SoftwareInfo, string>(validate, checkExpiration<SoftwareInfo>(update, update.updateExpiration)));
         }
         public static FSharpResult<LicenseUpdate, string> readLicenseUpdateString(string text)
         {

@@ -739,7 +739,7 @@ namespace TalteNix.Licensing
 
     internal static void readCellInto(Handle handle, Block block, int index)
     {
-      FSharpResult<ushort, string> cellResult = Superpro.readCellGeneric((ushort)index, handle);
+      FSharpResult<ushort, string> cellResult = Superpro.readCellRaw((ushort)index, "SP8: Unable to read cell", handle);
       // Tag 1 is the Error case of FSharpResult. A cell that fails to read is stored as
       // ushort.MaxValue, so it cannot be told apart from a cell that really holds 65535.
       block.buffer[index] = cellResult.Tag == 1 ? ushort.MaxValue : cellResult.ResultValue;

@@ -59,6 +59,11 @@ static class Program
         tracker.MemoryTrackingEnabled = false;
         Console.WriteLine($"ModuleNestingDepth -> {ServiceLocator.Current.GetInstance<IModuleNestingProvider>().ModuleNestingDepth}");
 
+        Console.WriteLine("== Native arrays and fields (kernel stand-in)");
+        unsafe { var values = NativeKernel.CreateArray<iU2l4xDe3jrmMGDTMR5S.fciU95Dsz4qRvbWWOR7Q, double>(1.5, 2.5); using var vector = new DoubleVectors.DoubleVector(values, NativeKernel.CreateObject()); vector.FillFromAvs();
+            Console.Write($"DoubleVector read {string.Join(", ", vector)}; "); vector[0] = 4; Console.WriteLine($"after [0] = 4 the kernel holds {string.Join(", ", NativeKernel.StoredValues<double>(values))}");
+            using var reader = new Avs.Bridge.FieldReader(NativeKernel.CreateFieldObject(8, 3, "m", new[] { new FieldDatum("Temperature", "K", false) }, new FieldDatum[0])); Console.WriteLine($"FieldReader -> {reader.NumberOfCoordinates} coordinates, {reader.NumberOfCells} cells, node datum {reader.GetNodeData(0).Name} [{reader.GetNodeData(0).Units}]"); }
+
         Console.WriteLine("== Libraries");
         Console.WriteLine($"212 F in C -> {new UnitConverter("F", "C").Convert(212)}");
         Console.WriteLine($"1500 mm in m -> {new UnitConverter("mm", "m").Convert(1500)}");
@@ -68,5 +73,12 @@ static class Program
         settings.WriteValue("Display/Grid", "Spacing", 2.5);
         Console.WriteLine($"setting Display/Grid Spacing -> {new XmlFileConfigurationService(settingsFile).ReadValue("Display/Grid", "Spacing", 0.0)}");
         File.Delete(settingsFile);
+        foreach (var dongleType in new[] { TalteNix.Licensing.DongleType.SuperPro, TalteNix.Licensing.DongleType.KeyLok })
+        {
+            foreach (var scan in TalteNix.Licensing.Dongle.getAllDongleLicensesOfType(new TalteNix.Licensing.DongleSharingOptions(false, false), dongleType))
+            {
+                Console.WriteLine($"dongle scan {dongleType} -> {(scan.IsOk ? "licence" : scan.ErrorValue.ToString())}");
+            }
+        }
     }
 }
