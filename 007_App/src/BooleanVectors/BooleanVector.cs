@@ -23,7 +23,7 @@ namespace BooleanVectors
 		public override void FillFromAvs()
 		{
 			bool[] value = this.ReadAllValues();
-			base.p6hhs1cOWCx(value);
+			base.AssignValues(value);
 		}
 
 		protected override unsafe void SetSingleValueToAvs(int index, bool value)

@@ -23,7 +23,7 @@ namespace DoubleVectors
 		public override void FillFromAvs()
 		{
 			double[] value = this.ReadAllValues();
-			base.p6hhs1cOWCx(value);
+			base.AssignValues(value);
 		}
 
 		protected override unsafe void SetSingleValueToAvs(int index, double value)

@@ -23,7 +23,7 @@ namespace Int32Vectors
 		public override void FillFromAvs()
 		{
 			int[] value = this.ReadAllValues();
-			base.p6hhs1cOWCx(value);
+			base.AssignValues(value);
 		}
 
 		protected override unsafe void SetSingleValueToAvs(int index, int value)

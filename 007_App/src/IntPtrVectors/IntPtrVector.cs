@@ -23,7 +23,7 @@ namespace IntPtrVectors
 		public override void FillFromAvs()
 		{
 			IntPtr[] value = this.ReadAllValues();
-			base.p6hhs1cOWCx(value);
+			base.AssignValues(value);
 		}
 
 		protected override unsafe void SetSingleValueToAvs(int index, IntPtr value)

@@ -26,7 +26,7 @@ namespace StringVectors
 		public override void FillFromAvs()
 		{
 			string[] value = this.ReadAllValues();
-			base.p6hhs1cOWCx(value);
+			base.AssignValues(value);
 		}
 
 		/// <summary>

@@ -1,4 +1,6 @@
 using System;
+using BNXUxiDsFLWwAPvGXDs6;
+using oZHNwghss1unq4ojf7Ig;
 
 namespace Evs.Display
 {
@@ -15,10 +17,10 @@ namespace Evs.Display
         /// <summary>
         /// Replaces the collection's contents with the values currently held in AVS.
         /// </summary>
-        public override void LoadFromAvs()
+        public override void FillFromAvs()
         {
             EvsValues.Values.InputFileValue[] values = this.ReadValuesFromAvs();
-            base.SetValues(values);
+            base.AssignValues(values);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace Views.Display
 		/// Every item is read first, and the base collection then gets the complete array in one
 		/// AssignValues call.
 		/// </summary>
-		public override void LoadOctonaryItems()
+		public override void FillFromAvs()
 		{
 			ta5xNyh0m0ubdPq0om2Q.HandleTargetType26[] items = ReadItems();
 			base.AssignValues(items);

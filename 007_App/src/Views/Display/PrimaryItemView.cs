@@ -17,7 +17,7 @@ namespace Views.Display
 		/// All items are read first, and the complete array is then passed to the base collection
 		/// in one AssignValues call.
 		/// </summary>
-		public override void LoadPrimaryItems()
+		public override void FillFromAvs()
 		{
 			HandleNamespace16.HandleType16[] items = ReadItems();
 			base.AssignValues(items);

@@ -17,7 +17,7 @@ namespace Views.Display
 		/// The full item array is read before it reaches the base collection through one
 		/// AssignValues call.
 		/// </summary>
-		public override void LoadQuaternaryItems()
+		public override void FillFromAvs()
 		{
 			dqxdnEhpXYR56pGauQU4.HandleTargetType37[] items = ReadItems();
 			base.AssignValues(items);

@@ -17,7 +17,7 @@ namespace Views.Display
 		/// All items are read first and passed to the base collection as one array through
 		/// AssignValues.
 		/// </summary>
-		public override void LoadQuinaryItems()
+		public override void FillFromAvs()
 		{
 			N0fL0Dh5Z3AA5QZGWdFg.HandleTargetType35[] items = ReadItems();
 			base.AssignValues(items);

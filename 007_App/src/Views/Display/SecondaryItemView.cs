@@ -17,7 +17,7 @@ namespace Views.Display
 		/// The whole item array is read before AssignValues, so the base collection receives every
 		/// item in one call.
 		/// </summary>
-		public override void LoadSecondaryItems()
+		public override void FillFromAvs()
 		{
 			HandleNamespace11.HandleType11[] items = ReadItems();
 			base.AssignValues(items);

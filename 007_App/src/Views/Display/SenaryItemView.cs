@@ -16,7 +16,7 @@ namespace Views.Display
 		/// <summary>
 		/// Items are read as a full array and assigned to the base collection in one call.
 		/// </summary>
-		public override void LoadSenaryItems()
+		public override void FillFromAvs()
 		{
 			CkxlLxhBYl3UyZmunjgb.HandleTargetType33[] items = ReadItems();
 			base.AssignValues(items);

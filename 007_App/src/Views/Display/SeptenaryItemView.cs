@@ -17,7 +17,7 @@ namespace Views.Display
 		/// The item array is complete before AssignValues, so the base collection receives all
 		/// items at once.
 		/// </summary>
-		public override void LoadSeptenaryItems()
+		public override void FillFromAvs()
 		{
 			fLSpA1hcn12XFk2dXUwF.HandleTargetType32[] items = ReadItems();
 			base.AssignValues(items);

@@ -17,7 +17,7 @@ namespace Views.Display
 		/// Items are read in full first and then handed to the base collection in a single
 		/// AssignValues call.
 		/// </summary>
-		public override void LoadTertiaryItems()
+		public override void FillFromAvs()
 		{
 			HandleNamespace09.HandleType09[] items = ReadItems();
 			base.AssignValues(items);

@@ -1,0 +1,28 @@
+using BNXUxiDsFLWwAPvGXDs6;
+using w0kbNeDsfTqVxHfd8S5m;
+
+namespace BooleanVectors
+{
+	public partial class BooleanVector
+	{
+		/// <summary>
+		/// Takes the kernel's array and the handle of the object holding it; FillFromAvs reads them.
+		/// </summary>
+		internal unsafe BooleanVector(koSebLDsSsZqtxK6uGsX* nativeValues, NativeHandleStruct* nativeHandle)
+		{
+			this.nativeValues = nativeValues;
+			this.nativeHandle = nativeHandle;
+		}
+
+		/// <summary>
+		/// Hands the array and the handle back to the kernel; a second call finds nothing to release.
+		/// </summary>
+		private unsafe void qQ2DbmBN8M2()
+		{
+			Module1.ReleaseKernelObject(this.nativeValues);
+			this.nativeValues = null;
+			Module1.ReleaseKernelObject(this.nativeHandle);
+			this.nativeHandle = null;
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using BNXUxiDsFLWwAPvGXDs6;
+using iU2l4xDe3jrmMGDTMR5S;
+
+namespace DoubleVectors
+{
+	public partial class DoubleVector
+	{
+		/// <summary>
+		/// Takes the kernel's array and the handle of the object holding it; FillFromAvs reads them.
+		/// </summary>
+		internal unsafe DoubleVector(fciU95Dsz4qRvbWWOR7Q* nativeValues, NativeHandleStruct* nativeHandle)
+		{
+			this.nativeValues = nativeValues;
+			this.nativeHandle = nativeHandle;
+		}
+
+		/// <summary>
+		/// Hands the array and the handle back to the kernel; a second call finds nothing to release.
+		/// </summary>
+		private unsafe void pRXDyvhGGDD()
+		{
+			Module1.ReleaseKernelObject(this.nativeValues);
+			this.nativeValues = null;
+			Module1.ReleaseKernelObject(this.nativeHandle);
+			this.nativeHandle = null;
+		}
+	}
+}

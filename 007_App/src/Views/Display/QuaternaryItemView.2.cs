@@ -1,0 +1,41 @@
+using System;
+using System.Runtime.InteropServices;
+using BNXUxiDsFLWwAPvGXDs6;
+
+namespace Views.Display
+{
+	public partial class QuaternaryItemView
+	{
+		/// <summary>
+		/// Takes the kernel's list of items (gcroots) and the handle of the object that owns it.
+		/// </summary>
+		internal unsafe QuaternaryItemView(NativeHandleStruct* firstNativeHandle, NativeHandleStruct* secondNativeHandle)
+		{
+			this.firstNativeHandle = firstNativeHandle;
+			this.secondNativeHandle = secondNativeHandle;
+		}
+
+		private unsafe dqxdnEhpXYR56pGauQU4.HandleTargetType37[] ReadItems()
+		{
+			int count = Module1.GetObjectCount(this.firstNativeHandle);
+			dqxdnEhpXYR56pGauQU4.HandleTargetType37[] items = new dqxdnEhpXYR56pGauQU4.HandleTargetType37[count];
+			for (int index = 0; index < count; index++)
+			{
+				items[index] = (dqxdnEhpXYR56pGauQU4.HandleTargetType37)GCHandle.FromIntPtr(Module1.GetObjectAt(this.firstNativeHandle, index)).Target;
+			}
+			GC.KeepAlive(this);
+			return items;
+		}
+
+		/// <summary>
+		/// Hands both handles back to the kernel; a second call finds nothing to release.
+		/// </summary>
+		private unsafe void ReleaseNativeHandles()
+		{
+			Module1.ReleaseKernelObject(this.firstNativeHandle);
+			this.firstNativeHandle = null;
+			Module1.ReleaseKernelObject(this.secondNativeHandle);
+			this.secondNativeHandle = null;
+		}
+	}
+}
