@@ -6,8 +6,7 @@ using System.Linq.Expressions;
 using System.Windows.Input;
 using TalteNix.Core.Extensions;
 using TalteNix.Notification;
-using ViewModule;
-using ViewModule.CSharp;
+using TalteNix.Wpf.Light.Mvvm;
 
 namespace TalteNix.Presentation.Animation
 {

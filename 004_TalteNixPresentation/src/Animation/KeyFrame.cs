@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System;
 using System.Linq.Expressions;
 using System.Windows.Input;
-using ViewModule.CSharp;
+using TalteNix.Wpf.Light.Mvvm;
 
 namespace TalteNix.Presentation.Animation
 {
@@ -68,7 +68,7 @@ namespace TalteNix.Presentation.Animation
                 // whose value is zero always passes HasFlag.
                 allowedInterpolationTypes = Enum.GetValues(typeof(ValueInterpolationType)).OfType<ValueInterpolationType>().Where(x => AssociatedValue.AllowedInterpolationTypes.HasFlag(x))
                     .ToList();
-                ChangeInterpolationTypeCommand = ViewModule.CSharp.Command.CreateSyncParam<ValueInterpolationType>(x => ApproachType = x);
+                ChangeInterpolationTypeCommand = TalteNix.Wpf.Light.Mvvm.Command.CreateSyncParam<ValueInterpolationType>(x => ApproachType = x);
             }
         }
 

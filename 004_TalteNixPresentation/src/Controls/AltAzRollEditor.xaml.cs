@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using ViewModule;
-using ViewModule.CSharp;
+using TalteNix.Wpf.Light.Mvvm;
 
 namespace TalteNix.Presentation.Controls
 {

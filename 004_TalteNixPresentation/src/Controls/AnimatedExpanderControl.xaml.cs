@@ -233,6 +233,8 @@ namespace TalteNix.Presentation.Controls {
 
 				if (this.Template.FindName("PART_CheckBox", this) is CheckBox cbTemp) {
 					this.CheckBoxPART = cbTemp;
+					cbTemp.Checked += this.BottomCB_Checked;
+					cbTemp.Unchecked += this.BottomCB_UnChecked;
 
 					// A collapsed start sets the length to zero directly, with no animation.
 					// Otherwise toggling the box raises Checked, or Unchecked if it was already

@@ -1,4 +1,3 @@
-using TalteNix.Math3D;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -46,15 +46,19 @@ namespace TalteNix.Presentation.Controls
 
         /// <summary>
         /// The dialog is modal and blocks until closed. Its owner is whatever window contains this
-        /// control.
+        /// control. It starts from this control's Dip and Direction and hands them back when closed.
         /// </summary>
         private void PopUpAdvancedDipDirectionEditor_Executed(object sender, ExecutedRoutedEventArgs e)
         {
             var editor = new DipDirectionAdvancedEditor
             {
-                Owner = Window.GetWindow(this)
+                Owner = Window.GetWindow(this),
+                Dip = Dip,
+                Direction = Direction
             };
             editor.ShowDialog();
+            Dip = editor.Dip;
+            Direction = editor.Direction;
         }
     }
 }

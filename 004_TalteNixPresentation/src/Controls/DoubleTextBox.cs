@@ -7,7 +7,7 @@ using TalteNix;
 
 namespace TalteNix.Presentation.Controls
 {
-	[TemplatePart(Name="Part_DoubleTextBox", Type=typeof(TalteNix.Presentation.Controls.Internal.DoubleTextBox))]
+	[TemplatePart(Name="PART_DoubleTextBox", Type=typeof(TalteNix.Presentation.Controls.Internal.DoubleTextBox))]
 	public class DoubleTextBox : Control
 	{
         /// <summary>

@@ -26,8 +26,8 @@ namespace TalteNix.Presentation.Controls
         {
             InitializeComponent();
             // Commands take the string tag from markup and apply it only if it parses.
-            this.SetHeadingCommand = ViewModule.CSharp.Command.CreateSyncParam<string>(SetHeadingExecuted);
-            this.SetDipCommand = ViewModule.CSharp.Command.CreateSyncParam<string>(SetDipExecuted);
+            this.SetHeadingCommand = TalteNix.Wpf.Light.Mvvm.Command.CreateSyncParam<string>(SetHeadingExecuted);
+            this.SetDipCommand = TalteNix.Wpf.Light.Mvvm.Command.CreateSyncParam<string>(SetDipExecuted);
 
             // Hack to populate values to update pitch compass on load
             this.SetCurrentValue(HeadingProperty, 1.0);
@@ -36,9 +36,9 @@ namespace TalteNix.Presentation.Controls
             this.SetCurrentValue(HeadingProperty, 0.0);
         }
 
-        public ViewModule.INotifyCommand SetHeadingCommand { get; private set; }
+        public TalteNix.Wpf.Light.Mvvm.INotifyCommand SetHeadingCommand { get; private set; }
 
-        public ViewModule.INotifyCommand SetDipCommand { get; private set; }
+        public TalteNix.Wpf.Light.Mvvm.INotifyCommand SetDipCommand { get; private set; }
 
         public double Dip
         {

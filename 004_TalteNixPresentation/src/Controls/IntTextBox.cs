@@ -5,7 +5,7 @@ using System.Windows.Data;
 
 namespace TalteNix.Presentation.Controls
 {
-    [TemplatePart(Name = "Part_IntTextBox", Type = typeof(Internal.IntTextBox))]
+    [TemplatePart(Name = "PART_IntTextBox", Type = typeof(Internal.IntTextBox))]
     public class IntTextBox : Control
     {
         public static readonly DependencyProperty ValueProperty;

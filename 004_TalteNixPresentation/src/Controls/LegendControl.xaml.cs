@@ -24,7 +24,7 @@ namespace TalteNix.Presentation.Controls
                 "Datamap",
                 typeof(Datamap),
                 typeof(LegendControl),
-                new FrameworkPropertyMetadata(Datamap.CreateDatamap(0, 1, false, debug: false),
+                new FrameworkPropertyMetadata(Datamap.CreateDatamap(0, 1, false, perceptualColorspace: false),
                     FrameworkPropertyMetadataOptions.AffectsRender)
             );
 
@@ -262,8 +262,8 @@ namespace TalteNix.Presentation.Controls
             InitializeComponent();
 
             // This local value replaces the shared metadata default for this instance. The call
-            // differs from the default only in its last argument, which is true here and debug:
-            // false there.
+            // differs from the default only in its last argument, perceptualColorspace, which is true
+            // here and false there.
             var datamap = Datamap.CreateDatamap(0, 1, false, true);
 
 

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Markup;
 using System.Windows.Media;
+using TalteNix.Wpf.Light.Controls;
 
 namespace TalteNix.Presentation.Controls
 {

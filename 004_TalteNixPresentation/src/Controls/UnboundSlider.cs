@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ViewModule.CSharp;
+using TalteNix.Wpf.Light.Mvvm;
 
 namespace TalteNix.Presentation.Controls
 {

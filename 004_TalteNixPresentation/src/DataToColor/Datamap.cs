@@ -16,13 +16,13 @@ namespace TalteNix.Presentation.DataToColor
 
     using Colors;
 
-    using Colors.Interpolation;
+    using static Colors.Interpolation;
 
     using TalteNix.Core.Annotations;
 
     using Newtonsoft.Json.Linq;
 
-    using ViewModule.CSharp;
+    using TalteNix.Wpf.Light.Mvvm;
 
     /// <summary>
     /// Holds the ordered ranges of a color scale. Operations here treat Ranges as ascending, each
@@ -261,7 +261,7 @@ namespace TalteNix.Presentation.DataToColor
 
                 if (!string.IsNullOrEmpty(imageBytes))
                 {
-                    using (var imgStream = new MemoryStream(Convert.FromBase64String(imageBytes)))
+                    using (var imgStream = new MemoryStream(System.Convert.FromBase64String(imageBytes)))
                     {
                         var image = new Bitmap(imgStream);
 
@@ -1537,7 +1537,7 @@ namespace TalteNix.Presentation.DataToColor
             // Middle
             if (numberMax - numberMin >= 1.5)
             {
-                for (var i = 0; i < numberMax - 1.0; i++)
+                for (var i = 0; i < numberMax - numberMin - 1.0; i++)
                 {
                     var middleRange = new DatamapRange(this)
                     {

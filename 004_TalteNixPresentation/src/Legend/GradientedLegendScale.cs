@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
+using TalteNix.Presentation.DataToColor;
 
 namespace TalteNix.Presentation.Legend
 {

@@ -12,6 +12,9 @@ using SkiaSharp;
 using Topten.RichTextKit;
 using BoundsToDraw = System.ValueTuple<float, float, float, float>;
 using MeasuredTextItem = System.ValueTuple<string, Topten.RichTextKit.IStyle>;
+using Style = Topten.RichTextKit.Style;
+using TextAlignment = Topten.RichTextKit.TextAlignment;
+using TextBlock = Topten.RichTextKit.TextBlock;
 
 namespace TalteNix.Presentation.Legend
 {
@@ -679,7 +682,7 @@ namespace TalteNix.Presentation.Legend
 			var sizedHeight = legendHeight * minScaling + 1;
 
 			// Center it
-			var t1 = SKMatrix.CreateTranslation(-(MinX + BoundsSize), -(MinY + BoundsSize));
+			var t1 = SKMatrix.CreateTranslation(-(MinX + Translation), -(MinY + Translation));
 			var scale = SKMatrix.CreateScale(minScaling, minScaling);
 			// Half of the free space on each axis centres the legend. With a 20-pixel-wide legend
 			// in 100 pixels, the offset is (100 - 21) / 2 = 39.5.

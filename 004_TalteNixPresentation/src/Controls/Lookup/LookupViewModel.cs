@@ -5,8 +5,7 @@ using System.Linq;
 using System.Windows.Data;
 using TalteNix.Presentation;
 using TalteNix.Notification;
-using ViewModule;
-using ViewModule.CSharp;
+using TalteNix.Wpf.Light.Mvvm;
 
 namespace TalteNix.Presentation.Controls.Lookup
 {

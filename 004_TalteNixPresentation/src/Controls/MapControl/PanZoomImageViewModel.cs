@@ -22,6 +22,23 @@ namespace TalteNix.Presentation.Controls.MapControl
     private readonly ChangeNotifier<ImageSource> imageSource;
     private readonly ObservableCollection<MapMarker> markers;
 
+    /// <summary>
+    /// Starts at zoom 1 with no offset, no image and no markers.
+    /// </summary>
+    public PanZoomImageViewModel()
+    {
+      this.offsetX = this.ChangeNotifierFactory.Create(() => this.OffsetX, 0.0);
+      this.offsetY = this.ChangeNotifierFactory.Create(() => this.OffsetY, 0.0);
+      this.extentX = this.ChangeNotifierFactory.Create(() => this.ExtentX, 0.0);
+      this.extentY = this.ChangeNotifierFactory.Create(() => this.ExtentY, 0.0);
+      this.scale = this.ChangeNotifierFactory.Create(() => this.Scale, 1.0);
+      this.selectedMarker = this.ChangeNotifierFactory.Create(() => this.SelectedMarker);
+      this.draggedMarker = this.ChangeNotifierFactory.Create(() => this.DraggedMarker);
+      this.lastMousePoint = this.ChangeNotifierFactory.Create(() => this.LastMousePoint);
+      this.imageSource = this.ChangeNotifierFactory.Create(() => this.ImageSource);
+      this.markers = new ObservableCollection<MapMarker>();
+    }
+
     public ObservableCollection<MapMarker> Markers
     {
       get
