@@ -64,6 +64,7 @@ namespace TalteNix.Licensing.AsyncSupport
         {
             public TalteNixLicenseClient @this;
             public FSharpFunc<Client.Token, FSharpAsync<FSharpResult<string, Exception>>> OnToken;
+            internal TokenGatedRequest(TalteNixLicenseClient @this, FSharpFunc<Client.Token, FSharpAsync<FSharpResult<string, Exception>>> onToken) { this.@this = @this; OnToken = onToken; }
 
             public override FSharpAsync<FSharpResult<string, Exception>> Invoke(Unit unitVar)
             {
@@ -155,6 +156,7 @@ namespace TalteNix.Licensing.AsyncSupport
         {
             public TalteNixLicenseClient @this;
             public FSharpFunc<Client.Token, FSharpAsync<FSharpResult<string, Exception>>> OnToken;
+            internal TokenGatedStringRequest(TalteNixLicenseClient @this, FSharpFunc<Client.Token, FSharpAsync<FSharpResult<string, Exception>>> onToken) { this.@this = @this; OnToken = onToken; }
 
             /// <summary>
             /// Delay makes the token check run when the async is started, not when it is built. A
@@ -252,6 +254,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class TokenAssignmentStep : FSharpFunc<Client.Token, FSharpAsync<Unit>>
         {
             public TalteNixLicenseClient @this;
+            internal TokenAssignmentStep(TalteNixLicenseClient @this) { this.@this = @this; }
 
             /// <summary>
             /// Replaces the client's current token unconditionally. Any request started after this
@@ -284,6 +287,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class AuthenticateStep : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public TalteNixLicenseClient @this;
+            internal AuthenticateStep(TalteNixLicenseClient @this) { this.@this = @this; }
 
             /// <summary>
             /// Re-authenticates and stores whatever token comes back, valid or not. It never throws
@@ -300,6 +304,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class RefreshTimerTick : FSharpFunc<ElapsedEventArgs, Unit>
         {
             public TalteNixLicenseClient @this;
+            internal RefreshTimerTick(TalteNixLicenseClient @this) { this.@this = @this; }
 
             /// <summary>
             /// Timer callback. It starts a new authentication on the timer thread. StartImmediate
@@ -319,6 +324,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class TokenRefreshHandler : FSharpFunc<Client.Token, FSharpAsync<Unit>>
         {
             public TalteNixLicenseClient @this;
+            internal TokenRefreshHandler(TalteNixLicenseClient @this) { this.@this = @this; }
 
             /// <summary>
             /// Handles the result of the first, caller-driven authentication. It stores the token,
@@ -392,6 +398,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class AuthenticateWithRefresh : FSharpFunc<Unit, FSharpAsync<Unit>>
         {
             public TalteNixLicenseClient @this;
+            internal AuthenticateWithRefresh(TalteNixLicenseClient @this) { this.@this = @this; }
 
             /// <summary>
             /// First authentication entry point. It fetches a token, then hands it to
@@ -408,6 +415,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class QueryMessageRequest : FSharpFunc<Unit, FSharpAsync<string>>
         {
             public TalteNixLicenseClient @this;
+            internal QueryMessageRequest(TalteNixLicenseClient @this) { this.@this = @this; }
 
             public override FSharpAsync<string> Invoke(Unit unitVar)
             {
@@ -468,6 +476,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class ServerInfoRequest : FSharpFunc<Unit, FSharpAsync<ServerInfo>>
         {
             public TalteNixLicenseClient @this;
+            internal ServerInfoRequest(TalteNixLicenseClient @this) { this.@this = @this; }
 
             public override FSharpAsync<ServerInfo> Invoke(Unit unitVar)
             {
@@ -533,6 +542,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class LicenseInfoRequest : FSharpFunc<Unit, FSharpAsync<LicenseInfo>>
         {
             public TalteNixLicenseClient @this;
+            internal LicenseInfoRequest(TalteNixLicenseClient @this) { this.@this = @this; }
 
             public override FSharpAsync<LicenseInfo> Invoke(Unit unitVar)
             {
@@ -593,6 +603,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class LicenseSummaryRequest : FSharpFunc<Unit, FSharpAsync<LicenseMerge>>
         {
             public TalteNixLicenseClient @this;
+            internal LicenseSummaryRequest(TalteNixLicenseClient @this) { this.@this = @this; }
 
             public override FSharpAsync<LicenseMerge> Invoke(Unit unitVar)
             {
@@ -655,6 +666,7 @@ namespace TalteNix.Licensing.AsyncSupport
         {
             public TalteNixLicenseClient @this;
             public CheckOutRequest checkOutRequest;
+            internal CheckOutLicenseRequest(TalteNixLicenseClient @this, CheckOutRequest checkOutRequest) { this.@this = @this; this.checkOutRequest = checkOutRequest; }
 
             public override FSharpAsync<LicenseResponse> Invoke(Unit unitVar)
             {
@@ -747,6 +759,7 @@ namespace TalteNix.Licensing.AsyncSupport
         {
             public TalteNixLicenseClient @this;
             public string lic;
+            internal UpdateLicenseRequest(TalteNixLicenseClient @this, string lic) { this.@this = @this; this.lic = lic; }
 
             public override FSharpAsync<LicenseUpdateResult> Invoke(Unit unitVar)
             {
@@ -806,6 +819,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class LogsRequest : FSharpFunc<Unit, FSharpAsync<string>>
         {
             public TalteNixLicenseClient @this;
+            internal LogsRequest(TalteNixLicenseClient @this) { this.@this = @this; }
 
             public override FSharpAsync<string> Invoke(Unit unitVar)
             {
@@ -869,6 +883,7 @@ namespace TalteNix.Licensing.AsyncSupport
         {
             public TalteNixLicenseClient @this;
             public bool keepAlive;
+            internal PulseRequest(TalteNixLicenseClient @this, bool keepAlive) { this.@this = @this; this.keepAlive = keepAlive; }
 
             public override FSharpAsync<bool> Invoke(Unit unitVar)
             {
@@ -898,6 +913,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class HttpRequestFuncInvoker : OptimizedClosures.FSharpFunc<string, Client.HttpRequestData, Client.Token, FSharpAsync<string>>
         {
             public TalteNixLicenseClient @this;
+            internal HttpRequestFuncInvoker(TalteNixLicenseClient @this) { this.@this = @this; }
 
             public override FSharpAsync<string> Invoke(string url, Client.HttpRequestData requestData, Client.Token token)
             {
@@ -967,6 +983,7 @@ namespace TalteNix.Licensing.AsyncSupport
             public Client.RequestType requestType;
             public FSharpFunc<string, FSharpFunc<Client.HttpRequestData, FSharpFunc<Client.Token, FSharpAsync<string>>>> RequestFunc;
             public Client.Token token;
+            internal HttpsRequestByAddress(TalteNixLicenseClient @this, Client.RequestType requestType, FSharpFunc<string, FSharpFunc<Client.HttpRequestData, FSharpFunc<Client.Token, FSharpAsync<string>>>> requestFunc, Client.Token token) { this.@this = @this; this.requestType = requestType; RequestFunc = requestFunc; this.token = token; }
 
             public override FSharpAsync<FSharpResult<string, Exception>> Invoke(IPAddress[] addresses)
             {
@@ -998,6 +1015,7 @@ namespace TalteNix.Licensing.AsyncSupport
             public Client.RequestType requestType;
             public FSharpFunc<string, FSharpFunc<Client.HttpRequestData, FSharpFunc<Client.Token, FSharpAsync<string>>>> RequestFunc;
             public Client.Token token;
+            internal DnsResolveRequest(TalteNixLicenseClient @this, Client.RequestType requestType, FSharpFunc<string, FSharpFunc<Client.HttpRequestData, FSharpFunc<Client.Token, FSharpAsync<string>>>> requestFunc, Client.Token token) { this.@this = @this; this.requestType = requestType; RequestFunc = requestFunc; this.token = token; }
 
             public override FSharpAsync<FSharpResult<string, Exception>> Invoke(Unit unitVar)
             {
@@ -1027,6 +1045,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class HostLookupFallback : FSharpFunc<Exception, FSharpOption<FSharpAsync<FSharpResult<string, Exception>>>>
         {
             public TalteNixLicenseClient @this;
+            internal HostLookupFallback(TalteNixLicenseClient @this) { this.@this = @this; }
 
             public override FSharpOption<FSharpAsync<FSharpResult<string, Exception>>> Invoke(Exception exn)
             {
@@ -1040,6 +1059,7 @@ namespace TalteNix.Licensing.AsyncSupport
         {
             public TalteNixLicenseClient @this;
             public FSharpAsync<FSharpResult<string, Exception>> computation;
+            internal TryWithFallback(TalteNixLicenseClient @this, FSharpAsync<FSharpResult<string, Exception>> computation) { this.@this = @this; this.computation = computation; }
 
             public override AsyncReturn Invoke(AsyncActivation<FSharpResult<string, Exception>> ctxt)
             {
@@ -1056,6 +1076,7 @@ namespace TalteNix.Licensing.AsyncSupport
             public Client.RequestType requestType;
             public FSharpFunc<string, FSharpFunc<Client.HttpRequestData, FSharpFunc<Client.Token, FSharpAsync<string>>>> RequestFunc;
             public Client.Token token;
+            internal DnsResolveWithFallback(TalteNixLicenseClient @this, Client.RequestType requestType, FSharpFunc<string, FSharpFunc<Client.HttpRequestData, FSharpFunc<Client.Token, FSharpAsync<string>>>> requestFunc, Client.Token token) { this.@this = @this; this.requestType = requestType; RequestFunc = requestFunc; this.token = token; }
 
             public override FSharpAsync<FSharpResult<string, Exception>> Invoke(Unit unitVar)
             {
@@ -1071,6 +1092,7 @@ namespace TalteNix.Licensing.AsyncSupport
             public TalteNixLicenseClient @this;
             public Client.RequestType requestType;
             public FSharpFunc<string, FSharpFunc<Client.HttpRequestData, FSharpFunc<Client.Token, FSharpAsync<string>>>> RequestFunc;
+            internal TokenRequestStep(TalteNixLicenseClient @this, Client.RequestType requestType, FSharpFunc<string, FSharpFunc<Client.HttpRequestData, FSharpFunc<Client.Token, FSharpAsync<string>>>> requestFunc) { this.@this = @this; this.requestType = requestType; RequestFunc = requestFunc; }
 
             public override FSharpAsync<FSharpResult<string, Exception>> Invoke(Client.Token token)
             {
@@ -1083,6 +1105,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class HttpRequestFactory : FSharpFunc<Client.RequestType, FSharpFunc<Client.Token, FSharpAsync<FSharpResult<string, Exception>>>>
         {
             public TalteNixLicenseClient @this;
+            internal HttpRequestFactory(TalteNixLicenseClient @this) { this.@this = @this; }
 
             public override FSharpFunc<Client.Token, FSharpAsync<FSharpResult<string, Exception>>> Invoke(Client.RequestType requestType)
             {
@@ -1170,6 +1193,7 @@ namespace TalteNix.Licensing.AsyncSupport
         internal sealed partial class AuthenticationTokenRequest : FSharpFunc<Unit, FSharpAsync<Client.Token>>
         {
             public TalteNixLicenseClient @this;
+            internal AuthenticationTokenRequest(TalteNixLicenseClient @this) { this.@this = @this; }
 
             public override FSharpAsync<Client.Token> Invoke(Unit unitVar)
             {
