@@ -313,17 +313,17 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe TargetNamespace01.TargetType01 ResolveHandleTarget37(RawBlock91* slot)
+	internal static unsafe HandleNamespace72.HandleType72 ResolveHandleTarget37(RawBlock91* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
-		return (TargetNamespace01.TargetType01)GCHandle.FromIntPtr(intPtr).Target;
+		return (HandleNamespace72.HandleType72)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe TargetNamespace02.TargetType02 ResolveHandleTarget38(RawBlock90* slot)
+	internal static unsafe HandleNamespace73.HandleType73 ResolveHandleTarget38(RawBlock90* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
-		return (TargetNamespace02.TargetType02)GCHandle.FromIntPtr(intPtr).Target;
+		return (HandleNamespace73.HandleType73)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	/// <summary>
@@ -338,24 +338,24 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe TargetNamespace03.TargetType03 ResolveHandleTarget40(RawBlock97* slot)
+	internal static unsafe HandleNamespace74.HandleType74 ResolveHandleTarget40(RawBlock97* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
-		return (TargetNamespace03.TargetType03)GCHandle.FromIntPtr(intPtr).Target;
+		return (HandleNamespace74.HandleType74)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe TargetNamespace04.TargetType04 ResolveHandleTarget41(RawBlock27* slot)
+	internal static unsafe HandleNamespace75.HandleType75 ResolveHandleTarget41(RawBlock27* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
-		return (TargetNamespace04.TargetType04)GCHandle.FromIntPtr(intPtr).Target;
+		return (HandleNamespace75.HandleType75)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe TargetNamespace05.TargetType05 ResolveHandleTarget42(RawBlock29* slot)
+	internal static unsafe HandleNamespace76.HandleType76 ResolveHandleTarget42(RawBlock29* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
-		return (TargetNamespace05.TargetType05)GCHandle.FromIntPtr(intPtr).Target;
+		return (HandleNamespace76.HandleType76)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
@@ -377,6 +377,20 @@ internal partial class Module1
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue01)GCHandle.FromIntPtr(intPtr).Target;
+	}
+
+	[SecuritySafeCritical]
+	internal static unsafe HandleNamespace33.HandleTargetType ResolveHandleTarget43(RawBlock78* slot)
+	{
+		IntPtr intPtr = new IntPtr(*(long*)slot);
+		return (HandleNamespace33.HandleTargetType)GCHandle.FromIntPtr(intPtr).Target;
+	}
+
+	[SecuritySafeCritical]
+	internal static unsafe HandleNamespace31.HandleType31 ResolveHandleTarget00(Block23* slot)
+	{
+		IntPtr intPtr = new IntPtr(*(long*)slot);
+		return (HandleNamespace31.HandleType31)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Security;
 using EvsValues.Values;
+using TalteNix.Presentation.Controls;
 
 internal partial class Module1
 {
@@ -803,6 +804,76 @@ internal partial class Module1
         GCHandle gcHandle = (GCHandle)intPtr;
         // The cast to object keeps the generic instance as it is. Readers cast the target back to
         // the same closed type.
+        gcHandle.Target = (object)target;
+        return block;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe RawBlock91* SetUzHandleTarget(RawBlock91* block, HandleNamespace72.HandleType72 target)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)block);
+        GCHandle gcHandle = (GCHandle)intPtr;
+        gcHandle.Target = (object)target;
+        return block;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe RawBlock90* SetVaHandleTarget(RawBlock90* block, HandleNamespace73.HandleType73 target)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)block);
+        GCHandle gcHandle = (GCHandle)intPtr;
+        gcHandle.Target = (object)target;
+        return block;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe RawBlock13* SetVbHandleTarget(RawBlock13* block, HandleNamespace71.HandleType71<int> target)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)block);
+        GCHandle gcHandle = (GCHandle)intPtr;
+        gcHandle.Target = (object)target;
+        return block;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe RawBlock97* SetVcHandleTarget(RawBlock97* block, HandleNamespace74.HandleType74 target)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)block);
+        GCHandle gcHandle = (GCHandle)intPtr;
+        gcHandle.Target = (object)target;
+        return block;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe RawBlock27* SetVdHandleTarget(RawBlock27* block, HandleNamespace75.HandleType75 target)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)block);
+        GCHandle gcHandle = (GCHandle)intPtr;
+        gcHandle.Target = (object)target;
+        return block;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe RawBlock29* SetVeHandleTarget(RawBlock29* block, HandleNamespace76.HandleType76 target)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)block);
+        GCHandle gcHandle = (GCHandle)intPtr;
+        gcHandle.Target = (object)target;
+        return block;
+    }
+
+    [DebuggerStepThrough]
+    [SecurityCritical]
+    internal static unsafe RawBlock28* SetChoiceValueHandleTarget(RawBlock28* block, ChoiceValue target)
+    {
+        IntPtr intPtr = new IntPtr(*(long*)block);
+        GCHandle gcHandle = (GCHandle)intPtr;
         gcHandle.Target = (object)target;
         return block;
     }

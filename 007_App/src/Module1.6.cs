@@ -96,7 +96,7 @@ internal partial class Module1
 
 	internal static void AddDomainUnloadHandler(EventHandler handler)
 	{
-		APe5EhDOXl17OsQbGb2N.QkGn6NDOEFfqmmYQ3gsr.QUBDOyFoIes.oRXDOWn8jc6(handler);
+		ExitHandlers.ExitHandlerStack.Instance.Register(handler);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]

@@ -8,6 +8,8 @@ using Evs.Display;
 using EvsValues.Configuration;
 using EvsValues.Network;
 
+using std;
+
 internal partial class Module1
 {
     internal static unsafe void RegisterExitHandler() => _atexit_m((delegate*<void>)(&OnExit));

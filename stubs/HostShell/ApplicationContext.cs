@@ -27,18 +27,12 @@ public interface IApplicationContext
 /// </summary>
 public class ApplicationContext : IApplicationContext
 {
-    private readonly Dispatcher dispatcher;
+    private Dispatcher dispatcher;
 
     /// <summary>The host on Windows hands in its UI thread's dispatcher; without one, every call
-    /// counts as made on the UI thread.</summary>
-    public ApplicationContext()
-    {
-    }
-
-    public ApplicationContext(Dispatcher mainDispatcher)
-    {
-        dispatcher = mainDispatcher;
-    }
+    /// counts as made on the UI thread. (A method, not a constructor argument or setter, so that a
+    /// container can plan the class where WPF does not run.)</summary>
+    public void UseMainDispatcher(Dispatcher mainDispatcher) => dispatcher = mainDispatcher;
 
     public Dispatcher MainDispatcher => dispatcher;
     public bool OnUserInterfaceThread => dispatcher == null || dispatcher.CheckAccess();
@@ -122,11 +116,14 @@ namespace EvsCore.Application
         PortPair FindInputPortFromConnection(PortConnectionRequest request);
         PortPair FindOutputPortFromConnection(PortConnectionRequest request);
     }
+}
 
+namespace EvsValues.Network
+{
     /// <summary>
     /// A module holding values by "port.category.property" (port left out when null).
     /// </summary>
-    public class ModuleInformation : IModuleInformation
+    public class ModuleInformation : EvsCore.Application.IModuleInformation
     {
         public ModuleInformation(string name)
         {

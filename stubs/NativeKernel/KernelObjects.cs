@@ -1,5 +1,6 @@
-// Stand-in for the native visualisation kernel's objects that it hands to 007's wrappers: value
-// arrays, lists of managed objects (gcroots), fields and plain object handles, with the native
+// Stand-in for the native visualisation kernel's objects that it hands to 007's wrappers and to
+// Module1: value arrays, lists of managed objects (gcroots), fields, groups of named numbers,
+// objects whose managed value the presentation reads, and plain object handles, with the native
 // structs 007 points at. Compiled into App. Each object is kept in managed storage, keyed by the
 // native pointer handed out for it; the host (or a test) creates one here as the kernel would, and
 // what a wrapper reads back is what was stored.
@@ -85,6 +86,15 @@ internal static class NativeKernel
     internal static unsafe void* CreateFieldObject(int coordinates, int cells, string coordinateUnits, FieldDatum[] nodeData, FieldDatum[] cellData) =>
         Add(new KernelField(coordinates, cells, coordinateUnits, nodeData, cellData));
 
+    /// <summary>A group of named number entries.</summary>
+    internal static unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* CreateGroup(Dictionary<string, double> entries) =>
+        (BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct*)Add(entries);
+
+    /// <summary>A kernel object (a datamap, an opacity function) whose managed value the
+    /// presentation reads through a GC handle.</summary>
+    internal static unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* CreateManagedValue(object value) =>
+        (BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct*)Add(new ManagedValue(value));
+
     /// <summary>A string the kernel hands out; hmf frees it.</summary>
     internal static unsafe sbyte* NewString(string value) => (sbyte*)Marshal.StringToHGlobalAnsi(value);
 }
@@ -122,6 +132,41 @@ internal sealed class ObjectList : IDisposable
         foreach (IntPtr handle in Handles)
         {
             GCHandle.FromIntPtr(handle).Free();
+        }
+    }
+}
+
+/// <summary>
+/// A kernel object's managed value, and the native block holding it behind a GC handle at offset 8;
+/// ending the object frees both.
+/// </summary>
+internal sealed unsafe class ManagedValue : IDisposable
+{
+    private readonly object value;
+    private byte* block;
+
+    internal ManagedValue(object value)
+    {
+        this.value = value;
+    }
+
+    internal byte* GetBlock()
+    {
+        if (block == null)
+        {
+            block = (byte*)NativeMemory.AllocZeroed(16);
+            *(nint*)(block + 8) = GCHandle.ToIntPtr(GCHandle.Alloc(value));
+        }
+        return block;
+    }
+
+    public void Dispose()
+    {
+        if (block != null)
+        {
+            GCHandle.FromIntPtr(*(nint*)(block + 8)).Free();
+            NativeMemory.Free(block);
+            block = null;
         }
     }
 }
@@ -169,4 +214,13 @@ namespace g0t3XwDeP7exh051BXbn
     internal struct jTm58jDeYA3MpZfdCBKH
     {
     }
+}
+
+/// <summary>A kernel colour: 8-bit alpha, red, green and blue.</summary>
+internal struct EvsColor
+{
+    public byte Alpha;
+    public byte Red;
+    public byte Green;
+    public byte Blue;
 }
