@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using BNXUxiDsFLWwAPvGXDs6;
 
 namespace oZHNwghss1unq4ojf7Ig
 {
@@ -42,6 +44,28 @@ namespace oZHNwghss1unq4ojf7Ig
 		}
 
 		public abstract void Dispose();
+
+		/// <summary>
+		/// The managed objects that the kernel's list holds as GC handles, in order.
+		/// </summary>
+		private protected static unsafe T[] ReadHandleTargets(NativeHandleStruct* list)
+		{
+			T[] items = new T[Module1.GetObjectCount(list)];
+			for (int index = 0; index < items.Length; index++)
+			{
+				items[index] = (T)GCHandle.FromIntPtr(Module1.GetObjectAt(list, index)).Target;
+			}
+			return items;
+		}
+
+		/// <summary>
+		/// Hands the handle back to the kernel; a second call finds nothing to release.
+		/// </summary>
+		private protected static unsafe void ReleaseHandle(ref NativeHandleStruct* handle)
+		{
+			Module1.ReleaseKernelObject(handle);
+			handle = null;
+		}
 
 		public IEnumerator<T> GetEnumerator() => ((IEnumerable<T>)this.values).GetEnumerator();
 

@@ -1,5 +1,3 @@
-using System;
-using System.Runtime.InteropServices;
 using BNXUxiDsFLWwAPvGXDs6;
 
 namespace Evs.Display
@@ -15,27 +13,15 @@ namespace Evs.Display
             this.nativeInstance = nativeInstance;
         }
 
-        private unsafe EvsValues.Values.InputFileValue[] ReadValuesFromAvs()
-        {
-            int count = Module1.GetObjectCount(this.nativeValues);
-            EvsValues.Values.InputFileValue[] values = new EvsValues.Values.InputFileValue[count];
-            for (int index = 0; index < count; index++)
-            {
-                values[index] = (EvsValues.Values.InputFileValue)GCHandle.FromIntPtr(Module1.GetObjectAt(this.nativeValues, index)).Target;
-            }
-            GC.KeepAlive(this);
-            return values;
-        }
+        private unsafe EvsValues.Values.InputFileValue[] ReadValuesFromAvs() => ReadHandleTargets(this.nativeValues);
 
         /// <summary>
         /// Hands both handles back to the kernel; a second call finds nothing to release.
         /// </summary>
         private unsafe void ReleaseNativeValues()
         {
-            Module1.ReleaseKernelObject(this.nativeValues);
-            this.nativeValues = null;
-            Module1.ReleaseKernelObject(this.nativeInstance);
-            this.nativeInstance = null;
+            ReleaseHandle(ref this.nativeValues);
+            ReleaseHandle(ref this.nativeInstance);
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.Runtime.InteropServices;
 using BNXUxiDsFLWwAPvGXDs6;
 
 namespace Views.Display
@@ -15,27 +13,15 @@ namespace Views.Display
 			this.secondNativeHandle = secondNativeHandle;
 		}
 
-		private unsafe dqxdnEhpXYR56pGauQU4.HandleTargetType37[] ReadItems()
-		{
-			int count = Module1.GetObjectCount(this.firstNativeHandle);
-			dqxdnEhpXYR56pGauQU4.HandleTargetType37[] items = new dqxdnEhpXYR56pGauQU4.HandleTargetType37[count];
-			for (int index = 0; index < count; index++)
-			{
-				items[index] = (dqxdnEhpXYR56pGauQU4.HandleTargetType37)GCHandle.FromIntPtr(Module1.GetObjectAt(this.firstNativeHandle, index)).Target;
-			}
-			GC.KeepAlive(this);
-			return items;
-		}
+		private unsafe dqxdnEhpXYR56pGauQU4.HandleTargetType37[] ReadItems() => ReadHandleTargets(this.firstNativeHandle);
 
 		/// <summary>
 		/// Hands both handles back to the kernel; a second call finds nothing to release.
 		/// </summary>
 		private unsafe void ReleaseNativeHandles()
 		{
-			Module1.ReleaseKernelObject(this.firstNativeHandle);
-			this.firstNativeHandle = null;
-			Module1.ReleaseKernelObject(this.secondNativeHandle);
-			this.secondNativeHandle = null;
+			ReleaseHandle(ref this.firstNativeHandle);
+			ReleaseHandle(ref this.secondNativeHandle);
 		}
 	}
 }
