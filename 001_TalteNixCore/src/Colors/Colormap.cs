@@ -64,7 +64,7 @@ namespace TalteNix.Colors
         /// </summary>
         public static RgbColor CreateColor(ParametricCoord1D data, ColorShiftPoint[] shifts, IColormap colormap)
         {
-            return colormap.GetColor(ParametricCoord1D.NewU(Shift(data.U, shifts)));
+            return colormap.GetColor(ParametricCoord1D.NewU(Shift(data.U, ShiftLine(shifts))));
         }
 
         /// <summary>
@@ -77,10 +77,11 @@ namespace TalteNix.Colors
             {
                 return null;
             }
+            var line = ShiftLine(shifts);
             var column = new int[width];
             for (int x = 0; x < width; x++)
             {
-                RgbColor color = CreateColor(ParametricCoord1D.NewU(width == 1 ? 0 : (double)x / (width - 1)), shifts, colormap);
+                RgbColor color = colormap.GetColor(ParametricCoord1D.NewU(Shift(width == 1 ? 0 : (double)x / (width - 1), line)));
                 column[x] = color.Alpha << 24 | color.Red << 16 | color.Green << 8 | color.Blue;
             }
             if (includeRangeBreaks)
@@ -100,12 +101,19 @@ namespace TalteNix.Colors
             return image;
         }
 
-        private static double Shift(double u, ColorShiftPoint[] shifts)
+        /// <summary>
+        /// The shift points in data order, between the fixed ends (0, 0) and (1, 1).
+        /// </summary>
+        private static (double Data, double Slot)[] ShiftLine(ColorShiftPoint[] shifts)
         {
-            // The ends stay fixed; between two neighbouring points the position moves linearly.
-            var points = new[] { (Data: 0d, Slot: 0d) }
+            return new[] { (Data: 0d, Slot: 0d) }
                 .Concat(shifts.Select(s => (Data: s.Data.U, Slot: s.Slot.U)).OrderBy(p => p.Data))
                 .Concat(new[] { (Data: 1d, Slot: 1d) }).ToArray();
+        }
+
+        private static double Shift(double u, (double Data, double Slot)[] points)
+        {
+            // Between two neighbouring points the position moves linearly.
             for (int i = 1; i < points.Length; i++)
             {
                 if (u < points[i].Data)
