@@ -68,9 +68,19 @@ static class Program
         Console.WriteLine($"ModuleNestingDepth -> {ServiceLocator.Current.GetInstance<IModuleNestingProvider>().ModuleNestingDepth}");
 
         Console.WriteLine("== Native arrays and fields (kernel stand-in)");
-        unsafe { var values = NativeKernel.CreateArray<iU2l4xDe3jrmMGDTMR5S.fciU95Dsz4qRvbWWOR7Q, double>(1.5, 2.5); using var vector = new DoubleVectors.DoubleVector(values, NativeKernel.CreateObject()); vector.FillFromAvs();
-            Console.Write($"DoubleVector read {string.Join(", ", vector)}; "); vector[0] = 4; Console.WriteLine($"after [0] = 4 the kernel holds {string.Join(", ", NativeKernel.StoredValues<double>(values))}");
-            using var reader = new Avs.Bridge.FieldReader(NativeKernel.CreateFieldObject(8, 3, "m", new[] { new FieldDatum("Temperature", "K", false) }, new FieldDatum[0])); Console.WriteLine($"FieldReader -> {reader.NumberOfCoordinates} coordinates, {reader.NumberOfCells} cells, node datum {reader.GetNodeData(0).Name} [{reader.GetNodeData(0).Units}]"); }
+        unsafe
+        {
+            var values = NativeKernel.CreateArray<iU2l4xDe3jrmMGDTMR5S.fciU95Dsz4qRvbWWOR7Q, double>(1.5, 2.5);
+            using var vector = new DoubleVectors.DoubleVector(values, NativeKernel.CreateObject());
+            vector.FillFromAvs();
+            Console.Write($"DoubleVector read {string.Join(", ", vector)}; ");
+            vector[0] = 4;
+            Console.WriteLine($"after [0] = 4 the kernel holds {string.Join(", ", NativeKernel.StoredValues<double>(values))}");
+            var field = NativeKernel.CreateFieldObject(8, 3, "m", new[] { new FieldDatum("Temperature", "K", false) }, new FieldDatum[0]);
+            using var reader = new Avs.Bridge.FieldReader(field);
+            var datum = reader.GetNodeData(0);
+            Console.WriteLine($"FieldReader -> {reader.NumberOfCoordinates} coordinates, {reader.NumberOfCells} cells, node datum {datum.Name} [{datum.Units}]");
+        }
 
         Console.WriteLine("== Native entry points (Module1, called as the kernel would)");
         ShowEntryPoints(kernel);
