@@ -11,10 +11,7 @@ namespace Mindscape.Raygun4Net
     {
         public RaygunClient(string apiKey)
         {
-            ApiKey = apiKey;
         }
-
-        public string ApiKey { get; }
 
         public string ApplicationVersion { get; set; }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Serialization;
 
@@ -188,7 +189,8 @@ namespace TalteNix.Core.Configuration
         private XmlElement CreatePath(string settingPath)
         {
             XmlElement current = Root;
-            foreach (string step in settingPath.Split('/'))
+            // Steps part at each '/' that stands outside a [...] condition.
+            foreach (string step in Regex.Split(settingPath, @"/(?![^\[]*\])"))
             {
                 var next = current.SelectSingleNode(step) as XmlElement;
                 if (next == null)

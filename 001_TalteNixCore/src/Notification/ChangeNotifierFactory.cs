@@ -17,7 +17,7 @@ namespace TalteNix.Notification
         /// Initializes a new instance of the <see cref="ChangeNotifierFactory"/> class.
         /// </summary>
         /// <param name="raise">Raises PropertyChanged for one property name.</param>
-        public ChangeNotifierFactory(Action<string> raise)
+        internal ChangeNotifierFactory(Action<string> raise)
         {
             this.raise = raise;
         }
@@ -97,7 +97,7 @@ namespace TalteNix.Notification
         /// <summary>
         /// Gets the name of the property this notifier holds.
         /// </summary>
-        public string PropertyName { get; }
+        private string PropertyName { get; }
 
         /// <summary>
         /// Gets the value.

@@ -21,18 +21,6 @@ namespace TalteNix.Core.Units
         public UnitConversionException(string message, Unit from, Unit to)
             : base($"{message} ({from} to {to})")
         {
-            From = from;
-            To = to;
         }
-
-        /// <summary>
-        /// Gets the unit converted from, when known.
-        /// </summary>
-        public Unit From { get; }
-
-        /// <summary>
-        /// Gets the unit converted to, when known.
-        /// </summary>
-        public Unit To { get; }
     }
 }

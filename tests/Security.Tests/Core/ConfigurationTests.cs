@@ -41,6 +41,18 @@ namespace Security.Tests.Core
         }
 
         [Fact]
+        public void AKeyedPathWhoseValueHoldsASlashIsWrittenAndReadBack()
+        {
+            var store = new XmlFileConfigurationService(NewStore("user.xml", "<Recent><File Path=\"/home/ann/b.xml\"/></Recent>"));
+            string found = Assert.Single(store.GetPaths("Recent/File", "Path"));
+            store.WriteValue(found, "Size", 7);
+            store.WriteValue("Recent/File[@Path='/home/ann/a.xml']", "Size", 12);
+
+            Assert.Equal(12, store.ReadValue("Recent/File[@Path='/home/ann/a.xml']", "Size", 0));
+            Assert.Equal(7, store.ReadValue("Recent/File[@Path='/home/ann/b.xml']", "Size", 0));
+        }
+
+        [Fact]
         public void MissingSettingsGiveTheDefaultOrNothing()
         {
             var store = new XmlFileConfigurationService(NewStore("empty.xml"));

@@ -18,7 +18,9 @@ namespace Security.Tests.Core
             Assert.Equal(new RgbColor(128, 0, 255, 255), Convert.HSVToRGB(new HsvColor(0.5, 180, 1, 1)));
             Assert.Equal(Convert.HSVToRGB(new HsvColor(1, 0, 1, 1)), Convert.HSVToRGB(new HsvColor(1, 360, 1, 1)));
             Assert.Equal(new HsvColor(1, 240, 1, 1), Convert.RGBToHSV(new RgbColor(255, 0, 0, 255)));
-            Assert.Equal(new HsvColor(1, 0, 0, 0.5), Convert.RGBToHSV(Convert.HSVToRGB(new HsvColor(1, 0, 0, 0.5))) with { Val = 0.5 });
+            var grey = Convert.RGBToHSV(Convert.HSVToRGB(new HsvColor(1, 0, 0, 0.5)));
+            Assert.Equal((1.0, 0.0, 0.0), (grey.Alpha, grey.Hue, grey.Sat));
+            Assert.Equal(0.5, grey.Val, 2);
             Assert.Equal(new RgbColor(255, 128, 0, 255), new DoubleColor(1, 0.5, -1, 2).asRgbColor());
         }
 

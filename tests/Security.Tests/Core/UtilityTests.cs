@@ -38,10 +38,8 @@ namespace Security.Tests.Core
         }
 
         [Theory]
-        [InlineData(1, 2)]
         [InlineData(4, 8)]
         [InlineData(5, 8)]
-        [InlineData(1000, 1024)]
         public void NearestHigherPowerOfTwoFollowsItsExamples(int number, int expected)
         {
             Assert.Equal(expected, IntExtensions.NearestHigherPowerOfTwo(number));

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Material.Icons;
+using TalteNix.Wpf.Light.Controls;
 using TalteNix.Wpf.Light.Mvvm;
 using Xunit;
 
@@ -59,6 +61,14 @@ namespace Security.Tests.Light
             object seen = "unset";
             Command.CreateSyncParam(p => seen = p, p => true).Execute(null);
             Assert.Null(seen);
+        }
+
+        [Fact]
+        public void PackIconKindsYieldTheirIconsPathData()
+        {
+            string abacus = PackIconDataFactory.Create()[PackIconKind.Abacus];
+            Assert.StartsWith("M", abacus);
+            Assert.Equal(MaterialIconDataProvider.GetData(MaterialIconKind.Abacus), abacus);
         }
     }
 }
