@@ -1488,7 +1488,7 @@ namespace TalteNix.Presentation.DataToColor
             }
 
             // Both ends must be whole numbers within Epsilon.
-            if (Minimum % 1.0 > Epsilon || Maximum % 1.0 > Epsilon)
+            if (Math.Abs(Minimum % 1.0) > Epsilon || Math.Abs(Maximum % 1.0) > Epsilon)
             {
                 return;
             }
@@ -1686,7 +1686,7 @@ namespace TalteNix.Presentation.DataToColor
 
             // Same whole-number test and banding as GenerateGeologyBreaksFromPalette, with random
             // hues.
-            if (Minimum % 1.0 <= Epsilon && Maximum % 1.0 <= Epsilon)
+            if (Math.Abs(Minimum % 1.0) <= Epsilon && Math.Abs(Maximum % 1.0) <= Epsilon)
             {
                 var range = (int)(Maximum - Minimum);
                 if (range > 0)

@@ -10,8 +10,8 @@ namespace TalteNix.Presentation.DataToColor
     public class HsvColorToBrushConverter : IValueConverter
     {
         /// <summary>
-        /// Only a ColorViewModel gives a brush; null or any other type yields null, which leaves
-        /// the target unpainted.
+        /// Only a ColorViewModel or an HsvColor gives a brush; null or any other type yields null,
+        /// which leaves the target unpainted.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
@@ -20,6 +20,10 @@ namespace TalteNix.Presentation.DataToColor
                 if(value is ColorViewModel hsvValue)
                 {
                     return new SolidColorBrush(hsvValue.ToColor());
+                }
+                if (value is HsvColor hsv)
+                {
+                    return new SolidColorBrush(TalteNix.Colors.Convert.RGBToMedia(TalteNix.Colors.Convert.HSVToRGB(hsv)));
                 }
             }
             return null;

@@ -515,10 +515,10 @@ namespace TalteNix.Presentation.Legend
 			var e2Y = (yPos - sin * width);
 			yMax = Math.Max(yMax, e2Y);
 			yMin = Math.Min(yMin, e2Y);
-			var e3Y = (yPos - sin * width) - (cos * LabelSize);
+			var e3Y = (yPos - sin * width) + (cos * LabelSize);
 			yMax = Math.Max(yMax, e3Y);
 			yMin = Math.Min(yMin, e3Y);
-			var e4Y = yPos - cos * LabelSize;
+			var e4Y = yPos + cos * LabelSize;
 			yMax = Math.Max(yMax, e4Y);
 			yMin = Math.Min(yMin, e4Y);
 			return (tmp3, xMin, yMax, yMin);

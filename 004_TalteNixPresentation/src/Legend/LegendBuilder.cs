@@ -327,15 +327,15 @@ namespace TalteNix.Presentation.Legend
             float legendMinX, float legendMinY, float scaleAdjustmentX, float scaleAdjustmentY)
         {
             float sizeAdjustmentX, sizeAdjustmentY;
-            var scaledMinX = ScaleSize * legendMinX;
-            var scaledMinY = ScaleSize * legendMinY;
+            var scaledMinX = ScaleSize * legendMinX * scaleAdjustmentX;
+            var scaledMinY = ScaleSize * legendMinY * scaleAdjustmentY;
             // All results are fractions of the unit square. Corners subtract the scaled minimum so
             // the legend's own edge, not its origin, lands on the position. The right and bottom
             // cases measure the position inward from 1.
             switch (AnchorPosition)
             {
                 case 1:
-                    sizeAdjustmentX = (float)(1 - (HorizontalPosition + ScaleSize * (legendWidth + legendMinX)));
+                    sizeAdjustmentX = (float)(1 - (HorizontalPosition + ScaleSize * (legendWidth + legendMinX) * scaleAdjustmentX));
                     sizeAdjustmentY = (float)VerticalPosition - scaledMinY;
                     break;
 
@@ -348,19 +348,18 @@ namespace TalteNix.Presentation.Legend
                 // Any unrecognised AnchorPosition falls back to bottom left.
                 default:
                     sizeAdjustmentX = (float)HorizontalPosition - scaledMinX;
-                    sizeAdjustmentY = (float)(1 - (VerticalPosition + (ScaleSize * (legendHeight + legendMinY))));
+                    sizeAdjustmentY = (float)(1 - (VerticalPosition + (ScaleSize * (legendHeight + legendMinY) * scaleAdjustmentY)));
                     break;
 
                 case 4:
-                    sizeAdjustmentX = (float)(1 - (HorizontalPosition + ScaleSize * (legendWidth + legendMinX)));
-                    sizeAdjustmentY = (float)(1 - (VerticalPosition + (ScaleSize * (legendHeight + legendMinY))));
+                    sizeAdjustmentX = (float)(1 - (HorizontalPosition + ScaleSize * (legendWidth + legendMinX) * scaleAdjustmentX));
+                    sizeAdjustmentY = (float)(1 - (VerticalPosition + (ScaleSize * (legendHeight + legendMinY) * scaleAdjustmentY)));
                     break;
 
                 case 5:
                     // For the centred anchors, half the scaled legend extent is subtracted from
-                    // 0.5. This is the only place the aspect factors passed in are used. For
-                    // example, with a position of 0, ScaleSize 0.5, a width of 1 and a factor of
-                    // 1, the result is 0.5 - 0.25 = 0.25.
+                    // 0.5. For example, with a position of 0, ScaleSize 0.5, a width of 1 and a
+                    // factor of 1, the result is 0.5 - 0.25 = 0.25.
                     sizeAdjustmentX = (float)(0.5 + HorizontalPosition - 0.5 * ScaleSize * legendWidth * scaleAdjustmentX);
                     sizeAdjustmentY = (float)VerticalPosition - scaledMinY;
                     break;
@@ -372,11 +371,11 @@ namespace TalteNix.Presentation.Legend
 
                 case 7:
                     sizeAdjustmentX = (float)(0.5 + HorizontalPosition - 0.5 * ScaleSize * legendWidth * scaleAdjustmentX);
-                    sizeAdjustmentY = (float)(1 - (VerticalPosition + (ScaleSize * (legendHeight + legendMinY))));
+                    sizeAdjustmentY = (float)(1 - (VerticalPosition + (ScaleSize * (legendHeight + legendMinY) * scaleAdjustmentY)));
                     break;
 
                 case 8:
-                    sizeAdjustmentX = (float)(1 - (HorizontalPosition + ScaleSize * (legendWidth + legendMinX)));
+                    sizeAdjustmentX = (float)(1 - (HorizontalPosition + ScaleSize * (legendWidth + legendMinX) * scaleAdjustmentX));
                     sizeAdjustmentY = (float)(0.5 - VerticalPosition - 0.5 * ScaleSize * legendHeight * scaleAdjustmentY);
                     break;
             }

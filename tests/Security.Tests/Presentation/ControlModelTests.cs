@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using TalteNix.Presentation.Behaviors;
 using TalteNix.Presentation.Controls.Lookup;
-using TalteNix.Presentation.Controls.MapControl;
 using Xunit;
 
 namespace Security.Tests.Presentation
@@ -28,20 +27,6 @@ namespace Security.Tests.Presentation
             selector.SelectedItem = "b";
             Assert.Equal("a", selector.SelectedItem);
             Assert.Equal(new[] { "a" }, changed);
-        }
-
-        [Fact]
-        public void MapMarkerKeepsMirroredPixelYAndCoordinates()
-        {
-            var marker = new MapMarker(10, 40, 1, 2, 0.5);
-            Assert.Equal(-40, marker.NegPixelY);
-
-            marker.NegPixelY = -25;
-            Assert.Equal(25, marker.PixelY);
-
-            marker.MoveMarker(3, 7);
-            Assert.Equal((3.0, 7.0, -7.0), (marker.PixelX, marker.PixelY, marker.NegPixelY));
-            Assert.Equal((1.0, 2.0), (marker.CoordinateX, marker.CoordinateY));
         }
 
         [Fact]

@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Security.Tests.Presentation
 {
-    // Datamap's range editing, colours and XML, and the categorical palettes: the parts of
-    // DataToColor that touch no WPF type at run time.
+    // Datamap's range editing, colours, saving and loading, geology breaks, and the categorical
+    // palettes: the parts of DataToColor that reach no Dispatcher and no System.Windows.Media.Color.
     public class DataToColorTests
     {
         private static double[] Bounds(Datamap map) =>
@@ -96,6 +96,46 @@ namespace Security.Tests.Presentation
 
             var relative = XDocument.Parse(map.SaveToXmlString(saveRelative: true)).Root.Element("Ranges").Elements().ToList();
             Assert.Equal(new[] { 0.0, 0.3, 0.5, 1 }, new[] { (double)relative[0].Element("min"), (double)relative[0].Element("max"), (double)relative[1].Element("max"), (double)relative[2].Element("max") }.Select(v => Math.Round(v, 9)));
+        }
+
+        [Fact]
+        public void SavedDatamapsLoadBackFromXmlAndJson()
+        {
+            var map = Datamap.CreateDatamap(20, 60, false, false);
+            map.ResetToDefault();
+            map.Ranges[2].MaxColor.Hue = 90;
+            string xml = map.SaveToXmlString(), json = map.SaveToJsonString();
+
+            foreach (Action<Datamap> load in new Action<Datamap>[] { m => m.LoadFromXmlString(xml), m => m.LoadFromJsonString(json) })
+            {
+                var loaded = Datamap.CreateDatamap(20, 60, false, false);
+                load(loaded);
+                Assert.Equal(Bounds(map), Bounds(loaded));
+                Assert.Equal(map.Ranges.Select(r => (r.MinColor.Hue, r.MaxColor.Hue)), loaded.Ranges.Select(r => (r.MinColor.Hue, r.MaxColor.Hue)));
+            }
+
+            // A relative file is fitted into the extents of the map that loads it.
+            var wider = Datamap.CreateDatamap(0, 200, false, false);
+            wider.LoadFromJsonString(map.SaveToJsonString(saveRelative: true));
+            Assert.Equal(new[] { 0.0, 60, 60, 100, 100, 200 }, Bounds(wider));
+        }
+
+        [Fact]
+        public void GeologyBreaksBandEachWholeNumberAndOnlyOnWholeExtents()
+        {
+            var palette = new DiscreteColorPalette("rocks", 7, 0.1);
+            palette.Subsets.Add(new DiscretePaletteSubset(palette.Rand, 1, 0.0, 0.5, 0.5, 1, 0.5, 1));
+            var map = Datamap.CreateDatamap(5, 8, false, false);
+            map.GenerateGeologyBreaksFromPalette(palette);
+            Assert.Equal(new[] { 5.0, 5.5, 5.5, 6.5, 6.5, 7.5, 7.5, 8 }, Bounds(map));
+            Assert.True(map.SolidColorBreaks);
+
+            foreach (var (min, max) in new[] { (5.0, 8.5), (-2.5, 1.0) })
+            {
+                var uneven = Datamap.CreateDatamap(min, max, false, false);
+                uneven.GenerateGeologyBreaksFromPalette(palette);
+                Assert.Equal(new[] { min, max }, Bounds(uneven));
+            }
         }
 
         [Fact]

@@ -1,0 +1,54 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using TalteNix.Colors;
+using TalteNix.Presentation.DataToColor;
+using TalteNix.Presentation.Legend;
+using Xunit;
+
+namespace Security.Tests.Presentation
+{
+    // Legends drawn with SkiaSharp into raw BGRA bytes; the WPF enums they name load from the
+    // served runtime's assemblies (test.runsettings), and nothing of WPF renders.
+    public class LegendTests
+    {
+        [Fact]
+        public void ALegendAnchoredBottomRightInANonSquareViewStaysInsideWithItsBarEnds()
+        {
+            var datamap = Datamap.CreateDatamap(0, 100, false, false);
+            datamap.ResetToDefault();
+            var white = new RgbColor(255, 255, 255, 255);
+            var builder = new LegendBuilder
+            {
+                Datamap = datamap, Orientation = Orientation.Vertical, AspectRatio = 0.1f, ScaleSize = 0.8f,
+                ShowScale = true, ShowBoundary = true, BoundaryThickness = 0.005, BoundaryColor = new RgbColor(255, 128, 128, 128), TickColor = white,
+                DrawLabels = true, LabelMin = true, LabelMax = true, LabelSide = Side.Right, LabelSize = 0.075f, LabelXOffset = 0.02f,
+                LabelColor = white, LabelHorzAlign = HorizontalAlignment.Left, LabelVertAlign = VerticalAlignment.Top,
+                Title = "Depth", TitleSide = Side.Top, TitleSize = 0.05f, TitleColor = white,
+                AnchorPosition = 4, HorizontalPosition = 0.05, VerticalPosition = 0.05, ViewWidth = 200, ViewHeight = 400,
+            };
+            builder.TypeInLabels.AddRange(new[] { "0", "50", "100" });
+
+            byte[] pixels = builder.BuildLegendToBytesFromProperties();
+
+            // BGRA: the painted extent, and the topmost and lowest strongly coloured pixels (the bar).
+            int right = 0, bottom = 0, top = -1, low = -1;
+            for (int i = 0; i < pixels.Length; i += 4)
+            {
+                if (pixels[i + 3] == 0) continue;
+                (int x, int y) = (i / 4 % 200, i / 4 / 200);
+                (right, bottom) = (Math.Max(right, x), Math.Max(bottom, y));
+                if (Math.Max(pixels[i], pixels[i + 2]) - Math.Min(pixels[i], pixels[i + 2]) > 150)
+                {
+                    if (top < 0) top = i;
+                    low = i;
+                }
+            }
+            // Right and bottom edges land on the 5 % margin of each axis, the lowest label included.
+            Assert.InRange(right, 180, 190);
+            Assert.InRange(bottom, 360, 380);
+            Assert.True(pixels[top + 2] > 200 && pixels[top] < 60, "red at the top of the bar");
+            Assert.True(pixels[low] > 200 && pixels[low + 2] < 60, "blue at the bottom of the bar");
+        }
+    }
+}
