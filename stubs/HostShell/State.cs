@@ -33,9 +33,9 @@ public class ManagedScript : IDisposable
 {
     public bool Compiled { get; set; }
 
-    public bool IsDisposed { get; private set; }
-
-    public void Dispose() => IsDisposed = true;
+    public void Dispose()
+    {
+    }
 }
 
 /// <summary>

@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Security.Tests.App
 {
+    [Collection("ServiceLocator")]
     public class HostServicesTests
     {
         [Fact]
@@ -25,6 +26,32 @@ namespace Security.Tests.App
             {
                 Assert.IsAssignableFrom(service, kernel.Get(service));
             }
+        }
+
+        [Fact]
+        public void ScriptsReachThePortsAndValuesOfTheContextsModules()
+        {
+            var context = new ApplicationContext();
+            var grid = new EvsValues.Network.ModuleInformation("grid");
+            grid.Values["Properties.Resolution"] = new EvsCore.Avs.AvsValue("40") { RefreshRequiredForScripting = RefreshRequirement.AfterSet };
+            context.Modules.Add(new EvsValues.Network.ModuleInformation("read"));
+            context.Modules.Add(grid);
+            var locator = NativeEntryPointsTests.SetLocator();
+            locator.Services[typeof(IApplicationContext)] = context;
+            locator.Services[typeof(EvsCore.Services.PresentationStateTracker)] = new EvsCore.Services.PresentationStateTracker();
+            var host = new StandardKernel(new CompositionModule()).Get<IScriptHostBase>();
+
+            var connection = host.CreateConnectionInfo(new PortConnectionRequest { InputPortModule = "grid", InputPort = "Input Field", OutputPortModule = "read", OutputPort = "Output Field" });
+            Assert.Equal(new ConnectionInfo(new PortPair("grid", "Input Field"), new PortPair("read", "Output Field")), connection);
+
+            var resolution = new IScriptArgument("grid", null, "Properties", "Resolution");
+            Assert.Equal("40", host.GetValueForScript(resolution).Value);
+            Assert.Equal("Unable to return value for none.Properties.Resolution", host.GetValueForScript(new IScriptArgument("none", null, "Properties", "Resolution")).Error);
+
+            // A value that asks for it refreshes the application after a set, and only after one that took.
+            Assert.Equal("80", host.SetValueFromScript("80", resolution).Value);
+            Assert.True(host.SetValueFromScript(null, resolution).IsError);
+            Assert.Equal(1, context.RefreshCount);
         }
 
         [Fact]

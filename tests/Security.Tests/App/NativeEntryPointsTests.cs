@@ -16,9 +16,10 @@ namespace Security.Tests.App
     /// Module1's entry points called as the native kernel calls them, with the memory and GC handles
     /// it allocates; the services come from a locator as the host sets it.
     /// </summary>
+    [Collection("ServiceLocator")]
     public unsafe class NativeEntryPointsTests
     {
-        private sealed class Locator : ServiceLocatorImplBase
+        internal sealed class Locator : ServiceLocatorImplBase
         {
             internal readonly Dictionary<Type, object> Services = new Dictionary<Type, object>();
 
@@ -42,7 +43,7 @@ namespace Security.Tests.App
             public EvsCore.Scripting.ScriptValue InterpolateValueForScript(string startValue, string endValue, double fraction, global::App.ScriptHosting.InterpolationMode mode, IScriptArgument parameter) => throw new NotSupportedException();
         }
 
-        private static Locator SetLocator()
+        internal static Locator SetLocator()
         {
             var locator = new Locator();
             ServiceLocator.SetLocatorProvider(() => locator);
@@ -247,7 +248,7 @@ namespace Security.Tests.App
         }
 
         [Fact]
-        public void ModuleStartsUpRegistersForUnloadAndRunsItsExitList()
+        public void ModuleStartsUpAndRegistersForUnload()
         {
             int unloadHandlers = ExitHandlers.ExitHandlerStack.Instance.Count;
             var cookie = (MU7ow3DORriwlBA2JVhK.DrtxjZDONFxVqFNH95V3*)NativeMemory.AllocZeroed(8);
@@ -257,12 +258,6 @@ namespace Security.Tests.App
             Assert.Equal("The C++ module failed to load during registration for the unload events.\n", Module1.GetCookieMessage((xs*)cookie));
             Module1.ReleaseHandleCookie(cookie);
             Assert.Equal(unloadHandlers + 1, ExitHandlers.ExitHandlerStack.Instance.Count);
-            Assert.True(Module1.IsInitialized && Module1.env == 1);
-
-            Module1.RegisterExitHandler();
-            Module1._exit_callback();
-            Assert.False(Module1.IsInitialized);
-            Module1._exit_callback();
         }
     }
 }

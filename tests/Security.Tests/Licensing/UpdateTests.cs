@@ -50,6 +50,29 @@ namespace Security.Tests.Licensing
         }
 
         [Fact]
+        public void InDateUpdatesReplaceTheLicenceFileOnceAndReachTheDongle()
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, "TalteNix.license");
+            var software = LicenseUpdate.NewSoftware(new SoftwareInfo(new byte[] { 1, 2, 3 }, DateTime.UtcNow.AddDays(1)));
+            try
+            {
+                Assert.StartsWith("Successfully updated the license.", ProcessUpdates.applyUpdate(software).ResultValue);
+                Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(file));
+                Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(file + ".bak"));
+                Assert.StartsWith("The license from the TalteNix update file is identical", ProcessUpdates.applyUpdate(software).ErrorValue);
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(file + ".bak");
+            }
+
+            // The update's own expiry decides, not the maintenance date it carries to the dongle.
+            var full = new FullUpdateInfo(DateTime.UtcNow.AddDays(1), LicenseTypeEnum.Fixed, LicenseTypeOptions.NewFixedOptions(false), Lifetime.Permanent, DongleType.SuperPro, DateTime.UtcNow.AddDays(-1), 1234);
+            Assert.Equal("Dongle 1234: Dongle not found", ProcessUpdates.applyUpdate(LicenseUpdate.NewFull(full)).ResultValue);
+        }
+
+        [Fact]
         public void LicenceFileIsRefusedWithTheReason()
         {
             var file = new IntelliLockLicense();
