@@ -217,10 +217,18 @@ namespace TalteNix.Core.Collections
             Condition.Requires(referenceNode, "referenceNode").IsNotNull();
             Condition.Requires(node, "node").IsNotNull();
 
-            node.Next = referenceNode.Next;
-            node.Previous = referenceNode.Previous;
-            referenceNode.Previous.Next = node;
-            referenceNode.Next.Previous = node;
+            if (referenceNode.Next == referenceNode)
+            {
+                node.Next = node;
+                node.Previous = node;
+            }
+            else
+            {
+                node.Next = referenceNode.Next;
+                node.Previous = referenceNode.Previous;
+                referenceNode.Previous.Next = node;
+                referenceNode.Next.Previous = node;
+            }
 
             if (referenceNode == this.Head)
             {

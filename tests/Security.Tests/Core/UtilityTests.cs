@@ -25,6 +25,13 @@ namespace Security.Tests.Core
             Assert.Equal("b", ring[2].Next.Value);
             Assert.Throws<ArgumentOutOfRangeException>(() => ring.RemoveAt(-1));
             Assert.Throws<ArgumentNullException>(() => ring.InsertAfter(null, "e"));
+
+            // Replacing the only node leaves a ring of the new node alone.
+            var single = new CircularLinkedList<string>(new[] { "a" });
+            var node = single.Replace(single.Head, "z");
+            Assert.Same(node, single.Head);
+            Assert.Same(node, node.Next);
+            Assert.Same(node, node.Previous);
         }
 
         [Fact]
