@@ -135,7 +135,7 @@ namespace TalteNix.Core.Tracking
         /// <param name="e">The <see cref="UnhandledExceptionEventArgs"/> instance containing the event data.</param>
         private void HandleUnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
-            if (AllowTracking)
+            if (AllowTracking && client != null)
             {
                 var exception = e.ExceptionObject as Exception;
                 if (exception != null)
@@ -162,9 +162,9 @@ namespace TalteNix.Core.Tracking
         /// <param name="ex">The ex.</param>
         public void TrackException(Exception ex)
         {
-            // Both checks are needed so nothing is sent before Initialize or when tracking is
-            // switched off.
-            if (initialized && AllowTracking)
+            // These checks are needed so nothing is sent before Initialize, when tracking is
+            // switched off, or when no client was created.
+            if (initialized && AllowTracking && client != null)
             {
                 var dict = new Dictionary<string, string>();
 
@@ -190,7 +190,7 @@ namespace TalteNix.Core.Tracking
         /// <param name="operationName">Name of the operation.</param>
         public void TrackException(Exception ex, string operationCategory, string operationName)
         {
-            if (initialized && AllowTracking)
+            if (initialized && AllowTracking && client != null)
             {
                 var dict = new Dictionary<string, string>();
                 dict.Add("Category", operationCategory);

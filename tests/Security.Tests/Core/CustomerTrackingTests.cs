@@ -30,6 +30,14 @@ namespace Security.Tests.Core
             Assert.Equal("Open", first.UserCustomData["Name"]);
             Assert.Contains("broken", (string)first.UserCustomData["SerializedException"]);
             Assert.Equal("0x4005", client.SentReports[1].UserCustomData["NativeHRESULT"]);
+
+            // Started with tracking off, no client exists: turning tracking on later reports nothing
+            // and does not throw.
+            var startedOff = (CustomerTracking)Activator.CreateInstance(typeof(CustomerTracking), true);
+            startedOff.Initialize(false, "1.2.3", "Security", "SEC", false, false, "user", "user@example.org", "Company", "guid-1");
+            startedOff.AllowTracking = true;
+            startedOff.TrackException(new InvalidOperationException("broken"));
+            startedOff.TrackException(new InvalidOperationException("broken"), "Files", "Open");
         }
     }
 }
