@@ -323,7 +323,7 @@ namespace TalteNix.Presentation.Animation
                 SetLength(newDuration);
             }
 
-            foreach (var keyFrame in MasterTimeLine.Frames)
+            foreach (var keyFrame in MasterTimeLine.Frames.ToList())
             {
                 MoveKeyFrame(keyFrame, keyFrame.Time * factor);
             }
