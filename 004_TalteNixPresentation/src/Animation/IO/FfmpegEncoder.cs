@@ -171,7 +171,7 @@ namespace TalteNix.Presentation.Animation.IO
                     }
                     else if (videoCodec == VideoCodec.H265)
                     {
-                        quality = " -lossless";
+                        quality = " -x265-params lossless=1";
                     }
                     else
                     {
