@@ -135,7 +135,7 @@ namespace TalteNix.Presentation.Animation
         }
 
         public string Value { get => this.value.Value; set => this.value.Set(value); }
-        public double Time { get => time; set => time.Set(value); }
+        public double Time { get => time.Value; set => time.Set(value); }
         /// <summary>
         /// Exact comparison; only a frame at exactly zero counts as the start frame.
         /// </summary>
