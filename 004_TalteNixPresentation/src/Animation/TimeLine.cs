@@ -158,15 +158,13 @@ namespace TalteNix.Presentation.Animation
                 return string.Empty;
 
             var orderedFrames = Frames.OrderBy(x => x.Time);
-            // Because frames are ordered, this takes the earliest frame at or before the time, not
-            // the nearest one.
-            var startFrame = orderedFrames.FirstOrDefault(x => x.Time <= time);
-            // Because frames are ordered, this takes the latest frame at or after the time, not
-            // the nearest one.
-            var endFrame = orderedFrames.LastOrDefault(x => x.Time >= time);
+            // Because frames are ordered, this takes the nearest frame at or before the time.
+            var startFrame = orderedFrames.LastOrDefault(x => x.Time <= time);
+            // Because frames are ordered, this takes the nearest frame at or after the time.
+            var endFrame = orderedFrames.FirstOrDefault(x => x.Time >= time);
 
-            // Past the last frame, the start frame's value is returned.
-            if (startFrame != null && endFrame == null)
+            // Past the last frame, or exactly on a frame, the start frame's value is returned.
+            if (startFrame != null && (endFrame == null || endFrame == startFrame))
                 return startFrame.Value;
             else if (startFrame != null && startFrame != endFrame)
             {
