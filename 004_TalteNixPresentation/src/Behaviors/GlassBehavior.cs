@@ -103,12 +103,25 @@ namespace TalteNix.Presentation.Behaviors
                 // GetAdornerLayer finds the layer from an AdornerDecorator ancestor, so the
                 // element must already sit in a visual tree under one, as a Window provides.
                 var layer = AdornerLayer.GetAdornerLayer(AssociatedObject);
+                if (layer == null)
+                {
+                    // Not in a tree with an adorner layer yet; try again once the element loads.
+                    AssociatedObject.Loaded -= OnAssociatedObjectLoaded;
+                    AssociatedObject.Loaded += OnAssociatedObjectLoaded;
+                    return;
+                }
                 adorner = new GlassAdorner(AssociatedObject);
                 layer.Add(adorner);
             }
 
             adorner.Target = Visual;
             adorner.Effect = Effect;
+        }
+
+        private void OnAssociatedObjectLoaded(object sender, RoutedEventArgs e)
+        {
+            ((FrameworkElement)sender).Loaded -= OnAssociatedObjectLoaded;
+            CreateAdorner();
         }
 
         private GlassAdorner adorner;
@@ -167,6 +180,10 @@ namespace TalteNix.Presentation.Behaviors
                 var targetPoint = element.TransformToVisual(Target).Transform(new Point());
                 double width = element.ActualWidth;
                 double height = element.ActualHeight;
+                if ((int)(width * dpi / 96.0) <= 0 || (int)(height * dpi / 96.0) <= 0)
+                {
+                    return;
+                }
                 Rect bounds = new Rect(0, 0, element.ActualWidth, element.ActualHeight);
 
                 // At 96 dpi one pixel equals one device-independent unit: a 200 x 100 element
