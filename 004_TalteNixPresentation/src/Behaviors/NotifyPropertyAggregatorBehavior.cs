@@ -117,6 +117,8 @@ namespace TalteNix.Presentation.Behaviors
                 {
                     SubscribeToCollection();
                 }
+
+                UpdateValueProperty();
             }
         }
 
@@ -135,8 +137,8 @@ namespace TalteNix.Presentation.Behaviors
                 }
                 else
                 {
-                    // A collection of neither kind gets no handlers, and Value is not recomputed
-                    // when it is assigned.
+                    // A collection of neither kind gets no handlers, so Value is computed once
+                    // when it is assigned and not again.
                     var bindingList = Collection as BindingList<TElement>;
                     if (bindingList != null)
                     {
