@@ -76,11 +76,13 @@ namespace TalteNix.Presentation.Behaviors
         /// </summary>
         public event PropertyChangedCallback ValueChanged;
 
+        private bool isFormatting;
+
         internal void AssociatedObject_TextChanged(object sender, TextChangedEventArgs e)
         {
             // Parsing uses the current culture; text that does not parse, such as an empty box or
             // a lone "-", leaves Value unchanged so typing can continue.
-            if (double.TryParse(AssociatedObject.Text, out var value))
+            if (!isFormatting && double.TryParse(AssociatedObject.Text, out var value))
             {
                 this.Value = value;
             }
@@ -133,6 +135,14 @@ namespace TalteNix.Presentation.Behaviors
         /// <param name="e">The <see cref="DependencyPropertyChangedEventArgs"/> instance containing the event data.</param>
         protected virtual void OnValueChanged(DependencyPropertyChangedEventArgs e)
         {
+            // The text is rewritten only when it does not already hold the value, so typing is not
+            // disturbed; the formatted text is not parsed back, so Value keeps its precision.
+            if (AssociatedObject != null && (!double.TryParse(AssociatedObject.Text, out var current) || current != Value))
+            {
+                isFormatting = true;
+                AssociatedObject.Text = GetFormattedValue();
+                isFormatting = false;
+            }
             // Listeners are notified only when at least one handler is attached to ValueChanged.
             if (ValueChanged != null && e.NewValue != e.OldValue)
             {
