@@ -90,7 +90,7 @@ namespace TalteNix.Presentation.Behaviors
                 selectedIndices.Clear();
                 // An item with no generated container, as with virtualized items scrolled out of
                 // view, gets an index of -1.
-                foreach (var selectedIndex in AssociatedObject.SelectedItems.Cast<object>().Select(selectedItem => generator.IndexFromContainer(generator.ContainerFromItem(selectedItem))))
+                foreach (var selectedIndex in AssociatedObject.SelectedItems.Cast<object>().Select(selectedItem => generator.ContainerFromItem(selectedItem)).Select(container => container == null ? -1 : generator.IndexFromContainer(container)))
                 {
                     selectedIndices.Add(selectedIndex);
                 }
