@@ -240,7 +240,7 @@ namespace TalteNix.Presentation.Controls {
 					// Otherwise toggling the box raises Checked, or Unchecked if it was already
 					// checked, so the normal handler sets the length.
 					if (this.IsCollapsed == true) {
-						this.ActualContent.SetValue(lengthDP, 0.0);
+						this.ActualContent?.SetValue(lengthDP, 0.0);
 					} else {
 						cbTemp.IsChecked = !cbTemp.IsChecked;
 					}
@@ -265,7 +265,7 @@ namespace TalteNix.Presentation.Controls {
 			if (this.AnimationEnabled == true) {
 				this.ExpandWithAnimation(lengthDP);
 			} else {
-				this.ActualContent.SetValue(lengthDP,
+				this.ActualContent?.SetValue(lengthDP,
 					this.ExpandedSizeISize);
 			}
 
@@ -278,7 +278,7 @@ namespace TalteNix.Presentation.Controls {
 			if (this.AnimationEnabled == true) {
 				this.CollapseWithAnimation(lengthDP);
 			} else {
-				this.ActualContent.SetValue(lengthDP, 0.0);	
+				this.ActualContent?.SetValue(lengthDP, 0.0);	
 			}
 			this.IsCollapsed = true;
 		}
@@ -360,7 +360,8 @@ namespace TalteNix.Presentation.Controls {
 
 		private void Sb_Completed(object sender, EventArgs e)
 		{
-			title.Visibility = Visibility.Visible;
+			if (title != null)
+				title.Visibility = Visibility.Visible;
 		}
 
 		/// <summary>
@@ -371,7 +372,8 @@ namespace TalteNix.Presentation.Controls {
 		{
 			var sb = new Storyboard();
 			DoubleAnimation lengthAnimation = new DoubleAnimation();
-			title.Visibility=Visibility.Collapsed;
+			if (title != null)
+				title.Visibility=Visibility.Collapsed;
 			lengthAnimation.From = this.ExpandedSizeISize;			
 			lengthAnimation.To = 0;
 			lengthAnimation.Duration =
@@ -386,7 +388,8 @@ namespace TalteNix.Presentation.Controls {
 			this.BeginChangeSizeAnimation(sb, lengthAnimation, 
 				actualContentLengthDepProp);
 
-			title.Visibility = Visibility.Collapsed;
+			if (title != null)
+				title.Visibility = Visibility.Collapsed;
 		}
 
 		private void BeginChangeSizeAnimation(Storyboard sb, DoubleAnimation lengthAnimation, DependencyProperty actualContentLengthDepProp)
