@@ -89,7 +89,7 @@ namespace TalteNix.Presentation.Controls
             // The parameter is turned into a string and then parsed, so a string CommandParameter
             // and a numeric one both work. Parsing uses the current culture. Text that fails to
             // parse leaves Inclination unchanged.
-            if (double.TryParse(e.Parameter.ToString(), out newValue))
+            if (e.Parameter != null && double.TryParse(e.Parameter.ToString(), out newValue))
                 Inclination = newValue;
         }
 
@@ -98,7 +98,7 @@ namespace TalteNix.Presentation.Controls
             double newValue;
             // As with inclination, an unparseable parameter leaves Azimuth as it was. No wrap into
             // 0..360 is applied.
-            if (double.TryParse(e.Parameter.ToString(), out newValue))
+            if (e.Parameter != null && double.TryParse(e.Parameter.ToString(), out newValue))
                 Azimuth = newValue;
         }
     }
