@@ -244,9 +244,9 @@ namespace TalteNix.Presentation.Controls
 
         private bool IsFirstQuadrant(double angle)
         {
-            // C# % keeps the sign, so -450 becomes -90 and then 270. Exactly 360 stays 360, which
-            // counts as fourth quadrant rather than first.
-            if (Math.Abs(angle) > 360)
+            // C# % keeps the sign, so -450 becomes -90 and then 270. Exactly 360 becomes 0, which
+            // counts as first quadrant, like north.
+            if (Math.Abs(angle) >= 360)
                 angle = angle % 360;
 
             if (angle < 0)
@@ -260,9 +260,9 @@ namespace TalteNix.Presentation.Controls
 
         private bool IsFourthQuadrant(double angle)
         {
-            // 0 is kept out of the fourth quadrant so that north is not in both quadrants.
-            // Otherwise a drag from 0 to 10 would count a full turn.
-            if (angle == 0)
+            // North (0 or any multiple of 360) is kept out of the fourth quadrant so that it is not
+            // in both quadrants. Otherwise a drag from 0 to 10 would count a full turn.
+            if (angle % 360 == 0)
                 return false;
 
             if (Math.Abs(angle) > 360)
