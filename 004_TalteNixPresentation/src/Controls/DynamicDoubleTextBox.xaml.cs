@@ -186,7 +186,7 @@ namespace TalteNix.Presentation.Controls
             // instead.
             if (MaxPrecision != 0 && EnableRounding)
             {
-                text.Text = Value.ToString(FormatString, CultureInfo.CurrentUICulture.NumberFormat);
+                text.Text = value.ToString(FormatString, CultureInfo.CurrentUICulture.NumberFormat);
             }
             else
             {
@@ -348,7 +348,7 @@ namespace TalteNix.Presentation.Controls
 
                 string rounded = Value.ToString(formatString, CultureInfo.CurrentUICulture.NumberFormat);
 
-                if (!useRegularFormat)
+                if (!useRegularFormat && rounded.Contains(CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator))
                 {
                     //trim excess zeros and point.
                     rounded = rounded.TrimEnd('0');
