@@ -96,7 +96,7 @@ namespace TalteNix.Presentation.Controls
 
         private void SetDipExecuted(string parameter)
         {
-            if (double.TryParse(parameter, out var newDip))
+            if (this.TryParse(parameter) is double newDip)
             {
                 this.Dip = newDip;
             }
@@ -104,7 +104,7 @@ namespace TalteNix.Presentation.Controls
 
         private void SetHeadingExecuted(string parameter)
         {
-            if (double.TryParse(parameter, out var newHeading))
+            if (this.TryParse(parameter) is double newHeading)
             {
                 this.Heading = newHeading;
             }
