@@ -90,7 +90,9 @@ namespace TalteNix.Presentation.Controls.Internal
       }
       else
       {
+        isValidating = true;
         Text = Value == 0 ? "0" : Value.ToString(FormatString);
+        isValidating = false;
       }
     }
 
@@ -101,7 +103,7 @@ namespace TalteNix.Presentation.Controls.Internal
       // isValidating stops the text change from being parsed back into Value while the display is
       // rewritten.
       isValidating = true;
-      Text = Value.ToString("F24").Trim(new[] { '0' });
+      Text = Value == 0 ? "0" : Value.ToString("F24").Trim(new[] { '0' });
       isValidating = false;
     }
 
