@@ -137,6 +137,7 @@ namespace TalteNix.Presentation.Controls.Internal
         return;
       }
 
+      isValidating = true;
       if (IsKeyboardFocused)
       {
         // Zero is handled separately because "#" formats it as an empty string.
@@ -146,6 +147,7 @@ namespace TalteNix.Presentation.Controls.Internal
       {
         Text = Value == 0 ? "0" : Value.ToString(FormatString);
       }
+      isValidating = false;
     }
 
     private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
