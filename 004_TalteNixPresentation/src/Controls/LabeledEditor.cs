@@ -70,7 +70,7 @@ namespace TalteNix.Presentation.Controls
 
         public string DisplayName
         {
-            get { return GetValue(DisplayNameProperty).ToString(); }
+            get { return (string)GetValue(DisplayNameProperty); }
             set { SetValue(DisplayNameProperty, value); }
         }
         public FrameworkElement Label
