@@ -77,6 +77,7 @@ namespace TalteNix.Presentation.Controls.Lookup
       // the selection is cleared.
       this.Text = value != null ? this.GetItemSelectedTextFunction(this, value) : string.Empty;
       this.ItemSelectedFunction(this, value);
+      base.OnSelectedItemChanged(value);
     }
 
     protected virtual void OnSearch(string searchText)
