@@ -240,6 +240,7 @@ namespace TalteNix.Presentation.Controls
 			var searchCommand = new Binding("SearchCommand") { Source = e.NewValue };
 			var deleteCommand = new Binding("DeleteCommand") { Source = e.NewValue };
 			var text = new Binding("Text") { Source = e.NewValue };
+			var isSearching = new Binding("IsSearching") { Source = e.NewValue };
 
             // While the old bindings are torn down, the items, selection and text handlers return
             // early, so the transient values don't run a search, rewrite Text or reset the
@@ -255,12 +256,13 @@ namespace TalteNix.Presentation.Controls
 
             // Rebinding happens after the flag is cleared, so the new view model's values do pass
             // through those handlers. The view model must expose Items, SelectedItem,
-            // SearchCommand, DeleteCommand and Text under those names.
+            // SearchCommand, DeleteCommand, Text and IsSearching under those names.
             target.SetBinding(ItemsSourceProperty, itemsSource);
 			target.SetBinding(SelectedItemProperty, selectedItem);
 			target.SetBinding(SearchCommandProperty, searchCommand);
 			target.SetBinding(DeleteCommandProperty, deleteCommand);
 			target.SetBinding(TextProperty, text);
+			target.SetBinding(IsSearchingProperty, isSearching);
 		}
 
 		#endregion
