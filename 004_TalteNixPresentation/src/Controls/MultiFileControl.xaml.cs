@@ -69,6 +69,7 @@ namespace TalteNix.Presentation.Controls
         public MultiFileControl()
         {
             InitializeComponent();
+            SetValue(FilesProperty, new ObservableCollection<string>());
         }
 
         #region Dependency Accessors
@@ -192,11 +193,12 @@ namespace TalteNix.Presentation.Controls
                         // name is "scan008.tif". D pads to at least that width, so 999 is followed
                         // by 1000.
                         var numfmt = "D" + Convert.ToString(size);
-                        var path = name.Replace(reg.ToString(), string.Empty);
+                        var path = name.Substring(0, reg.Index);
+                        var tail = name.Substring(reg.Index + reg.Length);
 
                         num++;
 
-                        var next = dir + "\\" + path + num.ToString(numfmt) + ext;
+                        var next = dir + "\\" + path + num.ToString(numfmt) + tail + ext;
 
                         // The scan stops at the first missing number, so files after a gap are not
                         // added. An existing entry is skipped when duplicates are disallowed, but
@@ -209,7 +211,7 @@ namespace TalteNix.Presentation.Controls
                             }
 
                             num++;
-                            next = dir + "\\" + path + num.ToString(numfmt) + ext;
+                            next = dir + "\\" + path + num.ToString(numfmt) + tail + ext;
                         }
                     }
                 }
