@@ -74,7 +74,7 @@ namespace TalteNix.Presentation.Controls
         {
             if (Items != null)
             {
-                AddCommand.Execute(null);
+                AddCommand?.Execute(null);
             }
         }
 
@@ -85,7 +85,7 @@ namespace TalteNix.Presentation.Controls
                 // The item is removed before PostRemoveCommand runs, so the command sees the
                 // collection without it.
                 Items.Remove(List.SelectedItem);
-                PostRemoveCommand.Execute(null);
+                PostRemoveCommand?.Execute(null);
             }
         }
     }
