@@ -218,15 +218,13 @@ namespace TalteNix.Presentation.Controls
             this.value = value;
             if (MaxPrecision != 0 && this.EnableRounding)
             {
-                // Formats Value rather than the value argument, which is the same number when this
-                // is called from OnValueChanged.
-                this.text.Text = Value.ToString(this.FormatString, CultureInfo.CurrentUICulture.NumberFormat);
+                this.text.Text = value.ToString(this.FormatString, CultureInfo.CurrentUICulture.NumberFormat);
             }
             else
             {
                 // With rounding off or MaxPrecision zero, the standard percent format is used,
                 // e.g. 0.125 shows as "12.50 %".
-                this.text.Text = value.ToString("P");
+                this.text.Text = value.ToString("P", CultureInfo.CurrentUICulture.NumberFormat);
             }
         }
 
