@@ -108,12 +108,21 @@ namespace TalteNix.Presentation.Controls
         private void OnChecked(object sender, RoutedEventArgs e)
         {
             // Nulls are never written, and unchecking never changes the target.
-            if (IsChecked != true || Value == null || TargetBinding == null)
+            if (IsChecked != true || Value == null)
             {
                 return;
             }
 
             TargetBinding = Value;
+        }
+
+        protected override void OnToggle()
+        {
+            // Clicking a checked button leaves it checked, as a radio button does.
+            if (IsChecked != true)
+            {
+                base.OnToggle();
+            }
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
@@ -123,11 +132,12 @@ namespace TalteNix.Presentation.Controls
 
         private void SetChecked()
         {
-            // Matches on the same reference or equal ToString text. Two separately boxed 3s differ
-            // by reference but match as "3". An enum member and a string holding its name also
-            // match.
+            // Matches on the same reference or equal ToString text, unless that text is only the
+            // type name. Two separately boxed 3s differ by reference but match as "3". An enum
+            // member and a string holding its name also match.
             IsChecked = Value != null && TargetBinding != null && (Value == TargetBinding || 
-                string.Equals(Value.ToString(), TargetBinding.ToString()));
+                (Value.ToString() != Value.GetType().ToString() &&
+                string.Equals(Value.ToString(), TargetBinding.ToString())));
 
             if (!HasContent && Value != null)
             {
