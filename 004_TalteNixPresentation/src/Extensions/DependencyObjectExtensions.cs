@@ -20,7 +20,11 @@ namespace TalteNix.Presentation.Extensions {
     public static DependencyProperty GetDependencyPropertyByName(this DependencyObject containingObject, string name) {
       // Goes through the type descriptor, so only properties exposed under that name are found; a
       // plain CLR property yields no descriptor and the method returns null.
-      var descriptor = DependencyPropertyDescriptor.FromProperty(TypeDescriptor.GetProperties(containingObject)[name]);
+      var propertyDescriptor = TypeDescriptor.GetProperties(containingObject)[name];
+      if (propertyDescriptor == null) {
+        return null;
+      }
+      var descriptor = DependencyPropertyDescriptor.FromProperty(propertyDescriptor);
       return descriptor != null ? descriptor.DependencyProperty : null;
     }
   }
