@@ -34,8 +34,9 @@ namespace TalteNix.Presentation.Legend
             var canvas = return_value.BeginRecording(cullRect);
 
             float pos = 1.0f;
-            // Label positions are appended, not reset, so calling this again adds to earlier
-            // entries.
+            // Cleared first, so each call starts from a fresh set of positions.
+            _labelPositions.Clear();
+            _centeredLabelPositions.Clear();
             _labelPositions.Add(0);
 
             using (var boundaryPaint = new SKPaint() { Color = new SKColor(BoundaryColor.Red, BoundaryColor.Green, BoundaryColor.Blue), IsStroke = true, StrokeWidth = BoundaryThickness })

@@ -27,7 +27,9 @@ namespace TalteNix.Presentation.Legend
             var return_value = new SKPictureRecorder();
             var canvas = return_value.BeginRecording(cullRect);
 
-            // Appended to, not cleared, so positions build up across repeated calls.
+            // Cleared first, so each call starts from a fresh set of positions.
+            _labelPositions.Clear();
+            _centeredLabelPositions.Clear();
             _labelPositions.Add(0);
             float pos = 1.0f;
 

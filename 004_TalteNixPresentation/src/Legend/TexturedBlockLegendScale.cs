@@ -33,6 +33,8 @@ namespace TalteNix.Presentation.Legend
             var recorder = new SKPictureRecorder();
             var canvas = recorder.BeginRecording(cullRect);
 
+            _labelPositions.Clear();
+            _centeredLabelPositions.Clear();
             _labelPositions.Add(0);
             float pos = 1.0f;
 
