@@ -195,11 +195,13 @@ namespace TalteNix.Presentation.Legend
             if (scale == null) throw new ArgumentNullException(nameof(scale));
             if (labels == null) throw new ArgumentNullException(nameof(labels));
 
+            var isGeology = GeologyStrings.Any() || (Textures != null && Textures.Any());
+
             var legend = new Legend()
             {
                 Scale = scale,
                 Orientation = Orientation,
-                Flip = Flip,
+                Flip = isGeology ? !Flip : Flip,
                 AntialiasText = AntialiasText,
                 AspectRatio = AspectRatio,
 
@@ -230,7 +232,7 @@ namespace TalteNix.Presentation.Legend
                 LabelVerticalAlignment = LabelVertAlign,
                 LabelFontName = LabelFontName,
 
-                UseCenteredLabels = CenteredLabels,
+                UseCenteredLabels = isGeology || CenteredLabels,
             };
 
             // The first label gets PrependMin and the last gets PrependMax. With zero or one label
@@ -399,10 +401,8 @@ namespace TalteNix.Presentation.Legend
                 // Each geology label is the text after the first '|'. When there is no '|',
                 // IndexOf returns -1 and the whole string is kept.
                 labels = GeologyStrings.Select(s => s.Substring(s.IndexOf('|') + 1)).ToList();
-                // This rewrites the builder's own properties. Flip is toggled on every call, so
-                // building twice swaps the orientation back.
-                CenteredLabels = true;
-                Flip = !Flip;
+                // Geology legends use centered labels and the opposite Flip. FillLegend applies
+                // both without rewriting the builder's own properties.
             }
             else if (Contours.Any())
             {

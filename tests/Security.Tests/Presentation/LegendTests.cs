@@ -50,5 +50,21 @@ namespace Security.Tests.Presentation
             Assert.True(pixels[top + 2] > 200 && pixels[top] < 60, "red at the top of the bar");
             Assert.True(pixels[low] > 200 && pixels[low + 2] < 60, "blue at the bottom of the bar");
         }
+
+        [Fact]
+        public void AGeologyLegendBuiltTwiceFromOneBuilderIsDrawnTheSameWay()
+        {
+            var datamap = Datamap.CreateDatamap(0, 100, false, false);
+            datamap.ResetToDefault();
+            var builder = new LegendBuilder
+            {
+                Datamap = datamap, Orientation = Orientation.Vertical, AspectRatio = 0.2f, ScaleSize = 0.8f, ShowScale = true, BoundaryColor = new RgbColor(255, 128, 128, 128),
+                Title = "Rock", TitleSize = 0.05f, TitleColor = new RgbColor(255, 255, 255, 255), AnchorPosition = 4, ViewWidth = 100, ViewHeight = 100,
+            };
+            builder.GeologyStrings.AddRange(new[] { "0|Sand", "100|Clay" });
+
+            Assert.Equal(builder.BuildLegendToBytesFromProperties(), builder.BuildLegendToBytesFromProperties());
+            Assert.False(builder.Flip);
+        }
     }
 }
