@@ -137,8 +137,8 @@ namespace Security.Tests.Internal
             Assert.Throws<ArgumentOutOfRangeException>(() => new DynamicCallSite(call, default, 2, primitiveArguments: 1, referenceArguments: 1));
             Assert.Throws<ArgumentOutOfRangeException>(() => new DynamicCallSite(call, default, 3, referenceArguments: 6, flag: 6));
             Assert.Equal(4, new DynamicCallSite(call, default, 3, referenceArguments: 6, flag: 4).GetBitFlag());
-            // A clear primitive bit reads the long bank, a set one the reference bank.
-            var site = new DynamicCallSite(call, default, 2, primitiveArguments: 2);
+            // A set primitive bit reads the long bank, a clear one the reference bank.
+            var site = new DynamicCallSite(call, default, 2, primitiveArguments: 1);
             string receiver = "r";
             Assert.Equal(71, site.InvokeBindLong(receiver, new RandomSource(new long[] { 0, 0, 7 }), new object[] { receiver }, new IntRange(0, 0, 0, new[] { 2, 0 })));
             Assert.Throws<InvalidProgramException>(() => new DynamicCallSite(call, default, 6).InvokeSpanLong(null, new long[6]));

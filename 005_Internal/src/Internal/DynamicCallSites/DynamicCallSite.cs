@@ -387,9 +387,9 @@ internal sealed class DynamicCallSite
         // The argument slot list must hold at least the declared count of entries; index selects
         // the slot number, and that number selects the register.
         int slot = argumentSlots.GetItems()[index];
-        // A clear bit in the primitive mask means the value is read from the numeric bank; a set
+        // A set bit in the primitive mask means the value is read from the numeric bank; a clear
         // bit reads the object bank and leaves the numeric part zero.
-        if ((GetPrimitiveMask() & (1 << index)) == 0)
+        if ((GetPrimitiveMask() & (1 << index)) != 0)
         {
             return new Pairs.TaggedValue(longRegisters.LoadLong(slot), null);
         }
