@@ -44,7 +44,7 @@ namespace TalteNix.Wpf.Light.Converters
         {
             object answer = ValueOnFalse;
             // Anything that does not parse as a bool, such as "yes" or "1", yields ValueOnFalse.
-            if (bool.TryParse(value.ToString(), out bool answerBool))
+            if (bool.TryParse(value?.ToString(), out bool answerBool))
             {
                 answer = answerBool ? ValueOnTrue : ValueOnFalse;
             }
@@ -58,7 +58,7 @@ namespace TalteNix.Wpf.Light.Converters
         /// </summary>
         public object ConvertBack(object value, System.Type targetType, object parameter, CultureInfo culture)
         {
-            if (value.Equals(ValueOnTrue))
+            if (Equals(value, ValueOnTrue))
             {
                 return true;
             }
