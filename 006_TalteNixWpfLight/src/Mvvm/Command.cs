@@ -1,5 +1,6 @@
 using System;
  using System.Reflection;
+ using System.Runtime.CompilerServices;
  using System.Windows.Input;
  
  namespace TalteNix.Wpf.Light.Mvvm
@@ -10,6 +11,8 @@ using System;
      /// </summary>
      public static class Command
      {
+         // Keeps each requery handler alive for as long as its command lives.
+         private static readonly ConditionalWeakTable<INotifyCommand, EventHandler> RequeryHandlers = new ConditionalWeakTable<INotifyCommand, EventHandler>();
          /// <summary>
          /// Re-raises CanExecuteChanged whenever WPF suggests a requery, such as after input or
          /// focus changes, so canExecute is re-evaluated without explicit calls. Returns the same
@@ -17,7 +20,7 @@ using System;
          /// </summary>
          public static INotifyCommand UsingCommandManager(this INotifyCommand command)
          {
-             CommandManager.RequerySuggested += (sender, args) => command.RaiseCanExecuteChanged();
+             CommandManager.RequerySuggested += RequeryHandlers.GetValue(command, c => (sender, args) => c.RaiseCanExecuteChanged());
              return command;
          }
          
