@@ -668,8 +668,9 @@ namespace Support.Hashing
         }
 
         /// <summary>
-        /// Smears the highest set bit of value - 1 into every lower bit. For example, 5 gives 4 and
-        /// then 7, 9 gives 8 and then 15, and 0 or 1 gives 0. Math.Max keeps negative input at 0.
+        /// Smears the highest set bit of value - 1 into every lower bit and adds one. For example, 5
+        /// gives 4, 7 and then 8, and 9 gives 8, 15 and then 16. Math.Max takes 0, 1 and negative
+        /// input to 1.
         /// </summary>
         internal static int NextPowerOfTwo(int value)
         {
@@ -678,7 +679,7 @@ namespace Support.Hashing
             int num3 = num2 | (num2 >>> 2);
             int num4 = num3 | (num3 >>> 4);
             int num5 = num4 | (num4 >>> 8);
-            return num5 | (num5 >>> 16);
+            return (num5 | (num5 >>> 16)) + 1;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
