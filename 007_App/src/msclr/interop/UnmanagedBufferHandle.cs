@@ -25,10 +25,11 @@ namespace msclr.interop
             [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             bool disposing)
         {
-            // Both paths free the same buffer; the buffer pointer is not cleared afterwards.
+            // Both paths free the same buffer; the explicit path clears the buffer pointer afterwards.
             if (disposing)
             {
                 NativeModule.FreeMemory((void*)this.buffer);
+                this.buffer = null;
                 System.GC.KeepAlive(this);
                 return;
             }
