@@ -91,7 +91,7 @@ namespace TalteNix.Presentation.Controls
             // The parameter is turned into a string and then parsed, so string and numeric
             // parameters both work. Parsing uses the current culture. Unparseable text leaves Dip
             // unchanged.
-            if (double.TryParse(e.Parameter.ToString(),out newValue))
+            if (e.Parameter != null && double.TryParse(e.Parameter.ToString(),out newValue))
                 Dip = newValue;
         }
 
@@ -100,7 +100,7 @@ namespace TalteNix.Presentation.Controls
             double newValue;
             // An unparseable parameter leaves Direction unchanged. The parsed value is stored as
             // given.
-            if (double.TryParse(e.Parameter.ToString(), out newValue))
+            if (e.Parameter != null && double.TryParse(e.Parameter.ToString(), out newValue))
                 Direction = newValue;
         }
     }
