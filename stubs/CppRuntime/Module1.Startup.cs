@@ -1,4 +1,4 @@
-// Stand-in for the C/C++ runtime's start-up and exit support that 007's Module1.6 calls when the
+// Stand-in for the C/C++ runtime's start-up and exit support that 007's Module1.ModuleLifetime.cs calls when the
 // loader brings the mixed-mode module up and takes it down (the module and app-domain exit lists,
 // the start-up state, the load-failure exceptions). Compiled into App as part of the partial
 // Module1. Plain: the exit lists are native memory holding encoded function pointers.

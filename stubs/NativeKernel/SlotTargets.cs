@@ -1,6 +1,6 @@
 // Stand-in for the managed objects that the native visualisation kernel keeps behind GC handles in
 // its native slots (gcroots). Module1 only resolves, stores and disposes them, so each is an empty
-// class; those that Module1.3 disposes record it. HandleType09/11/16 are the host's (stubs/HostShell).
+// class; those that Module1.SlotReplacement.cs disposes record it. HandleType09/11/16 are the host's (stubs/HostShell).
 // Compiled into App.
 using System;
 
