@@ -45,74 +45,32 @@ internal delegate object? ReceiverFourArgObjectDelegate(object? receiver, Tagged
 
 internal delegate object? ReceiverFiveArgObjectDelegate(object? receiver, TaggedValue first, TaggedValue second, TaggedValue third, TaggedValue fourth, TaggedValue fifth);
 
-namespace Signature01
-{
-    internal delegate long LongQuadHandler(object? receiver, long first, long second, long third, long fourth);
-}
+internal delegate long LongQuadHandler(object? receiver, long first, long second, long third, long fourth);
 
-namespace Signature02
-{
-    internal delegate object? ObjectGetter(object? receiver);
-}
+internal delegate object? ObjectGetter(object? receiver);
 
-namespace Signature07
-{
-    internal delegate object? ObjectQuadHandler(object? receiver, long first, long second, long third, long fourth);
-}
+internal delegate object? ObjectQuadHandler(object? receiver, long first, long second, long third, long fourth);
 
-namespace Signature09
-{
-    internal delegate long ReceiverLongGetter(object? receiver);
-}
+internal delegate long ReceiverLongGetter(object? receiver);
 
-namespace Signature10
-{
-    internal delegate long LongPairHandler(object? receiver, long first, long second);
-}
+internal delegate long LongPairHandler(object? receiver, long first, long second);
 
-namespace Signature11
-{
-    internal delegate object? ObjectPairHandler(object? receiver, TaggedValue first, TaggedValue second);
-}
+internal delegate object? ObjectPairHandler(object? receiver, TaggedValue first, TaggedValue second);
 
-namespace Signature13
-{
-    internal delegate long LongFiveArgHandler(object? receiver, TaggedValue first, TaggedValue second, TaggedValue third, TaggedValue fourth, TaggedValue fifth);
-}
+internal delegate long LongFiveArgHandler(object? receiver, TaggedValue first, TaggedValue second, TaggedValue third, TaggedValue fourth, TaggedValue fifth);
 
-namespace Signature17
-{
-    internal delegate object? ObjectTripleHandler(object? receiver, TaggedValue first, TaggedValue second, TaggedValue third);
-}
+internal delegate object? ObjectTripleHandler(object? receiver, TaggedValue first, TaggedValue second, TaggedValue third);
 
-namespace Signature19
-{
-    internal delegate object? ArgumentArrayInvoker(ref object? receiver, TaggedValue[] arguments);
-}
+internal delegate object? ArgumentArrayInvoker(ref object? receiver, TaggedValue[] arguments);
 
 // The five kinds DependencyHolder stores and hands back. Nothing invokes them, so the code fixes
 // only their names, not their parameters.
-namespace Signature06
-{
-    internal delegate void LengthArrayFactory();
-}
+internal delegate void LengthArrayFactory();
 
-namespace Signature03
-{
-    internal delegate void IndexedElementGetter();
-}
+internal delegate void IndexedElementGetter();
 
-namespace l5xDNiugh8s8i9FN55Ll
-{
-    internal delegate void CallSource();
-}
+internal delegate void CallSource();
 
-namespace vrAT9fug0XZIQGxg9vX5
-{
-    internal delegate void LoopSource();
-}
+internal delegate void LoopSource();
 
-namespace mhmFWrugvDOu9QymBr5D
-{
-    internal delegate void TupleSource();
-}
+internal delegate void TupleSource();

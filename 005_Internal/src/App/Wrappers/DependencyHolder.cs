@@ -6,41 +6,41 @@ namespace App.Wrappers;
 [Description("~A17C0D2E/83A029BF8791995B")]
 internal sealed class DependencyHolder
 {
-	private readonly Signature06.LengthArrayFactory settingsSource;
+	private readonly LengthArrayFactory settingsSource;
 
-	private readonly Signature03.IndexedElementGetter activeRequest;
+	private readonly IndexedElementGetter activeRequest;
 
-	private readonly l5xDNiugh8s8i9FN55Ll.CallSource callSource;
+	private readonly CallSource callSource;
 
-	private readonly vrAT9fug0XZIQGxg9vX5.LoopSource loopSource;
+	private readonly LoopSource loopSource;
 
-	private readonly mhmFWrugvDOu9QymBr5D.TupleSource profile;
+	private readonly TupleSource profile;
 
-	public DependencyHolder(Signature06.LengthArrayFactory o)
+	public DependencyHolder(LengthArrayFactory o)
 	{
 		Bootstrap.Initializer.EnsureLoaded();
 		settingsSource = o;
 	}
 
-	public DependencyHolder(Signature03.IndexedElementGetter o)
+	public DependencyHolder(IndexedElementGetter o)
 	{
 		Bootstrap.Initializer.EnsureLoaded();
 		activeRequest = o;
 	}
 
-	public DependencyHolder(l5xDNiugh8s8i9FN55Ll.CallSource o)
+	public DependencyHolder(CallSource o)
 	{
 		Bootstrap.Initializer.EnsureLoaded();
 		callSource = o;
 	}
 
-	public DependencyHolder(vrAT9fug0XZIQGxg9vX5.LoopSource o)
+	public DependencyHolder(LoopSource o)
 	{
 		Bootstrap.Initializer.EnsureLoaded();
 		loopSource = o;
 	}
 
-	public DependencyHolder(mhmFWrugvDOu9QymBr5D.TupleSource o)
+	public DependencyHolder(TupleSource o)
 	{
 		Bootstrap.Initializer.EnsureLoaded();
 		profile = o;
@@ -50,27 +50,27 @@ internal sealed class DependencyHolder
 	/// Each getter returns the default unless the instance was built with that kind, so callers
 	/// must ask for the kind they supplied.
 	/// </summary>
-	internal Signature06.LengthArrayFactory GetSettingsSource()
+	internal LengthArrayFactory GetSettingsSource()
 	{
 		return settingsSource;
 	}
 
-	internal Signature03.IndexedElementGetter GetActiveRequest()
+	internal IndexedElementGetter GetActiveRequest()
 	{
 		return activeRequest;
 	}
 
-	internal l5xDNiugh8s8i9FN55Ll.CallSource GetCallSource()
+	internal CallSource GetCallSource()
 	{
 		return callSource;
 	}
 
-	internal vrAT9fug0XZIQGxg9vX5.LoopSource GetLoopSource()
+	internal LoopSource GetLoopSource()
 	{
 		return loopSource;
 	}
 
-	internal mhmFWrugvDOu9QymBr5D.TupleSource GetProfile()
+	internal TupleSource GetProfile()
 	{
 		return profile;
 	}

@@ -116,7 +116,7 @@ internal sealed class DynamicCallSite
     /// </summary>
     internal object? InvokeRefObject(ref object? receiver, Hashing.Spans.RandomSource longRegisters, object?[] referenceRegisters, Ranges.IntRange argumentSlots)
     {
-        Signature19.ArgumentArrayInvoker handler = Unsafe.As<Signature19.ArgumentArrayInvoker>(GetDelegate());
+        ArgumentArrayInvoker handler = Unsafe.As<ArgumentArrayInvoker>(GetDelegate());
         return handler(ref receiver, ResolveArguments(longRegisters, referenceRegisters, argumentSlots));
     }
     
@@ -166,7 +166,7 @@ internal sealed class DynamicCallSite
             
             case 2:
             {
-                Signature10.LongPairHandler handler2 = Unsafe.As<Signature10.LongPairHandler>(GetDelegate());
+                LongPairHandler handler2 = Unsafe.As<LongPairHandler>(GetDelegate());
                 result = handler2(receiver, arguments[0], arguments[1]);
                 break;
             }
@@ -180,7 +180,7 @@ internal sealed class DynamicCallSite
             
             case 4:
             {
-                Signature01.LongQuadHandler handler4 = Unsafe.As<Signature01.LongQuadHandler>(GetDelegate());
+                LongQuadHandler handler4 = Unsafe.As<LongQuadHandler>(GetDelegate());
                 result = handler4(receiver, arguments[0], arguments[1], arguments[2], arguments[3]);
                 break;
             }
@@ -211,7 +211,7 @@ internal sealed class DynamicCallSite
         {
             case 0:
             {
-                Signature02.ObjectGetter handler0 = Unsafe.As<Signature02.ObjectGetter>(GetDelegate());
+                ObjectGetter handler0 = Unsafe.As<ObjectGetter>(GetDelegate());
                 result = handler0(receiver);
                 break;
             }
@@ -239,7 +239,7 @@ internal sealed class DynamicCallSite
             
             case 4:
             {
-                Signature07.ObjectQuadHandler handler4 = Unsafe.As<Signature07.ObjectQuadHandler>(GetDelegate());
+                ObjectQuadHandler handler4 = Unsafe.As<ObjectQuadHandler>(GetDelegate());
                 result = handler4(receiver, arguments[0], arguments[1], arguments[2], arguments[3]);
                 break;
             }
@@ -271,7 +271,7 @@ internal sealed class DynamicCallSite
         {
             case 0:
             {
-                Signature09.ReceiverLongGetter handler0 = Unsafe.As<Signature09.ReceiverLongGetter>(GetDelegate());
+                ReceiverLongGetter handler0 = Unsafe.As<ReceiverLongGetter>(GetDelegate());
                 result = handler0(receiver);
                 break;
             }
@@ -306,7 +306,7 @@ internal sealed class DynamicCallSite
             
             case 5:
             {
-                Signature13.LongFiveArgHandler handler5 = Unsafe.As<Signature13.LongFiveArgHandler>(GetDelegate());
+                LongFiveArgHandler handler5 = Unsafe.As<LongFiveArgHandler>(GetDelegate());
                 result = handler5(receiver, ResolveArgument(0, longRegisters, referenceRegisters, argumentSlots), ResolveArgument(1, longRegisters, referenceRegisters, argumentSlots), ResolveArgument(2, longRegisters, referenceRegisters, argumentSlots), ResolveArgument(3, longRegisters, referenceRegisters, argumentSlots), ResolveArgument(4, longRegisters, referenceRegisters, argumentSlots));
                 break;
             }
@@ -345,14 +345,14 @@ internal sealed class DynamicCallSite
             
             case 2:
             {
-                Signature11.ObjectPairHandler handler2 = Unsafe.As<Signature11.ObjectPairHandler>(GetDelegate());
+                ObjectPairHandler handler2 = Unsafe.As<ObjectPairHandler>(GetDelegate());
                 result = handler2(receiver, ResolveArgument(0, longRegisters, referenceRegisters, argumentSlots), ResolveArgument(1, longRegisters, referenceRegisters, argumentSlots));
                 break;
             }
             
             case 3:
             {
-                Signature17.ObjectTripleHandler handler3 = Unsafe.As<Signature17.ObjectTripleHandler>(GetDelegate());
+                ObjectTripleHandler handler3 = Unsafe.As<ObjectTripleHandler>(GetDelegate());
                 result = handler3(receiver, ResolveArgument(0, longRegisters, referenceRegisters, argumentSlots), ResolveArgument(1, longRegisters, referenceRegisters, argumentSlots), ResolveArgument(2, longRegisters, referenceRegisters, argumentSlots));
                 break;
             }
