@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Hashing.Spans;
-using Interpreter2;
+using Interpreter;
 using StateModel;
 
 namespace ExecutionContext;

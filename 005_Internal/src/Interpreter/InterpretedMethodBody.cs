@@ -1,4 +1,4 @@
-namespace Interpreter2;
+namespace Interpreter;
 
 /// <summary>
 /// A protected method body as ExecutionState reads it: its stack signature and the offsets of its
