@@ -1,5 +1,5 @@
 using System;
-using oZHNwghss1unq4ojf7Ig;
+using Collections;
 using w0kbNeDsfTqVxHfd8S5m;
 using System.Reflection;
 using Avs.Bridge;
@@ -17,7 +17,7 @@ namespace BooleanVectors
 
 		private void ReleaseManagedResources()
 		{
-			this.qQ2DbmBN8M2();
+			this.ReleaseNativeHandles();
 		}
 
 		public override void FillFromAvs()
@@ -71,7 +71,7 @@ namespace BooleanVectors
 			}
 			else
 			{
-				this.qQ2DbmBN8M2();
+				this.ReleaseNativeHandles();
 			}
 		}
 

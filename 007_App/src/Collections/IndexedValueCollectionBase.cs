@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using BNXUxiDsFLWwAPvGXDs6;
 
-namespace oZHNwghss1unq4ojf7Ig
+namespace Collections
 {
 	/// <summary>
 	/// A native value array seen as a .NET collection. FillFromAvs reads the native values and hands

@@ -1,5 +1,5 @@
 using System;
-using oZHNwghss1unq4ojf7Ig;
+using Collections;
 using iU2l4xDe3jrmMGDTMR5S;
 using BNXUxiDsFLWwAPvGXDs6;
 using System.Reflection;
@@ -17,7 +17,7 @@ namespace DoubleVectors
 
 		private void ReleaseManagedResources()
 		{
-			this.pRXDyvhGGDD();
+			this.ReleaseNativeHandles();
 		}
 
 		public override void FillFromAvs()
@@ -68,7 +68,7 @@ namespace DoubleVectors
 			}
 			else
 			{
-				this.pRXDyvhGGDD();
+				this.ReleaseNativeHandles();
 			}
 		}
 

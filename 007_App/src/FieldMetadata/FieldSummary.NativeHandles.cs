@@ -16,7 +16,7 @@ namespace FieldMetadata
 		/// <summary>
 		/// Hands both handles back to the kernel; a second call finds nothing to release.
 		/// </summary>
-		private unsafe void vwZDyH8FVjh()
+		private unsafe void ReleaseNativeHandles()
 		{
 			Module1.ReleaseKernelObject(this.nativeHandle);
 			this.nativeHandle = null;

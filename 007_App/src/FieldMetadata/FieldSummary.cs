@@ -1,5 +1,4 @@
 using System;
-using cSMPyBhsATpp38pJxlRP;
 using System.Reflection;
 using Avs.Bridge;
 using BNXUxiDsFLWwAPvGXDs6;
@@ -8,7 +7,7 @@ using EvsCore.Scripting;
 namespace FieldMetadata
 {
 	[DefaultMember("Item")]
-	public partial class FieldSummary : TPFWTwhsfVGpaWflxVP3<double>, IDisposable
+	public partial class FieldSummary : FieldSummaryBase<double>, IDisposable
 	{
 		/// <summary>
 		/// Minimum and Maximum are stored as given. Nothing here keeps Minimum at or below Maximum.
@@ -40,7 +39,7 @@ namespace FieldMetadata
 
 		private void ReleaseManagedResources()
 		{
-			this.vwZDyH8FVjh();
+			this.ReleaseNativeHandles();
 		}
 
 		public double Minimum
@@ -151,7 +150,7 @@ namespace FieldMetadata
 			}
 			else
 			{
-				this.vwZDyH8FVjh();
+				this.ReleaseNativeHandles();
 			}
 		}
 

@@ -1,11 +1,11 @@
 using System;
 
-namespace cSMPyBhsATpp38pJxlRP
+namespace FieldMetadata
 {
 	/// <summary>
 	/// FieldSummary's base: only its Dispose is used.
 	/// </summary>
-	public abstract class TPFWTwhsfVGpaWflxVP3<T> : IDisposable
+	public abstract class FieldSummaryBase<T> : IDisposable
 	{
 		public abstract void Dispose();
 	}

@@ -17,7 +17,7 @@ namespace Int32Vectors
 		/// <summary>
 		/// Hands the array and the handle back to the kernel; a second call finds nothing to release.
 		/// </summary>
-		private unsafe void LAkDbfoZ3nT()
+		private unsafe void ReleaseNativeHandles()
 		{
 			Module1.ReleaseKernelObject(this.nativeValues);
 			this.nativeValues = null;

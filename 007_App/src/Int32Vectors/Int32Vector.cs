@@ -1,5 +1,5 @@
 using System;
-using oZHNwghss1unq4ojf7Ig;
+using Collections;
 using w0kbNeDsfTqVxHfd8S5m;
 using System.Reflection;
 using Avs.Bridge;
@@ -17,7 +17,7 @@ namespace Int32Vectors
 
 		private void ReleaseManagedResources()
 		{
-			this.LAkDbfoZ3nT();
+			this.ReleaseNativeHandles();
 		}
 
 		public override void FillFromAvs()
@@ -69,7 +69,7 @@ namespace Int32Vectors
 			}
 			else
 			{
-				this.LAkDbfoZ3nT();
+				this.ReleaseNativeHandles();
 			}
 		}
 

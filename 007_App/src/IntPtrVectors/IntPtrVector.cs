@@ -1,5 +1,5 @@
 using System;
-using oZHNwghss1unq4ojf7Ig;
+using Collections;
 using QtUDA6Dskif83SbmpmxN;
 using System.Reflection;
 using Avs.Bridge;
@@ -17,7 +17,7 @@ namespace IntPtrVectors
 
 		private void ReleaseManagedResources()
 		{
-			this.Oq7DyDB7A6g();
+			this.ReleaseNativeHandles();
 		}
 
 		public override void FillFromAvs()
@@ -77,7 +77,7 @@ namespace IntPtrVectors
 			}
 			else
 			{
-				this.Oq7DyDB7A6g();
+				this.ReleaseNativeHandles();
 			}
 		}
 

@@ -5,7 +5,7 @@ namespace MemoryTracking
 		/// <summary>
 		/// Hands the native tracker back to the kernel; a second call finds nothing to release.
 		/// </summary>
-		private unsafe void OTXDyIxebVP()
+		private unsafe void ReleaseNativeTracker()
 		{
 			if (this.nativeTracker != null)
 			{

@@ -63,7 +63,7 @@ namespace MemoryTracking
 			bool flag = disposing;
 			if (flag)
 			{
-				this.OTXDyIxebVP();
+				this.ReleaseNativeTracker();
 			}
 		}
 

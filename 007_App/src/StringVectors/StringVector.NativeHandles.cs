@@ -37,7 +37,7 @@ namespace StringVectors
 		/// <summary>
 		/// Hands the array and the handle back to the kernel; a second call finds nothing to release.
 		/// </summary>
-		private unsafe void OYxDyifQLsW()
+		private unsafe void ReleaseNativeHandles()
 		{
 			Module1.ReleaseKernelObject(this.nativeValues);
 			this.nativeValues = null;

@@ -1,5 +1,5 @@
 using System;
-using oZHNwghss1unq4ojf7Ig;
+using Collections;
 using g0t3XwDeP7exh051BXbn;
 using System.Reflection;
 using Avs.Bridge;
@@ -17,7 +17,7 @@ namespace StringVectors
 
 		private void ReleaseManagedResources()
 		{
-			this.OYxDyifQLsW();
+			this.ReleaseNativeHandles();
 		}
 
 		/// <summary>
@@ -41,7 +41,7 @@ namespace StringVectors
 			}
 			else
 			{
-				this.OYxDyifQLsW();
+				this.ReleaseNativeHandles();
 			}
 		}
 

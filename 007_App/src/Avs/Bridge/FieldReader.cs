@@ -24,7 +24,7 @@ namespace Avs.Bridge
 
 		private void ReleaseManagedResources()
 		{
-			this.hwl();
+			this.ReleaseNativeField();
 		}
 
 		public unsafe int NumberOfCoordinates
@@ -139,7 +139,7 @@ namespace Avs.Bridge
 		}
 
 		/// <summary>
-		/// Both branches release through hwl, so disposing and finalizing free the same resources.
+		/// Both branches release through ReleaseNativeField, so disposing and finalizing free the same resources.
 		/// </summary>
 		protected void Dispose(bool disposing)
 		{
@@ -150,7 +150,7 @@ namespace Avs.Bridge
 			}
 			else
 			{
-				this.hwl();
+				this.ReleaseNativeField();
 			}
 		}
 

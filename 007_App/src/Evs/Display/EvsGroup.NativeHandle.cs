@@ -15,7 +15,7 @@ namespace Evs.Display
 		/// <summary>
 		/// Hands the group's handle back to the kernel; a second call finds nothing to release.
 		/// </summary>
-		private unsafe void Ng8DbrYLuCs()
+		private unsafe void ReleaseNativeHandle()
 		{
 			Module1.ReleaseKernelObject(this.nativeHandle);
 			this.nativeHandle = null;

@@ -2,18 +2,17 @@ using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using BNXUxiDsFLWwAPvGXDs6;
-using K1bxRQhs7qkAuLXa0eHo;
 
 namespace Evs.Display
 {
 	[Obfuscation(Feature = "renaming", Exclude = true, ApplyToMembers = false)]
-	public partial class EvsGroup : v0KspMhs85Q6emrCxcQO, IDisposable
+	public partial class EvsGroup : EvsGroupBase, IDisposable
 	{
 		private unsafe NativeHandleStruct* nativeHandle;
 
 		private void ReleaseManagedResources()
 		{
-			this.Ng8DbrYLuCs();
+			this.ReleaseNativeHandle();
 		}
 
 		/// <summary>
@@ -28,7 +27,7 @@ namespace Evs.Display
 			}
 			else
 			{
-				this.Ng8DbrYLuCs();
+				this.ReleaseNativeHandle();
 			}
 		}
 

@@ -1,11 +1,11 @@
 using System;
 
-namespace K1bxRQhs7qkAuLXa0eHo
+namespace Evs.Display
 {
 	/// <summary>
 	/// EvsGroup's base: only its Dispose is used.
 	/// </summary>
-	public abstract class v0KspMhs85Q6emrCxcQO : IDisposable
+	public abstract class EvsGroupBase : IDisposable
 	{
 		public abstract void Dispose();
 	}

@@ -1,6 +1,6 @@
 using System;
 using BNXUxiDsFLWwAPvGXDs6;
-using oZHNwghss1unq4ojf7Ig;
+using Collections;
 
 namespace Evs.Display
 {

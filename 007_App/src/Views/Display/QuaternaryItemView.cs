@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using oZHNwghss1unq4ojf7Ig;
+using Collections;
 
 namespace Views.Display
 {
