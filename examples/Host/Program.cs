@@ -70,7 +70,7 @@ static class Program
         Console.WriteLine("== Native arrays and fields (kernel stand-in)");
         unsafe
         {
-            var values = NativeKernel.CreateArray<iU2l4xDe3jrmMGDTMR5S.fciU95Dsz4qRvbWWOR7Q, double>(1.5, 2.5);
+            var values = NativeKernel.CreateArray<iU2l4xDe3jrmMGDTMR5S.NativeDoubleArray, double>(1.5, 2.5);
             using var vector = new DoubleVectors.DoubleVector(values, NativeKernel.CreateObject());
             vector.FillFromAvs();
             Console.Write($"DoubleVector read {string.Join(", ", vector)}; ");

@@ -187,7 +187,7 @@ namespace BNXUxiDsFLWwAPvGXDs6
 namespace iU2l4xDe3jrmMGDTMR5S
 {
     /// <summary>A kernel array of doubles.</summary>
-    internal struct fciU95Dsz4qRvbWWOR7Q
+    internal struct NativeDoubleArray
     {
     }
 }
@@ -195,7 +195,7 @@ namespace iU2l4xDe3jrmMGDTMR5S
 namespace w0kbNeDsfTqVxHfd8S5m
 {
     /// <summary>A kernel array of ints (flags are stored as ints too).</summary>
-    internal struct koSebLDsSsZqtxK6uGsX
+    internal struct NativeIntArray
     {
     }
 }
@@ -203,7 +203,7 @@ namespace w0kbNeDsfTqVxHfd8S5m
 namespace QtUDA6Dskif83SbmpmxN
 {
     /// <summary>A kernel array of pointers.</summary>
-    internal struct iwEGZ5DsnIgtNnr7qkyi
+    internal struct NativePointerArray
     {
     }
 }
@@ -211,7 +211,7 @@ namespace QtUDA6Dskif83SbmpmxN
 namespace g0t3XwDeP7exh051BXbn
 {
     /// <summary>A kernel array of strings.</summary>
-    internal struct jTm58jDeYA3MpZfdCBKH
+    internal struct NativeStringArray
     {
     }
 }

@@ -13,43 +13,43 @@ using w0kbNeDsfTqVxHfd8S5m;
 internal partial class Module1
 {
     /// <summary>Sync: the working copy takes the stored values.</summary>
-    internal static unsafe void hsn(fciU95Dsz4qRvbWWOR7Q* array) => Sync<double>(array);
+    internal static unsafe void hsn(NativeDoubleArray* array) => Sync<double>(array);
 
-    internal static unsafe int hsj(fciU95Dsz4qRvbWWOR7Q* array) => NativeKernel.Get<ValueArray<double>>(array).Working.Count;
+    internal static unsafe int hsj(NativeDoubleArray* array) => NativeKernel.Get<ValueArray<double>>(array).Working.Count;
 
-    internal static unsafe double hsl(fciU95Dsz4qRvbWWOR7Q* array, int index) => NativeKernel.Get<ValueArray<double>>(array).Working[index];
+    internal static unsafe double hsl(NativeDoubleArray* array, int index) => NativeKernel.Get<ValueArray<double>>(array).Working[index];
 
-    internal static unsafe void hsm(fciU95Dsz4qRvbWWOR7Q* array, int index, double value) => NativeKernel.Get<ValueArray<double>>(array).Working[index] = value;
+    internal static unsafe void hsm(NativeDoubleArray* array, int index, double value) => NativeKernel.Get<ValueArray<double>>(array).Working[index] = value;
 
     /// <summary>Commit: the working copy is stored. The kernel stand-in has no listeners to notify.</summary>
-    internal static unsafe void hla(fciU95Dsz4qRvbWWOR7Q* array, bool notify) => Commit<double>(array);
+    internal static unsafe void hla(NativeDoubleArray* array, bool notify) => Commit<double>(array);
 
-    internal static unsafe void hsz(koSebLDsSsZqtxK6uGsX* array) => Sync<int>(array);
+    internal static unsafe void hsz(NativeIntArray* array) => Sync<int>(array);
 
-    internal static unsafe int hsv(koSebLDsSsZqtxK6uGsX* array) => NativeKernel.Get<ValueArray<int>>(array).Working.Count;
+    internal static unsafe int hsv(NativeIntArray* array) => NativeKernel.Get<ValueArray<int>>(array).Working.Count;
 
-    internal static unsafe int hsx(koSebLDsSsZqtxK6uGsX* array, int index) => NativeKernel.Get<ValueArray<int>>(array).Working[index];
+    internal static unsafe int hsx(NativeIntArray* array, int index) => NativeKernel.Get<ValueArray<int>>(array).Working[index];
 
-    internal static unsafe void hsy(koSebLDsSsZqtxK6uGsX* array, int index, int value) => NativeKernel.Get<ValueArray<int>>(array).Working[index] = value;
+    internal static unsafe void hsy(NativeIntArray* array, int index, int value) => NativeKernel.Get<ValueArray<int>>(array).Working[index] = value;
 
-    internal static unsafe void hlc(koSebLDsSsZqtxK6uGsX* array, bool notify) => Commit<int>(array);
+    internal static unsafe void hlc(NativeIntArray* array, bool notify) => Commit<int>(array);
 
-    internal static unsafe void hst(iwEGZ5DsnIgtNnr7qkyi* array) => Sync<IntPtr>(array);
+    internal static unsafe void hst(NativePointerArray* array) => Sync<IntPtr>(array);
 
-    internal static unsafe int hsp(iwEGZ5DsnIgtNnr7qkyi* array) => NativeKernel.Get<ValueArray<IntPtr>>(array).Working.Count;
+    internal static unsafe int hsp(NativePointerArray* array) => NativeKernel.Get<ValueArray<IntPtr>>(array).Working.Count;
 
-    internal static unsafe void* hsr(iwEGZ5DsnIgtNnr7qkyi* array, int index) => NativeKernel.Get<ValueArray<IntPtr>>(array).Working[index].ToPointer();
+    internal static unsafe void* hsr(NativePointerArray* array, int index) => NativeKernel.Get<ValueArray<IntPtr>>(array).Working[index].ToPointer();
 
-    internal static unsafe void hss(iwEGZ5DsnIgtNnr7qkyi* array, int index, void* value) => NativeKernel.Get<ValueArray<IntPtr>>(array).Working[index] = (IntPtr)value;
+    internal static unsafe void hss(NativePointerArray* array, int index, void* value) => NativeKernel.Get<ValueArray<IntPtr>>(array).Working[index] = (IntPtr)value;
 
-    internal static unsafe void hlb(iwEGZ5DsnIgtNnr7qkyi* array, bool notify) => Commit<IntPtr>(array);
+    internal static unsafe void hlb(NativePointerArray* array, bool notify) => Commit<IntPtr>(array);
 
-    internal static unsafe void SyncStrings(jTm58jDeYA3MpZfdCBKH* array) => Sync<string>(array);
+    internal static unsafe void SyncStrings(NativeStringArray* array) => Sync<string>(array);
 
-    internal static unsafe int GetStringCount(jTm58jDeYA3MpZfdCBKH* array) => NativeKernel.Get<ValueArray<string>>(array).Working.Count;
+    internal static unsafe int GetStringCount(NativeStringArray* array) => NativeKernel.Get<ValueArray<string>>(array).Working.Count;
 
     /// <summary>A copy of the string, which the caller frees with hmf.</summary>
-    internal static unsafe sbyte* GetStringAt(jTm58jDeYA3MpZfdCBKH* array, int index) =>
+    internal static unsafe sbyte* GetStringAt(NativeStringArray* array, int index) =>
         NativeKernel.NewString(NativeKernel.Get<ValueArray<string>>(array).Working[index]);
 
     /// <summary>How many managed objects the list holds.</summary>

@@ -11,7 +11,7 @@ using TalteNix.Colors;
 internal partial class Module1
 {
     /// <summary>Sets up a memory tracker in the memory given; tracking starts off.</summary>
-    internal static unsafe lOyYLADeVusYaOgxJRHT* hlz(lOyYLADeVusYaOgxJRHT* tracker)
+    internal static unsafe NativeMemoryTracker* hlz(NativeMemoryTracker* tracker)
     {
         tracker->Enabled = 0;
         tracker->Flushes = 0;
@@ -19,13 +19,13 @@ internal partial class Module1
     }
 
     /// <summary>Stops tracking.</summary>
-    internal static unsafe void hma(lOyYLADeVusYaOgxJRHT* tracker) => tracker->Enabled = 0;
+    internal static unsafe void hma(NativeMemoryTracker* tracker) => tracker->Enabled = 0;
 
     /// <summary>Starts tracking.</summary>
-    internal static unsafe void hmb(lOyYLADeVusYaOgxJRHT* tracker) => tracker->Enabled = 1;
+    internal static unsafe void hmb(NativeMemoryTracker* tracker) => tracker->Enabled = 1;
 
     /// <summary>Flushes what the tracker holds.</summary>
-    internal static unsafe void FreeCoordinateList(lOyYLADeVusYaOgxJRHT* tracker) => tracker->Flushes++;
+    internal static unsafe void FreeCoordinateList(NativeMemoryTracker* tracker) => tracker->Flushes++;
 
     /// <summary>Whether the group has an entry of that name.</summary>
     internal static unsafe bool HasEntry(NativeHandleStruct* group, sbyte* name) =>
@@ -99,7 +99,7 @@ internal static class NativeModule
 namespace ONHDWOY3ohBPDpRC9L33
 {
     /// <summary>The kernel's memory tracker (8 bytes).</summary>
-    internal struct lOyYLADeVusYaOgxJRHT
+    internal struct NativeMemoryTracker
     {
         public int Enabled;
         public int Flushes;

@@ -8,7 +8,7 @@ namespace BooleanVectors
 		/// <summary>
 		/// Takes the kernel's array and the handle of the object holding it; FillFromAvs reads them.
 		/// </summary>
-		internal unsafe BooleanVector(koSebLDsSsZqtxK6uGsX* nativeValues, NativeHandleStruct* nativeHandle)
+		internal unsafe BooleanVector(NativeIntArray* nativeValues, NativeHandleStruct* nativeHandle)
 		{
 			this.nativeValues = nativeValues;
 			this.nativeHandle = nativeHandle;

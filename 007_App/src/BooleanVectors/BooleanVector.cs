@@ -11,7 +11,7 @@ namespace BooleanVectors
 	[DefaultMember("Item")]
 	public partial class BooleanVector : IndexedValueCollectionBase<bool>, IDisposable
 	{
-		private unsafe koSebLDsSsZqtxK6uGsX* nativeValues;
+		private unsafe NativeIntArray* nativeValues;
 
 		private unsafe NativeHandleStruct* nativeHandle;
 

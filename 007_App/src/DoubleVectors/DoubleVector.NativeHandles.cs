@@ -8,7 +8,7 @@ namespace DoubleVectors
 		/// <summary>
 		/// Takes the kernel's array and the handle of the object holding it; FillFromAvs reads them.
 		/// </summary>
-		internal unsafe DoubleVector(fciU95Dsz4qRvbWWOR7Q* nativeValues, NativeHandleStruct* nativeHandle)
+		internal unsafe DoubleVector(NativeDoubleArray* nativeValues, NativeHandleStruct* nativeHandle)
 		{
 			this.nativeValues = nativeValues;
 			this.nativeHandle = nativeHandle;

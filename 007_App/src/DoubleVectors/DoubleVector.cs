@@ -11,7 +11,7 @@ namespace DoubleVectors
 	[DefaultMember("Item")]
 	public partial class DoubleVector : IndexedValueCollectionBase<double>, IDisposable
 	{
-		private unsafe fciU95Dsz4qRvbWWOR7Q* nativeValues;
+		private unsafe NativeDoubleArray* nativeValues;
 
 		private unsafe NativeHandleStruct* nativeHandle;
 

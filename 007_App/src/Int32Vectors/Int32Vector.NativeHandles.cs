@@ -8,7 +8,7 @@ namespace Int32Vectors
 		/// <summary>
 		/// Takes the kernel's array and the handle of the object holding it; FillFromAvs reads them.
 		/// </summary>
-		internal unsafe Int32Vector(koSebLDsSsZqtxK6uGsX* nativeValues, NativeHandleStruct* nativeHandle)
+		internal unsafe Int32Vector(NativeIntArray* nativeValues, NativeHandleStruct* nativeHandle)
 		{
 			this.nativeValues = nativeValues;
 			this.nativeHandle = nativeHandle;

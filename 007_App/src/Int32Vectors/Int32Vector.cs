@@ -11,7 +11,7 @@ namespace Int32Vectors
 	[DefaultMember("Item")]
 	public partial class Int32Vector : IndexedValueCollectionBase<int>, IDisposable
 	{
-		private unsafe koSebLDsSsZqtxK6uGsX* nativeValues;
+		private unsafe NativeIntArray* nativeValues;
 
 		private unsafe NativeHandleStruct* nativeHandle;
 

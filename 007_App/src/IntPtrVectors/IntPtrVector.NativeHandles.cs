@@ -8,7 +8,7 @@ namespace IntPtrVectors
 		/// <summary>
 		/// Takes the kernel's array and the handle of the object holding it; FillFromAvs reads them.
 		/// </summary>
-		internal unsafe IntPtrVector(iwEGZ5DsnIgtNnr7qkyi* nativeValues, NativeHandleStruct* nativeHandle)
+		internal unsafe IntPtrVector(NativePointerArray* nativeValues, NativeHandleStruct* nativeHandle)
 		{
 			this.nativeValues = nativeValues;
 			this.nativeHandle = nativeHandle;

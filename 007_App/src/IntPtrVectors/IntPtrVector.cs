@@ -11,7 +11,7 @@ namespace IntPtrVectors
 	[DefaultMember("Item")]
 	public partial class IntPtrVector : IndexedValueCollectionBase<IntPtr>, IDisposable
 	{
-		private unsafe iwEGZ5DsnIgtNnr7qkyi* nativeValues;
+		private unsafe NativePointerArray* nativeValues;
 
 		private unsafe NativeHandleStruct* nativeHandle;
 
@@ -28,7 +28,7 @@ namespace IntPtrVectors
 
 		protected override unsafe void SetSingleValueToAvs(int index, IntPtr value)
 		{
-			iwEGZ5DsnIgtNnr7qkyi* source = this.nativeValues;
+			NativePointerArray* source = this.nativeValues;
 			void* value2 = value.ToPointer();
 			// The pointer value is passed through as is, and nothing here takes ownership of what
 			// it points to.
@@ -53,7 +53,7 @@ namespace IntPtrVectors
 				{
 					do
 					{
-						iwEGZ5DsnIgtNnr7qkyi* source = this.nativeValues;
+						NativePointerArray* source = this.nativeValues;
 						// Each entry is a raw native address copied into the array. The array
 						// holds no claim on the memory it points to.
 						IntPtr intPtr = new IntPtr(Module1.hsr(source, num4));

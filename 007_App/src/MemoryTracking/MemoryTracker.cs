@@ -7,7 +7,7 @@ namespace MemoryTracking
 {
 	public partial class MemoryTracker : IDisposable, IProcessorBase
 	{
-		private unsafe lOyYLADeVusYaOgxJRHT* nativeTracker;
+		private unsafe NativeMemoryTracker* nativeTracker;
 
 		private bool memoryTrackingEnabled;
 
@@ -15,7 +15,7 @@ namespace MemoryTracking
 		{
 			// This allocates 8 bytes. If the allocation returns null, nativeTracker stays null and
 			// hlz is never called.
-			lOyYLADeVusYaOgxJRHT* ptr = (lOyYLADeVusYaOgxJRHT*)Module1.@new(8UL);
+			NativeMemoryTracker* ptr = (NativeMemoryTracker*)Module1.@new(8UL);
 			this.nativeTracker = (ptr != null) ? Module1.hlz(ptr) : null;
 			this.memoryTrackingEnabled = false;
 		}

@@ -9,7 +9,7 @@ namespace StringVectors
 		/// <summary>
 		/// Takes the kernel's array and the handle of the object holding it; FillFromAvs reads them.
 		/// </summary>
-		internal unsafe StringVector(jTm58jDeYA3MpZfdCBKH* nativeValues, NativeHandleStruct* nativeHandle)
+		internal unsafe StringVector(NativeStringArray* nativeValues, NativeHandleStruct* nativeHandle)
 		{
 			this.nativeValues = nativeValues;
 			this.nativeHandle = nativeHandle;

@@ -11,7 +11,7 @@ namespace StringVectors
 	[DefaultMember("Item")]
 	public partial class StringVector : IndexedValueCollectionBase<string>, IDisposable
 	{
-		private unsafe jTm58jDeYA3MpZfdCBKH* nativeValues;
+		private unsafe NativeStringArray* nativeValues;
 
 		private unsafe NativeHandleStruct* nativeHandle;
 

@@ -58,7 +58,7 @@ namespace Security.Tests.App
         public unsafe void MemoryTrackerSwitchesTheKernelTrackerOnlyOnAChange()
         {
             var tracker = new MemoryTracker();
-            var native = (lOyYLADeVusYaOgxJRHT*)Pointer.Unbox(typeof(MemoryTracker).GetField("nativeTracker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tracker));
+            var native = (NativeMemoryTracker*)Pointer.Unbox(typeof(MemoryTracker).GetField("nativeTracker", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tracker));
             tracker.MemoryTrackingEnabled = true;
             native->Enabled = 7;
             tracker.MemoryTrackingEnabled = true;

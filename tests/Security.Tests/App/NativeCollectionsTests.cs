@@ -25,7 +25,7 @@ namespace Security.Tests.App
         [Fact]
         public void VectorsReadTheKernelArrayWriteOneValueBackAndReleaseIt()
         {
-            var doubles = NativeKernel.CreateArray<fciU95Dsz4qRvbWWOR7Q, double>(1.5, -2, 8);
+            var doubles = NativeKernel.CreateArray<NativeDoubleArray, double>(1.5, -2, 8);
             var owner = NativeKernel.CreateObject();
             var doubleVector = new DoubleVector(doubles, owner);
             doubleVector.FillFromAvs();
@@ -36,7 +36,7 @@ namespace Security.Tests.App
             doubleVector.Dispose();
             Assert.False(NativeKernel.IsLive(doubles) || NativeKernel.IsLive(owner));
 
-            var ints = NativeKernel.CreateArray<koSebLDsSsZqtxK6uGsX, int>(4, 0, -7);
+            var ints = NativeKernel.CreateArray<NativeIntArray, int>(4, 0, -7);
             using (var vector = new Int32Vector(ints, NativeKernel.CreateObject()))
             {
                 vector.FillFromAvs();
@@ -46,7 +46,7 @@ namespace Security.Tests.App
             }
 
             // Any nonzero flag reads as true; a flag is written as 1 or 0.
-            var flags = NativeKernel.CreateArray<koSebLDsSsZqtxK6uGsX, int>(0, 2, 1);
+            var flags = NativeKernel.CreateArray<NativeIntArray, int>(0, 2, 1);
             using (var vector = new BooleanVector(flags, NativeKernel.CreateObject()))
             {
                 vector.FillFromAvs();
@@ -56,7 +56,7 @@ namespace Security.Tests.App
                 Assert.Equal(new[] { 1, 2, 0 }, NativeKernel.StoredValues<int>(flags));
             }
 
-            var pointers = NativeKernel.CreateArray<iwEGZ5DsnIgtNnr7qkyi, IntPtr>(10, 20);
+            var pointers = NativeKernel.CreateArray<NativePointerArray, IntPtr>(10, 20);
             using (var vector = new IntPtrVector(pointers, NativeKernel.CreateObject()))
             {
                 vector.FillFromAvs();
@@ -70,7 +70,7 @@ namespace Security.Tests.App
         [Fact]
         public void StringVectorItemViewsAndInputFilesReadTheKernelAndWriteNothingBack()
         {
-            var strings = NativeKernel.CreateArray<jTm58jDeYA3MpZfdCBKH, string>("alpha", "beta");
+            var strings = NativeKernel.CreateArray<NativeStringArray, string>("alpha", "beta");
             using (var vector = new StringVector(strings, NativeKernel.CreateObject()))
             {
                 vector.FillFromAvs();
@@ -157,8 +157,8 @@ namespace Security.Tests.App
         [Fact]
         public void AnEmptyArrayReadsEmptyAndAnOutOfRangeIndexNeverReachesTheKernel()
         {
-            var empty = NativeKernel.CreateArray<fciU95Dsz4qRvbWWOR7Q, double>();
-            var values = NativeKernel.CreateArray<koSebLDsSsZqtxK6uGsX, int>(3);
+            var empty = NativeKernel.CreateArray<NativeDoubleArray, double>();
+            var values = NativeKernel.CreateArray<NativeIntArray, int>(3);
             using var emptyVector = new DoubleVector(empty, NativeKernel.CreateObject());
             using var vector = new Int32Vector(values, NativeKernel.CreateObject());
             emptyVector.FillFromAvs();
