@@ -32,19 +32,19 @@ internal partial class Module1
 			if (flag2)
 			{
 				// This is a 256-byte block of function pointers. At 8 bytes per pointer it holds
-				// 32 entries, which matches the capacity stored in enk.
+				// 32 entries, which matches the capacity stored in __exit_list_size.
 				IntPtr hglobal = Marshal.AllocHGlobal(256);
 				unsafe
 				{
-					Module1.enh = (delegate*<void>*)Module1.EncodePointer((void*)hglobal);
+					Module1.__onexitbegin_m = (delegate*<void>*)Module1.EncodePointer((void*)hglobal);
 				}
 				unsafe
 				{
 					// The head and tail start at the same encoded pointer, so the list begins
 					// empty.
-					Module1.enl = Module1.enh;
+					Module1.__onexitend_m = Module1.__onexitbegin_m;
 				}
-				Module1.enk = 32UL;
+				Module1.__exit_list_size = 32UL;
 				result = 1;
 			}
 			return result;
@@ -81,17 +81,17 @@ internal partial class Module1
 
 	internal static void ThrowNestedException(Exception innerException, Exception nestedException)
 	{
-		throw new qG5esFDO6o9wSC05Y6uJ.tEkOT4DOBVok2K5w20vc("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+		throw new qG5esFDO6o9wSC05Y6uJ.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
 	}
 
 	internal static void ThrowLoadFailure(string errorMessage)
 	{
-		throw new BmU5g0DOGDNVCempanbP.MqJjWhDOHRntHoRFl6qV(errorMessage);
+		throw new BmU5g0DOGDNVCempanbP.ModuleLoadException(errorMessage);
 	}
 
 	internal static void ThrowLoadFailure(string errorMessage, Exception innerException)
 	{
-		throw new BmU5g0DOGDNVCempanbP.MqJjWhDOHRntHoRFl6qV(errorMessage, innerException);
+		throw new BmU5g0DOGDNVCempanbP.ModuleLoadException(errorMessage, innerException);
 	}
 
 	internal static void AddDomainUnloadHandler(EventHandler handler)
@@ -129,7 +129,7 @@ internal partial class Module1
 	{
 		// Native exit runs when the first condition holds and ent is clear. It also runs when the
 		// second holds, enz is clear and startup is back at its default state.
-		return Module1.hjk() && !Module1.ent || Module1.hjl() && !Module1.enz && Module1.__scrt_current_native_startup_state == Go9vnDDOeu6ota33ZgED.cPyYkIDOsVFYPuFwtsxp.Default;
+		return Module1.hjk() && !Module1.ent || Module1.hjl() && !Module1.enz && Module1.__scrt_current_native_startup_state == Go9vnDDOeu6ota33ZgED.NativeStartupState.Default;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -205,7 +205,7 @@ internal partial class Module1
 		if (flag)
 		{
 			Module1._cexit();
-			Module1.__scrt_current_native_startup_state = Go9vnDDOeu6ota33ZgED.cPyYkIDOsVFYPuFwtsxp.Default;
+			Module1.__scrt_current_native_startup_state = Go9vnDDOeu6ota33ZgED.NativeStartupState.Default;
 			Module1.enw = false;
 		}
 		Module1.enz = false;

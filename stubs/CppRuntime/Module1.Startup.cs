@@ -9,9 +9,9 @@ using System.Threading;
 internal partial class Module1
 {
     /// <summary>The module exit list: first entry, next free entry and capacity.</summary>
-    internal static unsafe delegate*<void>* enh;
-    internal static unsafe delegate*<void>* enl;
-    internal static ulong enk;
+    internal static unsafe delegate*<void>* __onexitbegin_m;
+    internal static unsafe delegate*<void>* __onexitend_m;
+    internal static ulong __exit_list_size;
 
     /// <summary>The app-domain exit list.</summary>
     internal static unsafe delegate*<void>* __onexitbegin_app_domain;
@@ -20,7 +20,7 @@ internal partial class Module1
 
     /// <summary>Outside DllMain no load reason is in progress, so managed code is safe.</summary>
     internal static uint __scrt_native_dllmain_reason = uint.MaxValue;
-    internal static Go9vnDDOeu6ota33ZgED.cPyYkIDOsVFYPuFwtsxp __scrt_current_native_startup_state;
+    internal static Go9vnDDOeu6ota33ZgED.NativeStartupState __scrt_current_native_startup_state;
 
     internal static bool ent;
     internal static bool enr;
@@ -49,26 +49,26 @@ internal partial class Module1
     /// the list was never built.</summary>
     internal static unsafe int _atexit_m(delegate*<void> function)
     {
-        if (enh == null)
+        if (__onexitbegin_m == null)
         {
             return -1;
         }
-        delegate*<void>* first = (delegate*<void>*)DecodePointer(enh);
-        delegate*<void>* next = (delegate*<void>*)DecodePointer(enl);
-        if ((ulong)(next - first) == enk)
+        delegate*<void>* first = (delegate*<void>*)DecodePointer(__onexitbegin_m);
+        delegate*<void>* next = (delegate*<void>*)DecodePointer(__onexitend_m);
+        if ((ulong)(next - first) == __exit_list_size)
         {
-            first = (delegate*<void>*)Marshal.ReAllocHGlobal((IntPtr)first, (IntPtr)(long)(enk * 2 * (ulong)sizeof(nint)));
-            next = first + enk;
-            enk *= 2;
-            enh = (delegate*<void>*)EncodePointer(first);
+            first = (delegate*<void>*)Marshal.ReAllocHGlobal((IntPtr)first, (IntPtr)(long)(__exit_list_size * 2 * (ulong)sizeof(nint)));
+            next = first + __exit_list_size;
+            __exit_list_size *= 2;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(first);
         }
         *next = (delegate*<void>)EncodePointer(function);
-        enl = (delegate*<void>*)EncodePointer(next + 1);
+        __onexitend_m = (delegate*<void>*)EncodePointer(next + 1);
         return 0;
     }
 
     /// <summary>Runs the module exit list newest first and frees it.</summary>
-    internal static unsafe void _exit_callback() => RunExitList(ref enh, ref enl);
+    internal static unsafe void _exit_callback() => RunExitList(ref __onexitbegin_m, ref __onexitend_m);
 
     /// <summary>Runs the app-domain exit list newest first and frees it.</summary>
     internal static unsafe void _app_exit_callback() => RunExitList(ref __onexitbegin_app_domain, ref __onexitend_app_domain);
@@ -121,7 +121,7 @@ internal partial class Module1
         ent = true;
         enz = true;
         IsInitialized = true;
-        __scrt_current_native_startup_state = Go9vnDDOeu6ota33ZgED.cPyYkIDOsVFYPuFwtsxp.Initialized;
+        __scrt_current_native_startup_state = Go9vnDDOeu6ota33ZgED.NativeStartupState.Initialized;
     }
 
     /// <summary>The last domain is gone: the native runtime exits.</summary>
@@ -139,13 +139,13 @@ internal partial class Module1
 namespace BmU5g0DOGDNVCempanbP
 {
     /// <summary>The C++ module failed to load.</summary>
-    internal class MqJjWhDOHRntHoRFl6qV : Exception
+    internal class ModuleLoadException : Exception
     {
-        internal MqJjWhDOHRntHoRFl6qV(string message) : base(message)
+        internal ModuleLoadException(string message) : base(message)
         {
         }
 
-        internal MqJjWhDOHRntHoRFl6qV(string message, Exception innerException) : base(message, innerException)
+        internal ModuleLoadException(string message, Exception innerException) : base(message, innerException)
         {
         }
     }
@@ -154,9 +154,9 @@ namespace BmU5g0DOGDNVCempanbP
 namespace qG5esFDO6o9wSC05Y6uJ
 {
     /// <summary>The load failure, and a second failure while handling it.</summary>
-    internal class tEkOT4DOBVok2K5w20vc : BmU5g0DOGDNVCempanbP.MqJjWhDOHRntHoRFl6qV
+    internal class ModuleLoadExceptionHandlerException : BmU5g0DOGDNVCempanbP.ModuleLoadException
     {
-        internal tEkOT4DOBVok2K5w20vc(string message, Exception innerException, Exception nestedException) : base(message, innerException)
+        internal ModuleLoadExceptionHandlerException(string message, Exception innerException, Exception nestedException) : base(message, innerException)
         {
             NestedException = nestedException;
         }
@@ -176,7 +176,7 @@ namespace MU7ow3DORriwlBA2JVhK
 namespace Go9vnDDOeu6ota33ZgED
 {
     /// <summary>How far the native start-up has come.</summary>
-    internal enum cPyYkIDOsVFYPuFwtsxp
+    internal enum NativeStartupState
     {
         Default,
         Initialized
