@@ -58,18 +58,9 @@ internal partial class Module1
 		// here, so the old one is disposed.
 		if (!ReferenceEquals(ResolveHandleTarget00((Block23*)handle), _new_ptr))
 		{
-			bool isValid;
 			// An empty slot has nothing to release, so only the store runs. For example, the first
 			// assignment into a fresh slot disposes nothing.
 			if (ResolveHandleTarget00((Block23*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				// The slot is read again here instead of reusing an earlier read. Between the
 				// checks nothing else in this method writes it, so all three reads see the same
@@ -98,16 +89,7 @@ internal partial class Module1
 		// would leave a disposed object in the slot.
 		if (!ReferenceEquals(ResolveHandleTarget01((RawBlock26*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget01((RawBlock26*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace32.HandleType32 current = ResolveHandleTarget01((RawBlock26*)handle);
 				if (current is not null)
@@ -128,16 +110,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget43((RawBlock78*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget43((RawBlock78*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace33.HandleTargetType current = ResolveHandleTarget43((RawBlock78*)handle);
 				if (current is not null)
@@ -158,16 +131,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget02((RawBlock44*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget02((RawBlock44*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace34.HandleType34 current = ResolveHandleTarget02((RawBlock44*)handle);
 				if (current is not null)
@@ -186,16 +150,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget03((RawBlock99*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget03((RawBlock99*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace35.HandleType35 current = ResolveHandleTarget03((RawBlock99*)handle);
 				if (current is not null)
@@ -214,16 +169,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget04((RawBlock34*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget04((RawBlock34*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace36.HandleType36 current = ResolveHandleTarget04((RawBlock34*)handle);
 				if (current is not null)
@@ -242,16 +188,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget05((RawBlock33*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget05((RawBlock33*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace37.HandleType37 current = ResolveHandleTarget05((RawBlock33*)handle);
 				if (current is not null)
@@ -270,16 +207,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget06((RawBlock36*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget06((RawBlock36*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace38.HandleType38 current = ResolveHandleTarget06((RawBlock36*)handle);
 				if (current is not null)
@@ -298,16 +226,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget07((RawBlock35*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget07((RawBlock35*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace39.HandleType39 current = ResolveHandleTarget07((RawBlock35*)handle);
 				if (current is not null)
@@ -326,16 +245,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget08((RawBlock66*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget08((RawBlock66*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace40.HandleType40 current = ResolveHandleTarget08((RawBlock66*)handle);
 				if (current is not null)
@@ -354,16 +264,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget09((RawBlock65*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget09((RawBlock65*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace41.HandleType41 current = ResolveHandleTarget09((RawBlock65*)handle);
 				if (current is not null)
@@ -382,16 +283,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget10((RawBlock47*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget10((RawBlock47*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace42.HandleType42 current = ResolveHandleTarget10((RawBlock47*)handle);
 				if (current is not null)
@@ -410,16 +302,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget11((RawBlock49*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget11((RawBlock49*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace43.HandleType43 current = ResolveHandleTarget11((RawBlock49*)handle);
 				if (current is not null)
@@ -438,16 +321,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget12((RawBlock48*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget12((RawBlock48*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace44.HandleType44 current = ResolveHandleTarget12((RawBlock48*)handle);
 				if (current is not null)
@@ -466,16 +340,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget13((RawBlock103*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget13((RawBlock103*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace45.HandleType45 current = ResolveHandleTarget13((RawBlock103*)handle);
 				if (current is not null)
@@ -495,16 +360,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveMinMaxChangeValue((RawBlock102*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveMinMaxChangeValue((RawBlock102*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				EvsValues.Values.MinMaxChangeValue minMaxChangeValue = ResolveMinMaxChangeValue((RawBlock102*)handle);
 				// Dispose is reached through the interface cast. The cast works only because the
@@ -526,16 +382,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget14((RawBlock63*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget14((RawBlock63*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace47.HandleType47 current = ResolveHandleTarget14((RawBlock63*)handle);
 				if (current is not null)
@@ -554,16 +401,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget15((RawBlock62*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget15((RawBlock62*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace48.HandleType48 current = ResolveHandleTarget15((RawBlock62*)handle);
 				if (current is not null)
@@ -582,16 +420,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget16((RawBlock72*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget16((RawBlock72*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace49.HandleType49 current = ResolveHandleTarget16((RawBlock72*)handle);
 				if (current is not null)
@@ -610,16 +439,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget17((RawBlock76*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget17((RawBlock76*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace50.HandleType50 current = ResolveHandleTarget17((RawBlock76*)handle);
 				if (current is not null)
@@ -639,16 +459,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveFootDefinitionValue((RawBlock77*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveFootDefinitionValue((RawBlock77*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				EvsValues.Values.FootDefinitionValue footDefinitionValue = ResolveFootDefinitionValue((RawBlock77*)handle);
 				// Released via the IDisposable cast, as with the other EvsValues.Values slots in
@@ -669,16 +480,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget18((RawBlock55*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget18((RawBlock55*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace52.HandleType52 current = ResolveHandleTarget18((RawBlock55*)handle);
 				if (current is not null)
@@ -697,16 +499,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget19((RawBlock42*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget19((RawBlock42*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace53.HandleType53 current = ResolveHandleTarget19((RawBlock42*)handle);
 				if (current is not null)
@@ -725,16 +518,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget20((RawBlock43*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget20((RawBlock43*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace54.HandleType54 current = ResolveHandleTarget20((RawBlock43*)handle);
 				if (current is not null)
@@ -753,16 +537,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget21((RawBlock40*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget21((RawBlock40*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace55.HandleType55 current = ResolveHandleTarget21((RawBlock40*)handle);
 				if (current is not null)
@@ -781,16 +556,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget22((RawBlock41*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget22((RawBlock41*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace56.HandleType56 current = ResolveHandleTarget22((RawBlock41*)handle);
 				if (current is not null)
@@ -809,16 +575,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget23((RawBlock25*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget23((RawBlock25*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace57.HandleType57 current = ResolveHandleTarget23((RawBlock25*)handle);
 				if (current is not null)
@@ -837,16 +594,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget24((Block35*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget24((Block35*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace58.HandleType58 current = ResolveHandleTarget24((Block35*)handle);
 				if (current is not null)
@@ -865,16 +613,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget25((Block37*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget25((Block37*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace59.HandleType59 current = ResolveHandleTarget25((Block37*)handle);
 				if (current is not null)
@@ -893,16 +632,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget26((RawBlock116*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget26((RawBlock116*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace60.HandleType60 current = ResolveHandleTarget26((RawBlock116*)handle);
 				if (current is not null)
@@ -921,16 +651,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget27((Block36*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget27((Block36*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace61.HandleType61 current = ResolveHandleTarget27((Block36*)handle);
 				if (current is not null)
@@ -949,16 +670,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget28((Block38*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget28((Block38*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace62.HandleType62 current = ResolveHandleTarget28((Block38*)handle);
 				if (current is not null)
@@ -977,16 +689,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget29((Block25*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget29((Block25*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace63.HandleType63 current = ResolveHandleTarget29((Block25*)handle);
 				if (current is not null)
@@ -1006,16 +709,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveSubsetValue((Block24*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveSubsetValue((Block24*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				EvsValues.Values.SubsetValue subsetValue = ResolveSubsetValue((Block24*)handle);
 				// Released via the IDisposable cast, as with the other EvsValues.Values slots in
@@ -1036,16 +730,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget30((RawBlock80*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget30((RawBlock80*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace65.HandleType65 current = ResolveHandleTarget30((RawBlock80*)handle);
 				if (current is not null)
@@ -1064,16 +749,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget31((RawBlock79*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget31((RawBlock79*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace66.HandleType66 current = ResolveHandleTarget31((RawBlock79*)handle);
 				if (current is not null)
@@ -1092,16 +768,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget32((RawBlock88*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget32((RawBlock88*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace67.HandleType67 current = ResolveHandleTarget32((RawBlock88*)handle);
 				if (current is not null)
@@ -1120,16 +787,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget33((RawBlock89*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget33((RawBlock89*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace68.HandleType68 current = ResolveHandleTarget33((RawBlock89*)handle);
 				if (current is not null)
@@ -1148,16 +806,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget34((Block21*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget34((Block21*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace69.HandleType69 current = ResolveHandleTarget34((Block21*)handle);
 				if (current is not null)
@@ -1176,16 +825,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget35((Block22*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget35((Block22*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace70.HandleType70 current = ResolveHandleTarget35((Block22*)handle);
 				if (current is not null)
@@ -1205,16 +845,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget36((RawBlock12*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget36((RawBlock12*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace71.HandleType71<double> current = ResolveHandleTarget36((RawBlock12*)handle);
 				if (current is not null)
@@ -1234,16 +865,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget37((RawBlock91*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget37((RawBlock91*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace72.HandleType72 current = ResolveHandleTarget37((RawBlock91*)handle);
 				if (current is not null)
@@ -1264,16 +886,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget38((RawBlock90*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget38((RawBlock90*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace73.HandleType73 current = ResolveHandleTarget38((RawBlock90*)handle);
 				if (current is not null)
@@ -1293,16 +906,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget39((RawBlock13*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget39((RawBlock13*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace71.HandleType71<int> current = ResolveHandleTarget39((RawBlock13*)handle);
 				if (current is not null)
@@ -1321,16 +925,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget40((RawBlock97*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget40((RawBlock97*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace74.HandleType74 current = ResolveHandleTarget40((RawBlock97*)handle);
 				if (current is not null)
@@ -1349,16 +944,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget41((RawBlock27*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget41((RawBlock27*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace75.HandleType75 current = ResolveHandleTarget41((RawBlock27*)handle);
 				if (current is not null)
@@ -1377,16 +963,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveHandleTarget42((RawBlock29*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveHandleTarget42((RawBlock29*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				HandleNamespace76.HandleType76 current = ResolveHandleTarget42((RawBlock29*)handle);
 				if (current is not null)
@@ -1406,16 +983,7 @@ internal partial class Module1
 	{
 		if (!ReferenceEquals(ResolveChoiceValue((RawBlock28*)handle), _new_ptr))
 		{
-			bool isValid;
 			if (ResolveChoiceValue((RawBlock28*)handle) is not null)
-			{
-				isValid = true;
-			}
-			else
-			{
-				isValid = false;
-			}
-			if (isValid)
 			{
 				EvsValues.Values.ChoiceValue choiceValue = ResolveChoiceValue((RawBlock28*)handle);
 				// Released via the IDisposable cast, as with the other EvsValues.Values slots in
