@@ -30,7 +30,7 @@ internal partial class Module1
         // is freed, so the handle value in the block stays the same. The previous target stops
         // being reachable through this handle, and the garbage collector can reclaim it if nothing
         // else refers to it.
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         // The returned pointer is the one passed in, never a copy.
         return block;
     }
@@ -47,7 +47,7 @@ internal partial class Module1
         GCHandle gcHandle = (GCHandle)intPtr;
         // If the handle was allocated as Pinned, setting a target that is not blittable throws
         // ArgumentException. A Normal or Weak handle accepts any object, including null.
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -57,7 +57,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -70,7 +70,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -80,7 +80,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -90,7 +90,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -100,7 +100,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -113,7 +113,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -123,7 +123,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -133,7 +133,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -143,7 +143,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -153,7 +153,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -169,7 +169,7 @@ internal partial class Module1
         GCHandle gcHandle = (GCHandle)intPtr;
         // Assigning null clears the target but keeps the handle allocated. The block still owns
         // the handle, and whoever frees the block must also free the handle.
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -182,7 +182,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -192,7 +192,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -202,7 +202,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -212,7 +212,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -227,7 +227,7 @@ internal partial class Module1
         // up unrelated bytes.
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -237,7 +237,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -251,7 +251,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -261,7 +261,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -276,7 +276,7 @@ internal partial class Module1
         GCHandle gcHandle = (GCHandle)intPtr;
         // The handle is shared by everything that holds this block. Replacing the target here
         // changes what every other reader of the same block sees.
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -286,7 +286,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -296,7 +296,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -309,7 +309,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -323,7 +323,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -333,7 +333,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -343,7 +343,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -353,7 +353,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -363,7 +363,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -376,7 +376,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -386,7 +386,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -400,7 +400,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -410,7 +410,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -420,7 +420,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -430,7 +430,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -440,7 +440,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -450,7 +450,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -460,7 +460,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -470,7 +470,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -480,7 +480,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -490,7 +490,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -500,7 +500,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -510,7 +510,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -520,7 +520,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -535,7 +535,7 @@ internal partial class Module1
         GCHandle gcHandle = (GCHandle)intPtr;
         // The value is stored by reference, so later changes to the object are visible through the
         // handle without calling this again.
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -545,7 +545,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -555,7 +555,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -565,7 +565,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -575,7 +575,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -588,7 +588,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -598,7 +598,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -608,7 +608,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -618,7 +618,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -628,7 +628,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -638,7 +638,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -648,7 +648,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -661,7 +661,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -671,7 +671,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -681,7 +681,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -691,7 +691,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -701,7 +701,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -711,7 +711,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -725,7 +725,7 @@ internal partial class Module1
         // A freed or foreign handle value in the slot is not detected before the cast.
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -735,7 +735,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -745,7 +745,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -755,7 +755,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -765,7 +765,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -778,7 +778,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -788,7 +788,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -802,9 +802,8 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        // The cast to object keeps the generic instance as it is. Readers cast the target back to
-        // the same closed type.
-        gcHandle.Target = (object)target;
+        // Readers cast the target back to the same closed type.
+        gcHandle.Target = target;
         return block;
     }
 
@@ -814,7 +813,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -824,7 +823,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -834,7 +833,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -844,7 +843,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -854,7 +853,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -864,7 +863,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 
@@ -874,7 +873,7 @@ internal partial class Module1
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
-        gcHandle.Target = (object)target;
+        gcHandle.Target = target;
         return block;
     }
 }
