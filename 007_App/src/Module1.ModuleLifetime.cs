@@ -201,8 +201,7 @@ internal partial class Module1
 		// and startup state is reset with it so a later check sees the default state.
 		Module1._exit_callback();
 		Module1.ent = false;
-		bool flag = Module1.enw;
-		if (flag)
+		if (Module1.enw)
 		{
 			Module1._cexit();
 			Module1.__scrt_current_native_startup_state = Go9vnDDOeu6ota33ZgED.NativeStartupState.Default;
@@ -219,8 +218,7 @@ internal partial class Module1
 	{
 		// The Exchange lets only the first unload event do the work, and only after env is
 		// nonzero. Repeated unload events do nothing.
-		bool flag = Module1.env != 0 && Interlocked.Exchange(ref Module1.ExitCode, 1) == 0;
-		if (flag)
+		if (Module1.env != 0 && Interlocked.Exchange(ref Module1.ExitCode, 1) == 0)
 		{
 			// The counter is decremented before the app exit callback. Only the caller that brings
 			// it to zero runs hkf.
@@ -244,8 +242,7 @@ internal partial class Module1
 		{
 			bool flag = Interlocked.Decrement(ref Module1.enu) == 0;
 			Module1.RunAppExitCallback();
-			bool flag2 = flag;
-			if (flag2)
+			if (flag)
 			{
 				Module1.hkf();
 			}

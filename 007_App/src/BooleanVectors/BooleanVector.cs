@@ -64,8 +64,7 @@ namespace BooleanVectors
 
 		protected virtual void Dispose(bool disposing)
 		{
-			bool flag = disposing;
-			if (flag)
+			if (disposing)
 			{
 				this.ReleaseManagedResources();
 			}

@@ -61,8 +61,7 @@ namespace DoubleVectors
 
 		protected virtual void Dispose(bool disposing)
 		{
-			bool flag = disposing;
-			if (flag)
+			if (disposing)
 			{
 				this.ReleaseManagedResources();
 			}

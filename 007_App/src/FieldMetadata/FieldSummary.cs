@@ -143,8 +143,7 @@ namespace FieldMetadata
 		/// </summary>
 		protected virtual void Dispose(bool disposing)
 		{
-			bool flag = disposing;
-			if (flag)
+			if (disposing)
 			{
 				this.ReleaseManagedResources();
 			}

@@ -70,8 +70,7 @@ namespace IntPtrVectors
 
 		protected virtual void Dispose(bool disposing)
 		{
-			bool flag = disposing;
-			if (flag)
+			if (disposing)
 			{
 				this.ReleaseManagedResources();
 			}

@@ -32,11 +32,9 @@ namespace MemoryTracking
 			{
 				// The native calls happen only when the value actually changes, so setting the
 				// same value twice does nothing.
-				bool flag = value != this.memoryTrackingEnabled;
-				if (flag)
+				if (value != this.memoryTrackingEnabled)
 				{
-					bool flag2 = value;
-					if (flag2)
+					if (value)
 					{
 						Module1.hmb(this.nativeTracker);
 					}
@@ -60,8 +58,7 @@ namespace MemoryTracking
 		/// </summary>
 		protected virtual void Dispose(bool disposing)
 		{
-			bool flag = disposing;
-			if (flag)
+			if (disposing)
 			{
 				this.ReleaseNativeTracker();
 			}

@@ -34,8 +34,7 @@ namespace StringVectors
 		/// </summary>
 		protected virtual void Dispose(bool disposing)
 		{
-			bool flag = disposing;
-			if (flag)
+			if (disposing)
 			{
 				this.ReleaseManagedResources();
 			}

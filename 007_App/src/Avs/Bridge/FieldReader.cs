@@ -143,8 +143,7 @@ namespace Avs.Bridge
 		/// </summary>
 		protected void Dispose(bool disposing)
 		{
-			bool flag = disposing;
-			if (flag)
+			if (disposing)
 			{
 				this.ReleaseManagedResources();
 			}
