@@ -858,7 +858,7 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same swap rule. Storing goes through SetUzHandleTarget, not SetHandleTarget, while the
+	/// Same swap rule. Storing goes through SetHandleTarget, and the
 	/// dispose-first order stays the same.
 	/// </summary>
 	internal static unsafe void ReplaceFortyTwoSlot(msclr.NativeBlock072* handle, HandleNamespace72.HandleType72 _new_ptr)
@@ -875,12 +875,12 @@ internal partial class Module1
 			}
 			// Reached only when the held object differs from _new_ptr, after any old object has
 			// been disposed.
-			SetUzHandleTarget((RawBlock91*)handle, _new_ptr);
+			SetHandleTarget((RawBlock91*)handle, _new_ptr);
 		}
 	}
 
 	/// <summary>
-	/// Same swap rule. Storing goes through SetVaHandleTarget, with the same dispose-first order.
+	/// Same swap rule. Storing goes through SetHandleTarget, with the same dispose-first order.
 	/// </summary>
 	internal static unsafe void ReplaceFortyThreeSlot(msclr.NativeBlock071* handle, HandleNamespace73.HandleType73 _new_ptr)
 	{
@@ -894,13 +894,13 @@ internal partial class Module1
 					current.Dispose();
 				}
 			}
-			SetVaHandleTarget((RawBlock90*)handle, _new_ptr);
+			SetHandleTarget((RawBlock90*)handle, _new_ptr);
 		}
 	}
 
 	/// <summary>
 	/// Slot for HandleType71&lt;int&gt;, kept apart from the &lt;double&gt; slot in
-	/// ReplaceFortyOneSlot. Storing goes through SetVbHandleTarget.
+	/// ReplaceFortyOneSlot. Storing goes through SetHandleTarget.
 	/// </summary>
 	internal static unsafe void ReplaceFortyFourSlot(msclr.NativeSlotFortyFour* handle, HandleNamespace71.HandleType71<int> _new_ptr)
 	{
@@ -914,12 +914,12 @@ internal partial class Module1
 					current.Dispose();
 				}
 			}
-			SetVbHandleTarget((RawBlock13*)handle, _new_ptr);
+			SetHandleTarget((RawBlock13*)handle, _new_ptr);
 		}
 	}
 
 	/// <summary>
-	/// Same swap rule. Storing goes through SetVcHandleTarget, with the same dispose-first order.
+	/// Same swap rule. Storing goes through SetHandleTarget, with the same dispose-first order.
 	/// </summary>
 	internal static unsafe void ReplaceFortyFiveSlot(msclr.NativeBlock077* handle, HandleNamespace74.HandleType74 _new_ptr)
 	{
@@ -933,12 +933,12 @@ internal partial class Module1
 					current.Dispose();
 				}
 			}
-			SetVcHandleTarget((RawBlock97*)handle, _new_ptr);
+			SetHandleTarget((RawBlock97*)handle, _new_ptr);
 		}
 	}
 
 	/// <summary>
-	/// Same swap rule. Storing goes through SetVdHandleTarget, with the same dispose-first order.
+	/// Same swap rule. Storing goes through SetHandleTarget, with the same dispose-first order.
 	/// </summary>
 	internal static unsafe void ReplaceFortySixSlot(msclr.NativeBlock009* handle, HandleNamespace75.HandleType75 _new_ptr)
 	{
@@ -952,12 +952,12 @@ internal partial class Module1
 					current.Dispose();
 				}
 			}
-			SetVdHandleTarget((RawBlock27*)handle, _new_ptr);
+			SetHandleTarget((RawBlock27*)handle, _new_ptr);
 		}
 	}
 
 	/// <summary>
-	/// Same swap rule. Storing goes through SetVeHandleTarget, with the same dispose-first order.
+	/// Same swap rule. Storing goes through SetHandleTarget, with the same dispose-first order.
 	/// </summary>
 	internal static unsafe void ReplaceFortySevenSlot(msclr.NativeBlock011* handle, HandleNamespace76.HandleType76 _new_ptr)
 	{
@@ -971,7 +971,7 @@ internal partial class Module1
 					current.Dispose();
 				}
 			}
-			SetVeHandleTarget((RawBlock29*)handle, _new_ptr);
+			SetHandleTarget((RawBlock29*)handle, _new_ptr);
 		}
 	}
 

@@ -809,7 +809,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe RawBlock91* SetUzHandleTarget(RawBlock91* block, HandleNamespace72.HandleType72 target)
+    internal static unsafe RawBlock91* SetHandleTarget(RawBlock91* block, HandleNamespace72.HandleType72 target)
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -819,7 +819,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe RawBlock90* SetVaHandleTarget(RawBlock90* block, HandleNamespace73.HandleType73 target)
+    internal static unsafe RawBlock90* SetHandleTarget(RawBlock90* block, HandleNamespace73.HandleType73 target)
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -829,7 +829,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe RawBlock13* SetVbHandleTarget(RawBlock13* block, HandleNamespace71.HandleType71<int> target)
+    internal static unsafe RawBlock13* SetHandleTarget(RawBlock13* block, HandleNamespace71.HandleType71<int> target)
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -839,7 +839,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe RawBlock97* SetVcHandleTarget(RawBlock97* block, HandleNamespace74.HandleType74 target)
+    internal static unsafe RawBlock97* SetHandleTarget(RawBlock97* block, HandleNamespace74.HandleType74 target)
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -849,7 +849,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe RawBlock27* SetVdHandleTarget(RawBlock27* block, HandleNamespace75.HandleType75 target)
+    internal static unsafe RawBlock27* SetHandleTarget(RawBlock27* block, HandleNamespace75.HandleType75 target)
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
@@ -859,7 +859,7 @@ internal partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe RawBlock29* SetVeHandleTarget(RawBlock29* block, HandleNamespace76.HandleType76 target)
+    internal static unsafe RawBlock29* SetHandleTarget(RawBlock29* block, HandleNamespace76.HandleType76 target)
     {
         IntPtr intPtr = new IntPtr(*(long*)block);
         GCHandle gcHandle = (GCHandle)intPtr;
