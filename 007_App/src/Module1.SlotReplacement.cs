@@ -56,16 +56,16 @@ internal partial class Module1
 		// held, skipping the whole body keeps it from being disposed and then stored again while
 		// disposed. Two different objects that compare equal by value still count as different
 		// here, so the old one is disposed.
-		if (!ReferenceEquals(ResolveHandleTarget00((Block23*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((Block23*)handle), _new_ptr))
 		{
 			// An empty slot has nothing to release, so only the store runs. For example, the first
 			// assignment into a fresh slot disposes nothing.
-			if (ResolveHandleTarget00((Block23*)handle) is not null)
+			if (ResolveHandleTarget((Block23*)handle) is not null)
 			{
 				// The slot is read again here instead of reusing an earlier read. Between the
 				// checks nothing else in this method writes it, so all three reads see the same
 				// object.
-				HandleNamespace31.HandleType31 current = ResolveHandleTarget00((Block23*)handle);
+				HandleNamespace31.HandleType31 current = ResolveHandleTarget((Block23*)handle);
 				if (current is not null)
 				{
 					// If Dispose throws, the store below never runs and the slot keeps referring
@@ -87,11 +87,11 @@ internal partial class Module1
 	{
 		// Same reference means nothing to do. Disposing here and storing the same object again
 		// would leave a disposed object in the slot.
-		if (!ReferenceEquals(ResolveHandleTarget01((RawBlock26*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock26*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget01((RawBlock26*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock26*)handle) is not null)
 			{
-				HandleNamespace32.HandleType32 current = ResolveHandleTarget01((RawBlock26*)handle);
+				HandleNamespace32.HandleType32 current = ResolveHandleTarget((RawBlock26*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -108,11 +108,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceThreeSlot(msclr.NativeBlock060* handle, HandleNamespace33.HandleTargetType _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget43((RawBlock78*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock78*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget43((RawBlock78*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock78*)handle) is not null)
 			{
-				HandleNamespace33.HandleTargetType current = ResolveHandleTarget43((RawBlock78*)handle);
+				HandleNamespace33.HandleTargetType current = ResolveHandleTarget((RawBlock78*)handle);
 				if (current is not null)
 				{
 					// Disposal happens only when the held object differs from _new_ptr, never on a
@@ -129,11 +129,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFourSlot(msclr.NativeBlock026* handle, HandleNamespace34.HandleType34 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget02((RawBlock44*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock44*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget02((RawBlock44*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock44*)handle) is not null)
 			{
-				HandleNamespace34.HandleType34 current = ResolveHandleTarget02((RawBlock44*)handle);
+				HandleNamespace34.HandleType34 current = ResolveHandleTarget((RawBlock44*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -148,11 +148,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFiveSlot(msclr.NativeBlock079* handle, HandleNamespace35.HandleType35 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget03((RawBlock99*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock99*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget03((RawBlock99*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock99*)handle) is not null)
 			{
-				HandleNamespace35.HandleType35 current = ResolveHandleTarget03((RawBlock99*)handle);
+				HandleNamespace35.HandleType35 current = ResolveHandleTarget((RawBlock99*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -167,11 +167,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceSixSlot(msclr.NativeBlock016* handle, HandleNamespace36.HandleType36 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget04((RawBlock34*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock34*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget04((RawBlock34*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock34*)handle) is not null)
 			{
-				HandleNamespace36.HandleType36 current = ResolveHandleTarget04((RawBlock34*)handle);
+				HandleNamespace36.HandleType36 current = ResolveHandleTarget((RawBlock34*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -186,11 +186,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceSevenSlot(msclr.NativeBlock015* handle, HandleNamespace37.HandleType37 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget05((RawBlock33*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock33*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget05((RawBlock33*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock33*)handle) is not null)
 			{
-				HandleNamespace37.HandleType37 current = ResolveHandleTarget05((RawBlock33*)handle);
+				HandleNamespace37.HandleType37 current = ResolveHandleTarget((RawBlock33*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -205,11 +205,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceEightSlot(msclr.NativeBlock018* handle, HandleNamespace38.HandleType38 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget06((RawBlock36*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock36*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget06((RawBlock36*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock36*)handle) is not null)
 			{
-				HandleNamespace38.HandleType38 current = ResolveHandleTarget06((RawBlock36*)handle);
+				HandleNamespace38.HandleType38 current = ResolveHandleTarget((RawBlock36*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -224,11 +224,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceNineSlot(msclr.NativeBlock017* handle, HandleNamespace39.HandleType39 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget07((RawBlock35*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock35*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget07((RawBlock35*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock35*)handle) is not null)
 			{
-				HandleNamespace39.HandleType39 current = ResolveHandleTarget07((RawBlock35*)handle);
+				HandleNamespace39.HandleType39 current = ResolveHandleTarget((RawBlock35*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -243,11 +243,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceTenSlot(msclr.NativeBlock048* handle, HandleNamespace40.HandleType40 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget08((RawBlock66*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock66*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget08((RawBlock66*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock66*)handle) is not null)
 			{
-				HandleNamespace40.HandleType40 current = ResolveHandleTarget08((RawBlock66*)handle);
+				HandleNamespace40.HandleType40 current = ResolveHandleTarget((RawBlock66*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -262,11 +262,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceElevenSlot(msclr.NativeBlock047* handle, HandleNamespace41.HandleType41 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget09((RawBlock65*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock65*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget09((RawBlock65*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock65*)handle) is not null)
 			{
-				HandleNamespace41.HandleType41 current = ResolveHandleTarget09((RawBlock65*)handle);
+				HandleNamespace41.HandleType41 current = ResolveHandleTarget((RawBlock65*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -281,11 +281,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceTwelveSlot(msclr.NativeBlock029* handle, HandleNamespace42.HandleType42 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget10((RawBlock47*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock47*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget10((RawBlock47*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock47*)handle) is not null)
 			{
-				HandleNamespace42.HandleType42 current = ResolveHandleTarget10((RawBlock47*)handle);
+				HandleNamespace42.HandleType42 current = ResolveHandleTarget((RawBlock47*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -300,11 +300,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceThirteenSlot(msclr.NativeBlock031* handle, HandleNamespace43.HandleType43 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget11((RawBlock49*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock49*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget11((RawBlock49*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock49*)handle) is not null)
 			{
-				HandleNamespace43.HandleType43 current = ResolveHandleTarget11((RawBlock49*)handle);
+				HandleNamespace43.HandleType43 current = ResolveHandleTarget((RawBlock49*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -319,11 +319,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFourteenSlot(msclr.NativeBlock030* handle, HandleNamespace44.HandleType44 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget12((RawBlock48*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock48*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget12((RawBlock48*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock48*)handle) is not null)
 			{
-				HandleNamespace44.HandleType44 current = ResolveHandleTarget12((RawBlock48*)handle);
+				HandleNamespace44.HandleType44 current = ResolveHandleTarget((RawBlock48*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -338,11 +338,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFifteenSlot(msclr.NativeBlock083* handle, HandleNamespace45.HandleType45 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget13((RawBlock103*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock103*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget13((RawBlock103*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock103*)handle) is not null)
 			{
-				HandleNamespace45.HandleType45 current = ResolveHandleTarget13((RawBlock103*)handle);
+				HandleNamespace45.HandleType45 current = ResolveHandleTarget((RawBlock103*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -380,11 +380,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceSeventeenSlot(msclr.NativeBlock045* handle, HandleNamespace47.HandleType47 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget14((RawBlock63*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock63*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget14((RawBlock63*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock63*)handle) is not null)
 			{
-				HandleNamespace47.HandleType47 current = ResolveHandleTarget14((RawBlock63*)handle);
+				HandleNamespace47.HandleType47 current = ResolveHandleTarget((RawBlock63*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -399,11 +399,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceEighteenSlot(msclr.NativeBlock044* handle, HandleNamespace48.HandleType48 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget15((RawBlock62*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock62*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget15((RawBlock62*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock62*)handle) is not null)
 			{
-				HandleNamespace48.HandleType48 current = ResolveHandleTarget15((RawBlock62*)handle);
+				HandleNamespace48.HandleType48 current = ResolveHandleTarget((RawBlock62*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -418,11 +418,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceNineteenSlot(msclr.NativeBlock054* handle, HandleNamespace49.HandleType49 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget16((RawBlock72*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock72*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget16((RawBlock72*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock72*)handle) is not null)
 			{
-				HandleNamespace49.HandleType49 current = ResolveHandleTarget16((RawBlock72*)handle);
+				HandleNamespace49.HandleType49 current = ResolveHandleTarget((RawBlock72*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -437,11 +437,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceTwentySlot(msclr.NativeBlock058* handle, HandleNamespace50.HandleType50 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget17((RawBlock76*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock76*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget17((RawBlock76*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock76*)handle) is not null)
 			{
-				HandleNamespace50.HandleType50 current = ResolveHandleTarget17((RawBlock76*)handle);
+				HandleNamespace50.HandleType50 current = ResolveHandleTarget((RawBlock76*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -478,11 +478,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceTwentyTwoSlot(msclr.NativeBlock037* handle, HandleNamespace52.HandleType52 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget18((RawBlock55*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock55*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget18((RawBlock55*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock55*)handle) is not null)
 			{
-				HandleNamespace52.HandleType52 current = ResolveHandleTarget18((RawBlock55*)handle);
+				HandleNamespace52.HandleType52 current = ResolveHandleTarget((RawBlock55*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -497,11 +497,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceTwentyThreeSlot(msclr.NativeBlock024* handle, HandleNamespace53.HandleType53 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget19((RawBlock42*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock42*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget19((RawBlock42*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock42*)handle) is not null)
 			{
-				HandleNamespace53.HandleType53 current = ResolveHandleTarget19((RawBlock42*)handle);
+				HandleNamespace53.HandleType53 current = ResolveHandleTarget((RawBlock42*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -516,11 +516,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceTwentyFourSlot(msclr.NativeBlock025* handle, HandleNamespace54.HandleType54 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget20((RawBlock43*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock43*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget20((RawBlock43*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock43*)handle) is not null)
 			{
-				HandleNamespace54.HandleType54 current = ResolveHandleTarget20((RawBlock43*)handle);
+				HandleNamespace54.HandleType54 current = ResolveHandleTarget((RawBlock43*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -535,11 +535,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceTwentyFiveSlot(msclr.NativeBlock022* handle, HandleNamespace55.HandleType55 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget21((RawBlock40*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock40*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget21((RawBlock40*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock40*)handle) is not null)
 			{
-				HandleNamespace55.HandleType55 current = ResolveHandleTarget21((RawBlock40*)handle);
+				HandleNamespace55.HandleType55 current = ResolveHandleTarget((RawBlock40*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -554,11 +554,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceTwentySixSlot(msclr.NativeBlock023* handle, HandleNamespace56.HandleType56 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget22((RawBlock41*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock41*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget22((RawBlock41*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock41*)handle) is not null)
 			{
-				HandleNamespace56.HandleType56 current = ResolveHandleTarget22((RawBlock41*)handle);
+				HandleNamespace56.HandleType56 current = ResolveHandleTarget((RawBlock41*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -573,11 +573,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceTwentySevenSlot(msclr.NativeBlock007* handle, HandleNamespace57.HandleType57 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget23((RawBlock25*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock25*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget23((RawBlock25*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock25*)handle) is not null)
 			{
-				HandleNamespace57.HandleType57 current = ResolveHandleTarget23((RawBlock25*)handle);
+				HandleNamespace57.HandleType57 current = ResolveHandleTarget((RawBlock25*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -592,11 +592,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceTwentyEightSlot(msclr.NativeSlotTwentyEight* handle, HandleNamespace58.HandleType58 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget24((Block35*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((Block35*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget24((Block35*)handle) is not null)
+			if (ResolveHandleTarget((Block35*)handle) is not null)
 			{
-				HandleNamespace58.HandleType58 current = ResolveHandleTarget24((Block35*)handle);
+				HandleNamespace58.HandleType58 current = ResolveHandleTarget((Block35*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -611,11 +611,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceTwentyNineSlot(msclr.NativeSlotTwentyNine* handle, HandleNamespace59.HandleType59 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget25((Block37*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((Block37*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget25((Block37*)handle) is not null)
+			if (ResolveHandleTarget((Block37*)handle) is not null)
 			{
-				HandleNamespace59.HandleType59 current = ResolveHandleTarget25((Block37*)handle);
+				HandleNamespace59.HandleType59 current = ResolveHandleTarget((Block37*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -630,11 +630,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceThirtySlot(msclr.NativeBlock096* handle, HandleNamespace60.HandleType60 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget26((RawBlock116*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock116*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget26((RawBlock116*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock116*)handle) is not null)
 			{
-				HandleNamespace60.HandleType60 current = ResolveHandleTarget26((RawBlock116*)handle);
+				HandleNamespace60.HandleType60 current = ResolveHandleTarget((RawBlock116*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -649,11 +649,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceThirtyOneSlot(msclr.NativeSlotThirtyOne* handle, HandleNamespace61.HandleType61 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget27((Block36*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((Block36*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget27((Block36*)handle) is not null)
+			if (ResolveHandleTarget((Block36*)handle) is not null)
 			{
-				HandleNamespace61.HandleType61 current = ResolveHandleTarget27((Block36*)handle);
+				HandleNamespace61.HandleType61 current = ResolveHandleTarget((Block36*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -668,11 +668,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceThirtyTwoSlot(msclr.NativeSlotThirtyTwo* handle, HandleNamespace62.HandleType62 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget28((Block38*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((Block38*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget28((Block38*)handle) is not null)
+			if (ResolveHandleTarget((Block38*)handle) is not null)
 			{
-				HandleNamespace62.HandleType62 current = ResolveHandleTarget28((Block38*)handle);
+				HandleNamespace62.HandleType62 current = ResolveHandleTarget((Block38*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -687,11 +687,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceThirtyThreeSlot(msclr.NativeBlock120* handle, HandleNamespace63.HandleType63 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget29((Block25*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((Block25*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget29((Block25*)handle) is not null)
+			if (ResolveHandleTarget((Block25*)handle) is not null)
 			{
-				HandleNamespace63.HandleType63 current = ResolveHandleTarget29((Block25*)handle);
+				HandleNamespace63.HandleType63 current = ResolveHandleTarget((Block25*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -728,11 +728,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceThirtyFiveSlot(msclr.NativeBlock062* handle, HandleNamespace65.HandleType65 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget30((RawBlock80*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock80*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget30((RawBlock80*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock80*)handle) is not null)
 			{
-				HandleNamespace65.HandleType65 current = ResolveHandleTarget30((RawBlock80*)handle);
+				HandleNamespace65.HandleType65 current = ResolveHandleTarget((RawBlock80*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -747,11 +747,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceThirtySixSlot(msclr.NativeBlock061* handle, HandleNamespace66.HandleType66 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget31((RawBlock79*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock79*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget31((RawBlock79*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock79*)handle) is not null)
 			{
-				HandleNamespace66.HandleType66 current = ResolveHandleTarget31((RawBlock79*)handle);
+				HandleNamespace66.HandleType66 current = ResolveHandleTarget((RawBlock79*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -766,11 +766,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceThirtySevenSlot(msclr.NativeBlock069* handle, HandleNamespace67.HandleType67 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget32((RawBlock88*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock88*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget32((RawBlock88*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock88*)handle) is not null)
 			{
-				HandleNamespace67.HandleType67 current = ResolveHandleTarget32((RawBlock88*)handle);
+				HandleNamespace67.HandleType67 current = ResolveHandleTarget((RawBlock88*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -785,11 +785,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceThirtyEightSlot(msclr.NativeBlock070* handle, HandleNamespace68.HandleType68 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget33((RawBlock89*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock89*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget33((RawBlock89*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock89*)handle) is not null)
 			{
-				HandleNamespace68.HandleType68 current = ResolveHandleTarget33((RawBlock89*)handle);
+				HandleNamespace68.HandleType68 current = ResolveHandleTarget((RawBlock89*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -804,11 +804,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceThirtyNineSlot(msclr.NativeBlock116* handle, HandleNamespace69.HandleType69 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget34((Block21*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((Block21*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget34((Block21*)handle) is not null)
+			if (ResolveHandleTarget((Block21*)handle) is not null)
 			{
-				HandleNamespace69.HandleType69 current = ResolveHandleTarget34((Block21*)handle);
+				HandleNamespace69.HandleType69 current = ResolveHandleTarget((Block21*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -823,11 +823,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFortySlot(msclr.NativeBlock117* handle, HandleNamespace70.HandleType70 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget35((Block22*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((Block22*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget35((Block22*)handle) is not null)
+			if (ResolveHandleTarget((Block22*)handle) is not null)
 			{
-				HandleNamespace70.HandleType70 current = ResolveHandleTarget35((Block22*)handle);
+				HandleNamespace70.HandleType70 current = ResolveHandleTarget((Block22*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -843,11 +843,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFortyOneSlot(msclr.NativeSlotFortyOne* handle, HandleNamespace71.HandleType71<double> _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget36((RawBlock12*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock12*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget36((RawBlock12*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock12*)handle) is not null)
 			{
-				HandleNamespace71.HandleType71<double> current = ResolveHandleTarget36((RawBlock12*)handle);
+				HandleNamespace71.HandleType71<double> current = ResolveHandleTarget((RawBlock12*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -863,11 +863,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFortyTwoSlot(msclr.NativeBlock072* handle, HandleNamespace72.HandleType72 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget37((RawBlock91*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock91*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget37((RawBlock91*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock91*)handle) is not null)
 			{
-				HandleNamespace72.HandleType72 current = ResolveHandleTarget37((RawBlock91*)handle);
+				HandleNamespace72.HandleType72 current = ResolveHandleTarget((RawBlock91*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -884,11 +884,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFortyThreeSlot(msclr.NativeBlock071* handle, HandleNamespace73.HandleType73 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget38((RawBlock90*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock90*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget38((RawBlock90*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock90*)handle) is not null)
 			{
-				HandleNamespace73.HandleType73 current = ResolveHandleTarget38((RawBlock90*)handle);
+				HandleNamespace73.HandleType73 current = ResolveHandleTarget((RawBlock90*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -904,11 +904,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFortyFourSlot(msclr.NativeSlotFortyFour* handle, HandleNamespace71.HandleType71<int> _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget39((RawBlock13*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock13*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget39((RawBlock13*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock13*)handle) is not null)
 			{
-				HandleNamespace71.HandleType71<int> current = ResolveHandleTarget39((RawBlock13*)handle);
+				HandleNamespace71.HandleType71<int> current = ResolveHandleTarget((RawBlock13*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -923,11 +923,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFortyFiveSlot(msclr.NativeBlock077* handle, HandleNamespace74.HandleType74 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget40((RawBlock97*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock97*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget40((RawBlock97*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock97*)handle) is not null)
 			{
-				HandleNamespace74.HandleType74 current = ResolveHandleTarget40((RawBlock97*)handle);
+				HandleNamespace74.HandleType74 current = ResolveHandleTarget((RawBlock97*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -942,11 +942,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFortySixSlot(msclr.NativeBlock009* handle, HandleNamespace75.HandleType75 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget41((RawBlock27*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock27*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget41((RawBlock27*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock27*)handle) is not null)
 			{
-				HandleNamespace75.HandleType75 current = ResolveHandleTarget41((RawBlock27*)handle);
+				HandleNamespace75.HandleType75 current = ResolveHandleTarget((RawBlock27*)handle);
 				if (current is not null)
 				{
 					current.Dispose();
@@ -961,11 +961,11 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void ReplaceFortySevenSlot(msclr.NativeBlock011* handle, HandleNamespace76.HandleType76 _new_ptr)
 	{
-		if (!ReferenceEquals(ResolveHandleTarget42((RawBlock29*)handle), _new_ptr))
+		if (!ReferenceEquals(ResolveHandleTarget((RawBlock29*)handle), _new_ptr))
 		{
-			if (ResolveHandleTarget42((RawBlock29*)handle) is not null)
+			if (ResolveHandleTarget((RawBlock29*)handle) is not null)
 			{
-				HandleNamespace76.HandleType76 current = ResolveHandleTarget42((RawBlock29*)handle);
+				HandleNamespace76.HandleType76 current = ResolveHandleTarget((RawBlock29*)handle);
 				if (current is not null)
 				{
 					current.Dispose();

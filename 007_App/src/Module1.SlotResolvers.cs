@@ -13,7 +13,7 @@ internal partial class Module1
 	/// must always store the handle in a full eight-byte field at offset zero.
 	/// </summary>
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace32.HandleType32 ResolveHandleTarget01(RawBlock26* slot)
+	internal static unsafe HandleNamespace32.HandleType32 ResolveHandleTarget(RawBlock26* slot)
 	{
 		// The long is wrapped in an IntPtr only because GCHandle.FromIntPtr takes that type; no
 		// pointer arithmetic is done on it here.
@@ -30,84 +30,84 @@ internal partial class Module1
 	/// differ. Keep each slot type paired with the managed type it was created for.
 	/// </summary>
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace34.HandleType34 ResolveHandleTarget02(RawBlock44* slot)
+	internal static unsafe HandleNamespace34.HandleType34 ResolveHandleTarget(RawBlock44* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace34.HandleType34)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace35.HandleType35 ResolveHandleTarget03(RawBlock99* slot)
+	internal static unsafe HandleNamespace35.HandleType35 ResolveHandleTarget(RawBlock99* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace35.HandleType35)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace36.HandleType36 ResolveHandleTarget04(RawBlock34* slot)
+	internal static unsafe HandleNamespace36.HandleType36 ResolveHandleTarget(RawBlock34* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace36.HandleType36)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace37.HandleType37 ResolveHandleTarget05(RawBlock33* slot)
+	internal static unsafe HandleNamespace37.HandleType37 ResolveHandleTarget(RawBlock33* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace37.HandleType37)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace38.HandleType38 ResolveHandleTarget06(RawBlock36* slot)
+	internal static unsafe HandleNamespace38.HandleType38 ResolveHandleTarget(RawBlock36* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace38.HandleType38)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace39.HandleType39 ResolveHandleTarget07(RawBlock35* slot)
+	internal static unsafe HandleNamespace39.HandleType39 ResolveHandleTarget(RawBlock35* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace39.HandleType39)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace40.HandleType40 ResolveHandleTarget08(RawBlock66* slot)
+	internal static unsafe HandleNamespace40.HandleType40 ResolveHandleTarget(RawBlock66* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace40.HandleType40)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace41.HandleType41 ResolveHandleTarget09(RawBlock65* slot)
+	internal static unsafe HandleNamespace41.HandleType41 ResolveHandleTarget(RawBlock65* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace41.HandleType41)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace42.HandleType42 ResolveHandleTarget10(RawBlock47* slot)
+	internal static unsafe HandleNamespace42.HandleType42 ResolveHandleTarget(RawBlock47* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace42.HandleType42)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace43.HandleType43 ResolveHandleTarget11(RawBlock49* slot)
+	internal static unsafe HandleNamespace43.HandleType43 ResolveHandleTarget(RawBlock49* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace43.HandleType43)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace44.HandleType44 ResolveHandleTarget12(RawBlock48* slot)
+	internal static unsafe HandleNamespace44.HandleType44 ResolveHandleTarget(RawBlock48* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace44.HandleType44)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace45.HandleType45 ResolveHandleTarget13(RawBlock103* slot)
+	internal static unsafe HandleNamespace45.HandleType45 ResolveHandleTarget(RawBlock103* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace45.HandleType45)GCHandle.FromIntPtr(intPtr).Target;
@@ -125,28 +125,28 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace47.HandleType47 ResolveHandleTarget14(RawBlock63* slot)
+	internal static unsafe HandleNamespace47.HandleType47 ResolveHandleTarget(RawBlock63* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace47.HandleType47)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace48.HandleType48 ResolveHandleTarget15(RawBlock62* slot)
+	internal static unsafe HandleNamespace48.HandleType48 ResolveHandleTarget(RawBlock62* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace48.HandleType48)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace49.HandleType49 ResolveHandleTarget16(RawBlock72* slot)
+	internal static unsafe HandleNamespace49.HandleType49 ResolveHandleTarget(RawBlock72* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace49.HandleType49)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace50.HandleType50 ResolveHandleTarget17(RawBlock76* slot)
+	internal static unsafe HandleNamespace50.HandleType50 ResolveHandleTarget(RawBlock76* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace50.HandleType50)GCHandle.FromIntPtr(intPtr).Target;
@@ -164,84 +164,84 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace52.HandleType52 ResolveHandleTarget18(RawBlock55* slot)
+	internal static unsafe HandleNamespace52.HandleType52 ResolveHandleTarget(RawBlock55* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace52.HandleType52)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace53.HandleType53 ResolveHandleTarget19(RawBlock42* slot)
+	internal static unsafe HandleNamespace53.HandleType53 ResolveHandleTarget(RawBlock42* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace53.HandleType53)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace54.HandleType54 ResolveHandleTarget20(RawBlock43* slot)
+	internal static unsafe HandleNamespace54.HandleType54 ResolveHandleTarget(RawBlock43* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace54.HandleType54)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace55.HandleType55 ResolveHandleTarget21(RawBlock40* slot)
+	internal static unsafe HandleNamespace55.HandleType55 ResolveHandleTarget(RawBlock40* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace55.HandleType55)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace56.HandleType56 ResolveHandleTarget22(RawBlock41* slot)
+	internal static unsafe HandleNamespace56.HandleType56 ResolveHandleTarget(RawBlock41* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace56.HandleType56)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace57.HandleType57 ResolveHandleTarget23(RawBlock25* slot)
+	internal static unsafe HandleNamespace57.HandleType57 ResolveHandleTarget(RawBlock25* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace57.HandleType57)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace58.HandleType58 ResolveHandleTarget24(Block35* slot)
+	internal static unsafe HandleNamespace58.HandleType58 ResolveHandleTarget(Block35* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace58.HandleType58)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace59.HandleType59 ResolveHandleTarget25(Block37* slot)
+	internal static unsafe HandleNamespace59.HandleType59 ResolveHandleTarget(Block37* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace59.HandleType59)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace60.HandleType60 ResolveHandleTarget26(RawBlock116* slot)
+	internal static unsafe HandleNamespace60.HandleType60 ResolveHandleTarget(RawBlock116* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace60.HandleType60)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace61.HandleType61 ResolveHandleTarget27(Block36* slot)
+	internal static unsafe HandleNamespace61.HandleType61 ResolveHandleTarget(Block36* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace61.HandleType61)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace62.HandleType62 ResolveHandleTarget28(Block38* slot)
+	internal static unsafe HandleNamespace62.HandleType62 ResolveHandleTarget(Block38* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace62.HandleType62)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace63.HandleType63 ResolveHandleTarget29(Block25* slot)
+	internal static unsafe HandleNamespace63.HandleType63 ResolveHandleTarget(Block25* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace63.HandleType63)GCHandle.FromIntPtr(intPtr).Target;
@@ -259,42 +259,42 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace65.HandleType65 ResolveHandleTarget30(RawBlock80* slot)
+	internal static unsafe HandleNamespace65.HandleType65 ResolveHandleTarget(RawBlock80* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace65.HandleType65)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace66.HandleType66 ResolveHandleTarget31(RawBlock79* slot)
+	internal static unsafe HandleNamespace66.HandleType66 ResolveHandleTarget(RawBlock79* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace66.HandleType66)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace67.HandleType67 ResolveHandleTarget32(RawBlock88* slot)
+	internal static unsafe HandleNamespace67.HandleType67 ResolveHandleTarget(RawBlock88* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace67.HandleType67)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace68.HandleType68 ResolveHandleTarget33(RawBlock89* slot)
+	internal static unsafe HandleNamespace68.HandleType68 ResolveHandleTarget(RawBlock89* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace68.HandleType68)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace69.HandleType69 ResolveHandleTarget34(Block21* slot)
+	internal static unsafe HandleNamespace69.HandleType69 ResolveHandleTarget(Block21* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace69.HandleType69)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace70.HandleType70 ResolveHandleTarget35(Block22* slot)
+	internal static unsafe HandleNamespace70.HandleType70 ResolveHandleTarget(Block22* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace70.HandleType70)GCHandle.FromIntPtr(intPtr).Target;
@@ -306,21 +306,21 @@ internal partial class Module1
 	/// the two cases apart.
 	/// </summary>
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace71.HandleType71<double> ResolveHandleTarget36(RawBlock12* slot)
+	internal static unsafe HandleNamespace71.HandleType71<double> ResolveHandleTarget(RawBlock12* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace71.HandleType71<double>)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace72.HandleType72 ResolveHandleTarget37(RawBlock91* slot)
+	internal static unsafe HandleNamespace72.HandleType72 ResolveHandleTarget(RawBlock91* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace72.HandleType72)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace73.HandleType73 ResolveHandleTarget38(RawBlock90* slot)
+	internal static unsafe HandleNamespace73.HandleType73 ResolveHandleTarget(RawBlock90* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace73.HandleType73)GCHandle.FromIntPtr(intPtr).Target;
@@ -331,28 +331,28 @@ internal partial class Module1
 	/// generic type.
 	/// </summary>
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace71.HandleType71<int> ResolveHandleTarget39(RawBlock13* slot)
+	internal static unsafe HandleNamespace71.HandleType71<int> ResolveHandleTarget(RawBlock13* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace71.HandleType71<int>)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace74.HandleType74 ResolveHandleTarget40(RawBlock97* slot)
+	internal static unsafe HandleNamespace74.HandleType74 ResolveHandleTarget(RawBlock97* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace74.HandleType74)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace75.HandleType75 ResolveHandleTarget41(RawBlock27* slot)
+	internal static unsafe HandleNamespace75.HandleType75 ResolveHandleTarget(RawBlock27* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace75.HandleType75)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace76.HandleType76 ResolveHandleTarget42(RawBlock29* slot)
+	internal static unsafe HandleNamespace76.HandleType76 ResolveHandleTarget(RawBlock29* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace76.HandleType76)GCHandle.FromIntPtr(intPtr).Target;
@@ -373,28 +373,28 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue01 ResolveHandleTarget43(RawBlock95* slot)
+	internal static unsafe ManagedSlotValue01 ResolveHandleTarget(RawBlock95* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue01)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace33.HandleTargetType ResolveHandleTarget43(RawBlock78* slot)
+	internal static unsafe HandleNamespace33.HandleTargetType ResolveHandleTarget(RawBlock78* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace33.HandleTargetType)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe HandleNamespace31.HandleType31 ResolveHandleTarget00(Block23* slot)
+	internal static unsafe HandleNamespace31.HandleType31 ResolveHandleTarget(Block23* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (HandleNamespace31.HandleType31)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue02 ResolveHandleTarget44(RawBlock115* slot)
+	internal static unsafe ManagedSlotValue02 ResolveHandleTarget(RawBlock115* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue02)GCHandle.FromIntPtr(intPtr).Target;
@@ -408,14 +408,14 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue04 ResolveHandleTarget45(RawBlock98* slot)
+	internal static unsafe ManagedSlotValue04 ResolveHandleTarget(RawBlock98* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue04)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue05 ResolveHandleTarget46(RawBlock21* slot)
+	internal static unsafe ManagedSlotValue05 ResolveHandleTarget(RawBlock21* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue05)GCHandle.FromIntPtr(intPtr).Target;
@@ -434,49 +434,49 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue07 ResolveHandleTarget47(Block19* slot)
+	internal static unsafe ManagedSlotValue07 ResolveHandleTarget(Block19* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue07)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue08 ResolveHandleTarget48(Block26* slot)
+	internal static unsafe ManagedSlotValue08 ResolveHandleTarget(Block26* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue08)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue09 ResolveHandleTarget49(Block42* slot)
+	internal static unsafe ManagedSlotValue09 ResolveHandleTarget(Block42* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue09)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue10 ResolveHandleTarget50(Block33* slot)
+	internal static unsafe ManagedSlotValue10 ResolveHandleTarget(Block33* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue10)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue11 ResolveHandleTarget51(Block34* slot)
+	internal static unsafe ManagedSlotValue11 ResolveHandleTarget(Block34* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue11)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue12 ResolveHandleTarget52(RawBlock81* slot)
+	internal static unsafe ManagedSlotValue12 ResolveHandleTarget(RawBlock81* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue12)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue13 ResolveHandleTarget53(RawBlock114* slot)
+	internal static unsafe ManagedSlotValue13 ResolveHandleTarget(RawBlock114* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue13)GCHandle.FromIntPtr(intPtr).Target;
@@ -494,21 +494,21 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue15 ResolveHandleTarget54(RawBlock113* slot)
+	internal static unsafe ManagedSlotValue15 ResolveHandleTarget(RawBlock113* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue15)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue16 ResolveHandleTarget55(RawBlock58* slot)
+	internal static unsafe ManagedSlotValue16 ResolveHandleTarget(RawBlock58* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue16)GCHandle.FromIntPtr(intPtr).Target;
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue17 ResolveHandleTarget56(RawBlock57* slot)
+	internal static unsafe ManagedSlotValue17 ResolveHandleTarget(RawBlock57* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue17)GCHandle.FromIntPtr(intPtr).Target;
@@ -529,7 +529,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe ManagedSlotValue20 ResolveHandleTarget57(RawBlock68* slot)
+	internal static unsafe ManagedSlotValue20 ResolveHandleTarget(RawBlock68* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (ManagedSlotValue20)GCHandle.FromIntPtr(intPtr).Target;
@@ -543,7 +543,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe TargetNamespace06.TargetType06 ResolveHandleTarget58(Block40* slot)
+	internal static unsafe TargetNamespace06.TargetType06 ResolveHandleTarget(Block40* slot)
 	{
 		IntPtr intPtr = new IntPtr(*(long*)slot);
 		return (TargetNamespace06.TargetType06)GCHandle.FromIntPtr(intPtr).Target;
