@@ -38,24 +38,23 @@ namespace BooleanVectors
 		{
 			// hsz runs before the count is read, so the count reflects the state after that call.
 			Module1.hsz(this.nativeValues);
-			int num = Module1.hsv(this.nativeValues);
+			int count = Module1.hsv(this.nativeValues);
 			checked
 			{
 				// The array length is the native count. A count of 0 gives an empty array and
 				// skips the loop. A negative count throws because of the checked context.
-				bool[] array = new bool[num - 1 + 1];
-				int num2 = 0;
-				int num3 = num - 1;
-				int num4 = num2;
-				if (num4 <= num3)
+				bool[] array = new bool[count];
+				int lastIndex = count - 1;
+				int index = 0;
+				if (index <= lastIndex)
 				{
 					do
 					{
 						// Any nonzero native value reads as true.
-						array[num4] = (Module1.hsx(this.nativeValues, num4) != 0);
-						num4++;
+						array[index] = (Module1.hsx(this.nativeValues, index) != 0);
+						index++;
 					}
-					while (num4 != num3 + 1);
+					while (index != lastIndex + 1);
 				}
 				GC.KeepAlive(this);
 				return array;

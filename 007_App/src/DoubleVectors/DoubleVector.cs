@@ -37,22 +37,21 @@ namespace DoubleVectors
 		{
 			// hsn runs before the count is read.
 			Module1.hsn(this.nativeValues);
-			int num = Module1.hsj(this.nativeValues);
+			int count = Module1.hsj(this.nativeValues);
 			checked
 			{
 				// A count of 0 yields an empty array. A negative count throws.
-				double[] array = new double[num - 1 + 1];
-				int num2 = 0;
-				int num3 = num - 1;
-				int num4 = num2;
-				if (num4 <= num3)
+				double[] array = new double[count];
+				int lastIndex = count - 1;
+				int index = 0;
+				if (index <= lastIndex)
 				{
 					do
 					{
-						array[num4] = Module1.hsl(this.nativeValues, num4);
-						num4++;
+						array[index] = Module1.hsl(this.nativeValues, index);
+						index++;
 					}
-					while (num4 != num3 + 1);
+					while (index != lastIndex + 1);
 				}
 				GC.KeepAlive(this);
 				return array;

@@ -38,22 +38,21 @@ namespace Int32Vectors
 		{
 			// hsz is called before the count is taken.
 			Module1.hsz(this.nativeValues);
-			int num = Module1.hsv(this.nativeValues);
+			int count = Module1.hsv(this.nativeValues);
 			checked
 			{
 				// A count of 0 yields an empty array. A negative count throws.
-				int[] array = new int[num - 1 + 1];
-				int num2 = 0;
-				int num3 = num - 1;
-				int num4 = num2;
-				if (num4 <= num3)
+				int[] array = new int[count];
+				int lastIndex = count - 1;
+				int index = 0;
+				if (index <= lastIndex)
 				{
 					do
 					{
-						array[num4] = Module1.hsx(this.nativeValues, num4);
-						num4++;
+						array[index] = Module1.hsx(this.nativeValues, index);
+						index++;
 					}
-					while (num4 != num3 + 1);
+					while (index != lastIndex + 1);
 				}
 				GC.KeepAlive(this);
 				return array;

@@ -28,11 +28,9 @@ namespace IntPtrVectors
 
 		protected override unsafe void SetSingleValueToAvs(int index, IntPtr value)
 		{
-			NativePointerArray* source = this.nativeValues;
-			void* value2 = value.ToPointer();
 			// The pointer value is passed through as is, and nothing here takes ownership of what
 			// it points to.
-			Module1.hss(source, index, value2);
+			Module1.hss(this.nativeValues, index, value.ToPointer());
 			Module1.hlb(this.nativeValues, false);
 			GC.KeepAlive(this);
 		}
@@ -41,27 +39,23 @@ namespace IntPtrVectors
 		{
 			// hst runs before the count is read.
 			Module1.hst(this.nativeValues);
-			int num = Module1.hsp(this.nativeValues);
+			int count = Module1.hsp(this.nativeValues);
 			checked
 			{
 				// A count of 0 yields an empty array. A negative count throws.
-				IntPtr[] array = new IntPtr[num - 1 + 1];
-				int num2 = 0;
-				int num3 = num - 1;
-				int num4 = num2;
-				if (num4 <= num3)
+				IntPtr[] array = new IntPtr[count];
+				int lastIndex = count - 1;
+				int index = 0;
+				if (index <= lastIndex)
 				{
 					do
 					{
-						NativePointerArray* source = this.nativeValues;
 						// Each entry is a raw native address copied into the array. The array
 						// holds no claim on the memory it points to.
-						IntPtr intPtr = new IntPtr(Module1.hsr(source, num4));
-						ref IntPtr ptr = ref array[num4];
-						ptr = intPtr;
-						num4++;
+						array[index] = new IntPtr(Module1.hsr(this.nativeValues, index));
+						index++;
 					}
-					while (num4 != num3 + 1);
+					while (index != lastIndex + 1);
 				}
 				GC.KeepAlive(this);
 				return array;
