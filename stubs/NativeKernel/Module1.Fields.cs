@@ -6,19 +6,19 @@
 internal partial class Module1
 {
     /// <summary>Makes a field from the object pointer; ReleaseKernelObject ends it.</summary>
-    internal static unsafe void* ReallocateBuffer(void* fieldObject) => NativeKernel.Add(NativeKernel.Get<KernelField>(fieldObject));
+    internal static unsafe void* CreateField(void* fieldObject) => NativeKernel.Add(NativeKernel.Get<KernelField>(fieldObject));
 
     /// <summary>The number of coordinates.</summary>
     internal static unsafe int hlj(void* field) => NativeKernel.Get<KernelField>(field).Coordinates;
 
     /// <summary>The number of cells.</summary>
-    internal static unsafe int GetLastErrorCode(void* field) => NativeKernel.Get<KernelField>(field).Cells;
+    internal static unsafe int GetCellCount(void* field) => NativeKernel.Get<KernelField>(field).Cells;
 
     /// <summary>The number of node data.</summary>
-    internal static unsafe int GetBufferSize(void* field) => NativeKernel.Get<KernelField>(field).NodeData.Length;
+    internal static unsafe int GetNodeDataCount(void* field) => NativeKernel.Get<KernelField>(field).NodeData.Length;
 
     /// <summary>The number of cell data.</summary>
-    internal static unsafe int GetSampleCount(void* field) => NativeKernel.Get<KernelField>(field).CellData.Length;
+    internal static unsafe int GetCellDataCount(void* field) => NativeKernel.Get<KernelField>(field).CellData.Length;
 
     internal static unsafe sbyte* hlm(void* field) => NativeKernel.NewString(NativeKernel.Get<KernelField>(field).CoordinateUnits);
 

@@ -25,7 +25,7 @@ internal partial class Module1
     internal static unsafe void hmb(NativeMemoryTracker* tracker) => tracker->Enabled = 1;
 
     /// <summary>Flushes what the tracker holds.</summary>
-    internal static unsafe void FreeCoordinateList(NativeMemoryTracker* tracker) => tracker->Flushes++;
+    internal static unsafe void FlushTracker(NativeMemoryTracker* tracker) => tracker->Flushes++;
 
     /// <summary>Whether the group has an entry of that name.</summary>
     internal static unsafe bool HasEntry(NativeHandleStruct* group, sbyte* name) =>

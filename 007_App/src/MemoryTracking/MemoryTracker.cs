@@ -49,7 +49,7 @@ namespace MemoryTracking
 
 		public virtual unsafe void FlushTracking()
 		{
-			Module1.FreeCoordinateList(this.nativeTracker);
+			Module1.FlushTracker(this.nativeTracker);
 			GC.KeepAlive(this);
 		}
 

@@ -13,10 +13,10 @@ namespace Avs.Bridge
 
 		public unsafe FieldReader(void* omToEvsPointer)
 		{
-			// Both native pointers are captured here. nativeField_ comes from ReallocateBuffer on
+			// Both native pointers are captured here. nativeField_ comes from CreateField on
 			// the same pointer.
 			this.nativeOM_ = new IntPtr(omToEvsPointer);
-			this.nativeField_ = new IntPtr(Module1.ReallocateBuffer(omToEvsPointer));
+			this.nativeField_ = new IntPtr(Module1.CreateField(omToEvsPointer));
 			// Each GC.KeepAlive in this class keeps the instance reachable until the native call
 			// finishes, so cleanup cannot run while the pointer is still in use.
 			GC.KeepAlive(this);
@@ -41,7 +41,7 @@ namespace Avs.Bridge
 		{
 			get
 			{
-				int result = Module1.GetLastErrorCode(this.nativeField_.ToPointer());
+				int result = Module1.GetCellCount(this.nativeField_.ToPointer());
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -51,7 +51,7 @@ namespace Avs.Bridge
 		{
 			get
 			{
-				int result = Module1.GetBufferSize(this.nativeField_.ToPointer());
+				int result = Module1.GetNodeDataCount(this.nativeField_.ToPointer());
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -61,7 +61,7 @@ namespace Avs.Bridge
 		{
 			get
 			{
-				int result = Module1.GetSampleCount(this.nativeField_.ToPointer());
+				int result = Module1.GetCellDataCount(this.nativeField_.ToPointer());
 				GC.KeepAlive(this);
 				return result;
 			}
@@ -71,9 +71,9 @@ namespace Avs.Bridge
 		{
 			// The native string is copied into a managed string before hmf frees it. Reversing
 			// these two steps would read freed memory.
-			sbyte* ptr = Module1.hlm(this.nativeField_.ToPointer());
-			string result = Module1.ToManaged(ptr);
-			Module1.hmf((void*)ptr);
+			sbyte* unitsText = Module1.hlm(this.nativeField_.ToPointer());
+			string result = Module1.ToManaged(unitsText);
+			Module1.hmf(unitsText);
 			GC.KeepAlive(this);
 			return result;
 		}
@@ -85,15 +85,15 @@ namespace Avs.Bridge
 				IFieldReader.FieldDataInfo result;
 				// An index that is negative or not below the node data count returns null instead
 				// of throwing.
-				if (index < Module1.GetBufferSize(this.nativeField_.ToPointer()) && index >= 0)
+				if (index < Module1.GetNodeDataCount(this.nativeField_.ToPointer()) && index >= 0)
 				{
-					sbyte* ptr = Module1.hls(index, this.nativeField_.ToPointer());
-					string name = Module1.ToManaged(ptr);
-					Module1.hmf((void*)ptr);
-					sbyte* ptr2 = Module1.hlu(index, this.nativeField_.ToPointer());
+					sbyte* nameText = Module1.hls(index, this.nativeField_.ToPointer());
+					string name = Module1.ToManaged(nameText);
+					Module1.hmf(nameText);
+					sbyte* unitsText = Module1.hlu(index, this.nativeField_.ToPointer());
 					bool vectorData;
-					string units = Module1.ToManaged(ptr2);
-					Module1.hmf((void*)ptr2);
+					string units = Module1.ToManaged(unitsText);
+					Module1.hmf(unitsText);
 					vectorData = Module1.hlk(index, this.nativeField_.ToPointer());
 					IFieldReader.FieldDataInfo fieldDataInfo = new IFieldReader.FieldDataInfo(name, units, vectorData);
 					GC.KeepAlive(this);
@@ -115,15 +115,15 @@ namespace Avs.Bridge
 				IFieldReader.FieldDataInfo result;
 				// An out-of-range index returns null here too. The bound is the cell data count,
 				// not the node data count.
-				if (index < Module1.GetSampleCount(this.nativeField_.ToPointer()) && index >= 0)
+				if (index < Module1.GetCellDataCount(this.nativeField_.ToPointer()) && index >= 0)
 				{
-					sbyte* ptr = Module1.hlq(index, this.nativeField_.ToPointer());
-					string name = Module1.ToManaged(ptr);
-					Module1.hmf((void*)ptr);
-					sbyte* ptr2 = Module1.hli(index, this.nativeField_.ToPointer());
+					sbyte* nameText = Module1.hlq(index, this.nativeField_.ToPointer());
+					string name = Module1.ToManaged(nameText);
+					Module1.hmf(nameText);
+					sbyte* unitsText = Module1.hli(index, this.nativeField_.ToPointer());
 					bool vectorData;
-					string units = Module1.ToManaged(ptr2);
-					Module1.hmf((void*)ptr2);
+					string units = Module1.ToManaged(unitsText);
+					Module1.hmf(unitsText);
 					vectorData = Module1.hlt(index, this.nativeField_.ToPointer());
 					IFieldReader.FieldDataInfo fieldDataInfo = new IFieldReader.FieldDataInfo(name, units, vectorData);
 					GC.KeepAlive(this);
