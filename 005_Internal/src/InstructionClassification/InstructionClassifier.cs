@@ -17,17 +17,17 @@ internal static class InstructionClassifier
 	private const byte PrimitiveOpcode = 17;
 
 	/// <summary>
-	/// Classifies operand slot 0..4 of an instruction whose opcode is the low byte of its anchor;
+	/// Classifies operand slot 0..4 of an instruction whose opcode is the low byte of its opcode word;
 	/// any other slot throws ArgumentOutOfRangeException.
 	/// </summary>
 	internal static HashSeedOption GetOperandKind(in LayoutBox instruction, int operand)
 	{
-		byte code = (byte)instruction.GetAnchor();
-		// Slot 4 exists only on extended instructions whose timestamp carries the field at bit 24;
+		byte code = (byte)instruction.GetOpcode();
+		// Slot 4 exists only on extended instructions whose encoding carries the field at bit 24;
 		// everywhere else it reports None instead of throwing.
 		if (operand == 4)
 		{
-			if (code != ExtendedOpcode || !InstructionEncoder.IsTypeThreeEncoding(instruction.GetTimestamp()))
+			if (code != ExtendedOpcode || !InstructionEncoder.IsTypeThreeEncoding(instruction.GetEncoding()))
 			{
 				return HashSeedOption.None;
 			}
@@ -51,7 +51,7 @@ internal static class InstructionClassifier
 	}
 
 	/// <summary>
-	/// Slots 0..3 map to left, top, right and bottom; slot 4 is read from the timestamp and throws
+	/// Slots 0..3 map to operands 0 to 3; slot 4 is read from the encoding and throws
 	/// when that field is absent, so callers should check GetOperandKind first.
 	/// </summary>
 	internal static int GetOperandValue(in LayoutBox instruction, int operand)
@@ -60,21 +60,21 @@ internal static class InstructionClassifier
 		switch (operand)
 		{
 		case 0:
-			result = instruction.GetLeft();
+			result = instruction.GetOperand0();
 			break;
 		case 1:
-			result = instruction.GetTop();
+			result = instruction.GetOperand1();
 			break;
 		case 2:
-			result = instruction.GetRight();
+			result = instruction.GetOperand2();
 			break;
 		case 3:
-			result = instruction.GetBottom();
+			result = instruction.GetOperand3();
 			break;
 		case 4:
-			if (InstructionEncoder.IsTypeThreeEncoding(instruction.GetTimestamp()))
+			if (InstructionEncoder.IsTypeThreeEncoding(instruction.GetEncoding()))
 			{
-				result = InstructionEncoder.GetExtraField(instruction.GetTimestamp());
+				result = InstructionEncoder.GetExtraField(instruction.GetEncoding());
 				break;
 			}
 			throw new ArgumentOutOfRangeException(IntFormatter.Format(30175));
@@ -95,10 +95,10 @@ internal static class InstructionClassifier
 			throw new ArgumentOutOfRangeException(IntFormatter.Format(30175));
 		}
 		long encoding;
-		// A delta encoding built from top, right and bottom takes priority over the timestamp
+		// A delta encoding built from operands 1 to 3 takes priority over the stored
 		// encoding; when it succeeds, slot 0 is a register and exactly one of slots 1..3 is used,
 		// with size field 0 giving slot 1 and 2 giving slot 3.
-		if (InstructionEncoder.TryEncodeNegated(instruction.GetTop(), instruction.GetRight(), instruction.GetBottom(), out encoding))
+		if (InstructionEncoder.TryEncodeNegated(instruction.GetOperand1(), instruction.GetOperand2(), instruction.GetOperand3(), out encoding))
 		{
 			if (operand == 0)
 			{
@@ -113,9 +113,9 @@ internal static class InstructionClassifier
 			};
 			return ToKind(operand == target);
 		}
-		// Without a delta encoding the timestamp is the encoding and must pass validation,
+		// Without a delta encoding the stored encoding is used and must pass validation,
 		// otherwise InvalidDataException is raised.
-		encoding = instruction.GetTimestamp();
+		encoding = instruction.GetEncoding();
 		if (!InstructionEncoder.IsValidEncoding(encoding))
 		{
 			throw new InvalidDataException(IntFormatter.Format(30158));
@@ -247,16 +247,16 @@ internal static class InstructionClassifier
 
 	private static HashSeedOption ClassifySecondOperand(in LayoutBox instruction)
 	{
-		byte code = (byte)instruction.GetAnchor();
+		byte code = (byte)instruction.GetOpcode();
 		if (code == ExtendedOpcode)
 		{
 			return HashSeedOption.Register;
 		}
-		// For the tagged opcode the second slot depends on the tag decoded from the timestamp;
+		// For the tagged opcode the second slot depends on the tag decoded from the encoding;
 		// tags outside 1..6 give None.
 		if (code == TaggedOpcode)
 		{
-			return HashUtilities.DecodeTag(instruction.GetTimestamp()) switch
+			return HashUtilities.DecodeTag(instruction.GetEncoding()) switch
 			{
 				1 or 2 or 5 => HashSeedOption.Register, 
 				3 or 4 or 6 => HashSeedOption.Constant, 
@@ -269,11 +269,11 @@ internal static class InstructionClassifier
 		{
 			return HashSeedOption.Register;
 		}
-		// The primitive opcode reads its kind from the timestamp's low byte, where 1 and 8 mean a
+		// The primitive opcode reads its kind from the encoding's low byte, where 1 and 8 mean a
 		// constant.
 		if (code == PrimitiveOpcode)
 		{
-			byte primitive = (byte)instruction.GetTimestamp();
+			byte primitive = (byte)instruction.GetEncoding();
 			if (primitive is 1 or 8)
 			{
 				return HashSeedOption.Constant;

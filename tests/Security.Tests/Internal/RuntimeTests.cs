@@ -23,8 +23,8 @@ namespace Security.Tests.Internal
 {
     public class RuntimeTests
     {
-        private static HashSeedOption[] Slots(long timestamp, int top = 1, int right = 2, int bottom = 3) =>
-            Enumerable.Range(0, 5).Select(slot => InstructionClassifier.GetOperandKind(new LayoutBox(255, timestamp, 0, top, right, bottom), slot)).ToArray();
+        private static HashSeedOption[] Slots(long encoding, int operand1 = 1, int operand2 = 2, int operand3 = 3) =>
+            Enumerable.Range(0, 5).Select(slot => InstructionClassifier.GetOperandKind(new LayoutBox(255, encoding, 0, operand1, operand2, operand3), slot)).ToArray();
 
         [Fact]
         public void ExtendedOperandsAreReadThroughTheEncoder()
@@ -33,16 +33,16 @@ namespace Security.Tests.Internal
             // Kind 0 with condition 3 uses slots 0 and 2; the special kind-1 form with condition 1 uses 2 and 3.
             Assert.Equal(new[] { R, N, R, N, N }, Slots(InstructionEncoder.EncodeImmediateForm(false, 0, false, 3)));
             Assert.Equal(new[] { R, N, R, R, N }, Slots(InstructionEncoder.EncodeFixedPair(false, 1, 1)));
-            // A negated count in the operands wins over the timestamp: its condition picks slot 1 or 3.
-            Assert.Equal(new[] { R, R, N, N, N }, Slots(0, top: 9, right: 0, bottom: InstructionEncoder.EncodeNegatedCount(0, false, 0)));
-            Assert.Equal(new[] { R, N, N, R, N }, Slots(0, top: 0, right: InstructionEncoder.EncodeNegatedCount(0, false, 2), bottom: 5));
+            // A negated count in the operands wins over the encoding: its condition picks slot 1 or 3.
+            Assert.Equal(new[] { R, R, N, N, N }, Slots(0, operand1: 9, operand2: 0, operand3: InstructionEncoder.EncodeNegatedCount(0, false, 0)));
+            Assert.Equal(new[] { R, N, N, R, N }, Slots(0, operand1: 0, operand2: InstructionEncoder.EncodeNegatedCount(0, false, 2), operand3: 5));
             // Only a word carrying the extra field has a fifth operand.
             long loadStore = InstructionEncoder.EncodeLoadStore(false, 1, 2, 3, false, 0, 7);
             Assert.Equal(new[] { R, R, R, R, R }, Slots(loadStore));
             Assert.Equal(7, InstructionClassifier.GetOperandValue(new LayoutBox(255, loadStore, 0, 0, 0, 0), 4));
             Assert.Throws<ArgumentOutOfRangeException>(() => InstructionClassifier.GetOperandValue(new LayoutBox(255, 0x80000000L, 0, 0, 0, 0), 4));
             Assert.Throws<InvalidDataException>(() => Slots(0x10000L));
-            // Plain opcodes use their tables; 254 reads the tag, 17 the primitive byte of the timestamp.
+            // Plain opcodes use their tables; 254 reads the tag, 17 the primitive byte of the encoding.
             Assert.Equal(HashSeedOption.Constant, InstructionClassifier.GetOperandKind(new LayoutBox(254, HashUtilities.Encode(3), 0, 0, 0, 0), 1));
             Assert.Equal(HashSeedOption.Register, InstructionClassifier.GetOperandKind(new LayoutBox(17, 2, 0, 0, 0, 0), 1));
             Assert.Equal(HashSeedOption.Immediate, InstructionClassifier.GetOperandKind(new LayoutBox(17, 2, 0, 0, 0, 0), 0));

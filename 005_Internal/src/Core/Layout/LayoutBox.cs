@@ -1,60 +1,60 @@
 namespace Core.Layout;
 
 /// <summary>
-/// One VM instruction as InstructionClassifier reads it: the low byte of the anchor is the opcode,
-/// the timestamp is the encoding word, and left, top, right and bottom are operands 0 to 3.
+/// One VM instruction as InstructionClassifier reads it: the low byte of the opcode word is the
+/// opcode, the encoding is the encoding word, and operand0 to operand3 are operands 0 to 3.
 /// </summary>
 internal readonly struct LayoutBox
 {
-    private readonly int anchor;
+    private readonly int opcode;
 
-    private readonly long timestamp;
+    private readonly long encoding;
 
-    private readonly int left;
+    private readonly int operand0;
 
-    private readonly int top;
+    private readonly int operand1;
 
-    private readonly int right;
+    private readonly int operand2;
 
-    private readonly int bottom;
+    private readonly int operand3;
 
-    public LayoutBox(int anchor, long timestamp, int left, int top, int right, int bottom)
+    public LayoutBox(int opcode, long encoding, int operand0, int operand1, int operand2, int operand3)
     {
-        this.anchor = anchor;
-        this.timestamp = timestamp;
-        this.left = left;
-        this.top = top;
-        this.right = right;
-        this.bottom = bottom;
+        this.opcode = opcode;
+        this.encoding = encoding;
+        this.operand0 = operand0;
+        this.operand1 = operand1;
+        this.operand2 = operand2;
+        this.operand3 = operand3;
     }
 
-    public int GetAnchor()
+    public int GetOpcode()
     {
-        return anchor;
+        return opcode;
     }
 
-    public long GetTimestamp()
+    public long GetEncoding()
     {
-        return timestamp;
+        return encoding;
     }
 
-    public int GetLeft()
+    public int GetOperand0()
     {
-        return left;
+        return operand0;
     }
 
-    public int GetTop()
+    public int GetOperand1()
     {
-        return top;
+        return operand1;
     }
 
-    public int GetRight()
+    public int GetOperand2()
     {
-        return right;
+        return operand2;
     }
 
-    public int GetBottom()
+    public int GetOperand3()
     {
-        return bottom;
+        return operand3;
     }
 }
