@@ -5,30 +5,6 @@ using System.Linq;
 using System.Text;
 using Text.Formatting;
 
-namespace ArrayPooling
-{
-	internal static class PooledArray<T>
-	{
-		/// <summary>
-		/// The shared pool may hand back an array longer than minimumLength, so callers must track
-		/// the length they asked for.
-		/// </summary>
-		internal static T[] Rent(int minimumLength)
-		{
-			return ArrayPool<T>.Shared.Rent(minimumLength);
-		}
-
-		/// <summary>
-		/// Each rented array should be returned once and not used afterwards. With clearArray
-		/// false, old contents stay visible to the next renter.
-		/// </summary>
-		internal static void Return(T[] array, bool clearArray = false)
-		{
-			ArrayPool<T>.Shared.Return(array, clearArray);
-		}
-	}
-}
-
 namespace CellModel
 {
 	/// <summary>
@@ -237,102 +213,6 @@ namespace CellModel
 			rank = GetRank();
 			span = GetSpan();
 			visible = GetVisible();
-		}
-	}
-}
-namespace Ranges
-{
-	internal sealed class IntRange
-	{
-		private readonly int first;
-
-		private readonly int second;
-
-		private readonly int third;
-
-		private readonly int[] items;
-
-		private readonly int last;
-
-		/// <summary>
-		/// A last of -1 is the default when the caller gives none.
-		/// </summary>
-		public IntRange(int first, int second, int third, IEnumerable<int> items, int last = -1)
-		{
-			this.first = first;
-			this.second = second;
-			this.third = third;
-			// Copies the sequence once, so later changes to the source do not reach this range. A
-			// null sequence throws here.
-			this.items = items.ToArray();
-			this.last = last;
-		}
-
-		public int GetFirst()
-		{
-			return first;
-		}
-
-		public int GetSecond()
-		{
-			return second;
-		}
-
-		public int GetThird()
-		{
-			return third;
-		}
-
-		/// <summary>
-		/// Returns the internal array itself, so a caller writing to it changes this range.
-		/// </summary>
-		public int[] GetItems()
-		{
-			return items;
-		}
-
-		public int GetLast()
-		{
-			return last;
-		}
-	}
-}
-namespace Pairs
-{
-	internal struct TaggedValue
-	{
-		private long key;
-
-		private object value;
-
-		public TaggedValue(long key, object value)
-		{
-			// A struct constructor must assign every field before it can call instance members, so
-			// both fields are zeroed before the setters run.
-			this.key = 0L;
-			this.value = null;
-			SetKey(key);
-			SetValue(value);
-		}
-
-		public readonly long GetKey()
-		{
-			return key;
-		}
-
-		public void SetKey(long key)
-		{
-			this.key = key;
-		}
-
-		public readonly object GetValue()
-		{
-			return value;
-		}
-
-		public void SetValue(object value)
-		{
-			this.value = value;
 		}
 	}
 }
