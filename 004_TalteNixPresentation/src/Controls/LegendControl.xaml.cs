@@ -396,17 +396,17 @@ namespace TalteNix.Presentation.Controls
         {
             get
             {
-                double Result = 0;
+                double result = 0;
                 if (Orientation == Orientation.Vertical)
                 {
-                    Result += 90;
+                    result += 90;
                 }
                 if (Flip)
                 {
-                    Result += 180;
+                    result += 180;
                 }
 
-                return Result;
+                return result;
             }
         }
 
@@ -597,26 +597,26 @@ namespace TalteNix.Presentation.Controls
             // takes the canvas by ref. The dashed lines at the end use these bounds.
             var bounds = canvas.LocalClipBounds;
 
-            LegendBuilder builder2 = new LegendBuilder();
+            LegendBuilder builder = new LegendBuilder();
 
-            builder2.Datamap = Datamap;
-            builder2.AspectRatio = BarAspectRatio;
-            builder2.DrawLabels = DrawLabels;
+            builder.Datamap = Datamap;
+            builder.AspectRatio = BarAspectRatio;
+            builder.DrawLabels = DrawLabels;
             // ColorViewModel holds its colour as HSV, and it is converted to RGB on every paint.
-            builder2.BoundaryColor = TalteNix.Colors.Convert.HSVToRGB(BoundaryColor.Color);
-            builder2.BoundaryThickness = BoundaryThickness;
-            builder2.ShowScale = DrawScale;
-            builder2.ShowBoundary = DrawOutline;
-            builder2.ShowTicks = DrawTicks;
+            builder.BoundaryColor = TalteNix.Colors.Convert.HSVToRGB(BoundaryColor.Color);
+            builder.BoundaryThickness = BoundaryThickness;
+            builder.ShowScale = DrawScale;
+            builder.ShowBoundary = DrawOutline;
+            builder.ShowTicks = DrawTicks;
             // Ticks have no properties of their own; they take the outline colour and thickness.
-            builder2.TickColor = builder2.BoundaryColor;
-            builder2.TickThickness = BoundaryThickness;
+            builder.TickColor = builder.BoundaryColor;
+            builder.TickThickness = BoundaryThickness;
 
-            builder2.Flip = Flip;
-            builder2.Orientation = Orientation;
-            builder2.LabelAngle = (float)LabelAngle;
+            builder.Flip = Flip;
+            builder.Orientation = Orientation;
+            builder.LabelAngle = (float)LabelAngle;
 
-            builder2.LabelColor = TalteNix.Colors.Convert.HSVToRGB(LabelColor.Color);
+            builder.LabelColor = TalteNix.Colors.Convert.HSVToRGB(LabelColor.Color);
 
             Side labelSide;
             switch (LabelDock)
@@ -639,44 +639,44 @@ namespace TalteNix.Presentation.Controls
                     labelSide = Side.Right;
                     break;
             }
-            builder2.LabelSide = labelSide;
+            builder.LabelSide = labelSide;
 
-            builder2.LabelFontName = LabelFontName;
+            builder.LabelFontName = LabelFontName;
 
-            builder2.LabelXOffset = LabelOffset;
+            builder.LabelXOffset = LabelOffset;
 
-            builder2.LabelSize = LabelSizeFraction;
+            builder.LabelSize = LabelSizeFraction;
 
             switch (LabelTextAlignment)
             {
                 case System.Windows.TextAlignment.Left:
-                    builder2.LabelHorzAlign = System.Windows.HorizontalAlignment.Left;
+                    builder.LabelHorzAlign = System.Windows.HorizontalAlignment.Left;
                     break;
                 case System.Windows.TextAlignment.Right:
-                    builder2.LabelHorzAlign = System.Windows.HorizontalAlignment.Right;
+                    builder.LabelHorzAlign = System.Windows.HorizontalAlignment.Right;
                     break;
                 case System.Windows.TextAlignment.Center:
-                    builder2.LabelHorzAlign = System.Windows.HorizontalAlignment.Center;
+                    builder.LabelHorzAlign = System.Windows.HorizontalAlignment.Center;
                     break;
                 // HorizontalAlignment has no justify member, so justified labels are drawn
                 // centred.
                 case System.Windows.TextAlignment.Justify:
-                    builder2.LabelHorzAlign = System.Windows.HorizontalAlignment.Center;
+                    builder.LabelHorzAlign = System.Windows.HorizontalAlignment.Center;
                     break;
                 // The fallback is Left, which is also the LabelTextAlignment default.
                 default:
-                    builder2.LabelHorzAlign = System.Windows.HorizontalAlignment.Left;
+                    builder.LabelHorzAlign = System.Windows.HorizontalAlignment.Left;
                     break;
             }
-            builder2.LabelVertAlign = LabelValueAlignment;
+            builder.LabelVertAlign = LabelValueAlignment;
 
-            builder2.LabelMax = LabelMax;
-            builder2.LabelMin = LabelMin;
+            builder.LabelMax = LabelMax;
+            builder.LabelMin = LabelMin;
 
-            builder2.Title = Title;
+            builder.Title = Title;
 
 
-            builder2.TitleColor = TalteNix.Colors.Convert.HSVToRGB(TitleColor.Color);
+            builder.TitleColor = TalteNix.Colors.Convert.HSVToRGB(TitleColor.Color);
 
             Side titleSide;
             switch (TitleDock)
@@ -700,36 +700,36 @@ namespace TalteNix.Presentation.Controls
                     break;
             }
 
-            builder2.TitleSide = titleSide;
+            builder.TitleSide = titleSide;
 
-            builder2.TitleHorzAlign = TitleHorizontalAlignment;
-            builder2.TitleVertAlign = TitleVerticalAlignment;
+            builder.TitleHorzAlign = TitleHorizontalAlignment;
+            builder.TitleVertAlign = TitleVerticalAlignment;
 
 
-            builder2.TitleFontName = TitleFontName;
+            builder.TitleFontName = TitleFontName;
 
-            builder2.TitleXOffset = TitleXOffset;
-            builder2.TitleYOffset = TitleYOffset;
-            builder2.TitleSize = TitleSizeFraction;
+            builder.TitleXOffset = TitleXOffset;
+            builder.TitleYOffset = TitleYOffset;
+            builder.TitleSize = TitleSizeFraction;
 
-            builder2.ScaleSize = ScaleSize;
+            builder.ScaleSize = ScaleSize;
 
-            builder2.HorizontalPosition = LegendHPos;
-            builder2.VerticalPosition = LegendVPos;
-            builder2.AnchorPosition = AnchorPosition;
+            builder.HorizontalPosition = LegendHPos;
+            builder.VerticalPosition = LegendVPos;
+            builder.AnchorPosition = AnchorPosition;
 
 
             // Labels come from the Labels collection rather than being generated from the data.
             // TypeInLabels is cleared first so that it holds exactly the current entries.
-            builder2.LabelByData = false;
-            builder2.TypeInLabels.Clear();
-            builder2.TypeInLabels.AddRange(Labels);
-            (LegendScale? scale, List<string>? labels) Result = builder2.GetScaleAndLabels();
-            LegendScale scale = Result.scale!;
-            List<string> labels = Result.labels!;
+            builder.LabelByData = false;
+            builder.TypeInLabels.Clear();
+            builder.TypeInLabels.AddRange(Labels);
+            (LegendScale? scale, List<string>? labels) result = builder.GetScaleAndLabels();
+            LegendScale scale = result.scale!;
+            List<string> labels = result.labels!;
 
-            Legend.Legend Legend = builder2.FillLegend(scale, labels);
-            builder2.RenderLegendToCanvas(Legend, ref canvas);
+            Legend.Legend legend = builder.FillLegend(scale, labels);
+            builder.RenderLegendToCanvas(legend, ref canvas);
 
             // These dashed lines run through the centre of the canvas and are drawn last, so they
             // lie over the legend. The dash array alternates on and off lengths: 5 on, 10 off, 2

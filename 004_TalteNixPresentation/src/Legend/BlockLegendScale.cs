@@ -30,8 +30,8 @@ namespace TalteNix.Presentation.Legend
             float ratio = totalScaleSize / totalSize;
 
             SKRect cullRect = orientation == Orientation.Vertical ? new SKRect(0, 0, AspectRatio, 1) : new SKRect(0, 0, 1, AspectRatio);
-            var return_value = new SKPictureRecorder();
-            var canvas = return_value.BeginRecording(cullRect);
+            var recorder = new SKPictureRecorder();
+            var canvas = recorder.BeginRecording(cullRect);
 
             float pos = 1.0f;
             // Cleared first, so each call starts from a fresh set of positions.
@@ -72,7 +72,7 @@ namespace TalteNix.Presentation.Legend
                 }
             }
 
-            return return_value.EndRecording();
+            return recorder.EndRecording();
         }
     }
 }

@@ -39,7 +39,7 @@ namespace TalteNix.Presentation.Legend
                 {
                     double mn = Math.Log10(range.Minimum);
                     double mx = Math.Log10(range.Maximum);
-                    double scale2 = mx - mn;
+                    double rangeSpan = mx - mn;
 
                     data.Add((TalteNix.Colors.Convert.HSVToRGB(range.MinColor.Color), mn));
 
@@ -47,7 +47,7 @@ namespace TalteNix.Presentation.Legend
                     // colour curve instead of a straight RGB blend between the end colours.
                     for (int i = 1; i < 10; ++i)
                     {
-                        double p = mn + (0.1 * scale2 * i);
+                        double p = mn + (0.1 * rangeSpan * i);
                         RgbColor color = Datamap.GetColor(p, Datamap.DataProcessingType.ValueIsLogWhenDatamapLog);
                         data.Add((color, p));
                     }
@@ -63,12 +63,12 @@ namespace TalteNix.Presentation.Legend
 
                 foreach (var range in Datamap.Ranges)
                 {
-                    double scale2 = range.Maximum - range.Minimum;
+                    double rangeSpan = range.Maximum - range.Minimum;
                     data.Add((TalteNix.Colors.Convert.HSVToRGB(range.MinColor.Color), range.Minimum));
 
                     for (int i = 1; i < 10; ++i)
                     {
-                        double p = range.Minimum + (0.1 * scale2 * i);
+                        double p = range.Minimum + (0.1 * rangeSpan * i);
                         RgbColor color = Datamap.GetColor(p, Datamap.DataProcessingType.ValueIsLogWhenDatamapLog);
                         data.Add((color, p));
                     }
@@ -103,8 +103,8 @@ namespace TalteNix.Presentation.Legend
         public override SKPicture GetScalePicture(Orientation orientation)
         {
             SKRect cullRect = orientation == Orientation.Vertical ? new SKRect(0, 0, AspectRatio, 1) : new SKRect(0, 0, 1, AspectRatio);
-            var return_value = new SKPictureRecorder();
-            var canvas = return_value.BeginRecording(cullRect);
+            var recorder = new SKPictureRecorder();
+            var canvas = recorder.BeginRecording(cullRect);
             if (DrawScale)
             {
                 SKShader shader = GetShaderFromDatamap(orientation);
@@ -180,9 +180,9 @@ namespace TalteNix.Presentation.Legend
                 }
             }
 
-            var retValue = return_value.EndRecording();
-            return_value.Dispose();
-            return retValue;
+            var picture = recorder.EndRecording();
+            recorder.Dispose();
+            return picture;
         }
     }
 }

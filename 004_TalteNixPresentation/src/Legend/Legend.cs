@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using TalteNix.Colors;
@@ -251,7 +250,7 @@ namespace TalteNix.Presentation.Legend
 			var canvas = pictureRecorder.BeginRecording(new SKRect(0, 0, 700, 700));
 
 			// write the legend
-			canvas.Translate(300, 300);
+			canvas.Translate(Translation, Translation);
 			// The bounds are reset on every recording, so earlier calls do not leak into this one.
 			MinX = 0;
 			MinY = 0;
@@ -307,13 +306,11 @@ namespace TalteNix.Presentation.Legend
 					Alignment = labelAlign,
 					MaxLines = 1
 				};
-				var sb = new StringBuilder();
 				float widest = 0;
 				// Each label is measured on its own and the block is cleared afterwards, so widths
 				// do not add up across labels.
 				foreach (var l in Labels)
 				{
-					sb.AppendLine(l);
 					tb.AddText(l, labelStyle);
 					var measuredWidth = tb.MeasuredWidth;
 					widest = measuredWidth > widest ? measuredWidth : widest;
@@ -495,19 +492,19 @@ namespace TalteNix.Presentation.Legend
 			var xMin = 0f;
 			var yMin = 0f;
 			// consider text length of width in rotation, the starting position is included
-			var tmp = Math.Max(xMax, xPos);
+			xMax = Math.Max(xMax, xPos);
 			xMin = Math.Min(xMin, xPos);
 			// end position due to rotation, only need the cos
 			var e1X = xPos + cos * width;
-			var tmp1 = Math.Max(tmp, e1X);
+			xMax = Math.Max(xMax, e1X);
 			xMin = Math.Min(xMin, e1X);
 			// other end position due to rotations with cos and sin, end position of last letter
 			var e2X = xPos + cos * width + sin * LabelSize;
-			var tmp2 = Math.Max(tmp1, e2X);
+			xMax = Math.Max(xMax, e2X);
 			xMin = Math.Min(xMin, e2X);
 			// top end position of first letter
 			var e3X = xPos + sin * LabelSize;
-			var tmp3 = Math.Max(tmp2, e3X);
+			xMax = Math.Max(xMax, e3X);
 			xMin = Math.Min(xMin, e3X);
 			yMax = Math.Max(yMax, yPos);
 			yMin = Math.Min(yMin, yPos);
@@ -521,7 +518,7 @@ namespace TalteNix.Presentation.Legend
 			var e4Y = yPos + cos * LabelSize;
 			yMax = Math.Max(yMax, e4Y);
 			yMin = Math.Min(yMin, e4Y);
-			return (tmp3, xMin, yMax, yMin);
+			return (xMax, xMin, yMax, yMin);
 		}
 
 		private void DrawTitleToCanvas(SKCanvas canvas)

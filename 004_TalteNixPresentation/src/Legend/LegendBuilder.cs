@@ -305,7 +305,7 @@ namespace TalteNix.Presentation.Legend
             // The picture is moved by -300, scaled by ScaleSize and the aspect fix, then moved to
             // the anchor. This puts legend coordinates into the unit square that finalMatrix
             // stretches over dstRect.
-            var scaleMatrix = SKMatrix.CreateTranslation(0.0f - 300f, 0.0f - 300f)
+            var scaleMatrix = SKMatrix.CreateTranslation(-Legend.Translation, -Legend.Translation)
                                 .PostConcat(SKMatrix.CreateScale(ScaleSize * scaleWidth, ScaleSize * scaleHeight))
                                 // Scale and then negate the translation
                                 .PostConcat(SKMatrix.CreateTranslation(scaleAdjustmentX, scaleAdjustmentY));
