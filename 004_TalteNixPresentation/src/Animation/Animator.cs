@@ -113,9 +113,9 @@ namespace TalteNix.Presentation.Animation
             set
             {
                 // Push runs only when the mode turns from off to on.
-                var pull = previewMode.Value != value && value;
+                var turnedOn = previewMode.Value != value && value;
                 previewMode.Set(value);
-                if (pull)
+                if (turnedOn)
                 {
                     Push();
                 }

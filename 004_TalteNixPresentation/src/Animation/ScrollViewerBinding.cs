@@ -12,7 +12,7 @@ namespace TalteNix.Presentation.Animation
         /// Two-way by default so a scroll in the viewer can flow back to the bound source.
         /// </summary>
         public static readonly DependencyProperty HorizontalScrollOffsetProperty =
-            DependencyProperty.RegisterAttached("HorizontalScrollOffset", typeof(double), typeof(ScrollViewerBinding), new FrameworkPropertyMetadata((double)0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnHorizontalOffsetChanget));
+            DependencyProperty.RegisterAttached("HorizontalScrollOffset", typeof(double), typeof(ScrollViewerBinding), new FrameworkPropertyMetadata((double)0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnHorizontalOffsetChanged));
 
         /// <summary>
         /// Turning this on hooks ScrollChanged so user scrolling writes the offset back.
@@ -21,7 +21,7 @@ namespace TalteNix.Presentation.Animation
     DependencyProperty.RegisterAttached("HorizontalScrollOffsetBindsTwoWay", typeof(bool), typeof(ScrollViewerBinding), new PropertyMetadata(OnHorizontalBindingModeChanged));
 
         public static readonly DependencyProperty VerticalScrollOffsetProperty =
-            DependencyProperty.RegisterAttached("VerticalScrollOffset", typeof(double), typeof(ScrollViewerBinding), new FrameworkPropertyMetadata((double)0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnVerticalOffsetChanget));
+            DependencyProperty.RegisterAttached("VerticalScrollOffset", typeof(double), typeof(ScrollViewerBinding), new FrameworkPropertyMetadata((double)0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnVerticalOffsetChanged));
 
         public static readonly DependencyProperty VerticalScrollOffsetBindsTwoWayProperty =
 DependencyProperty.RegisterAttached("VerticalScrollOffsetBindsTwoWay", typeof(bool), typeof(ScrollViewerBinding), new PropertyMetadata(OnVerticalBindingModeChanged));
@@ -99,7 +99,7 @@ DependencyProperty.RegisterAttached("VerticalScrollOffsetBindsTwoWay", typeof(bo
         /// </summary>
         /// <param name="obj"></param>
         /// <param name="e"></param>
-        private static void OnHorizontalOffsetChanget(DependencyObject obj, DependencyPropertyChangedEventArgs e)
+        private static void OnHorizontalOffsetChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             if (!(obj is ScrollViewer scrollViewer) || !(e.NewValue is double))
                 return;
@@ -109,7 +109,7 @@ DependencyProperty.RegisterAttached("VerticalScrollOffsetBindsTwoWay", typeof(bo
             if (scrollViewer.HorizontalOffset != (double)e.NewValue) scrollViewer.ScrollToHorizontalOffset((double)e.NewValue);
         }
 
-        private static void OnVerticalOffsetChanget(DependencyObject obj, DependencyPropertyChangedEventArgs e)
+        private static void OnVerticalOffsetChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
             var scrollViewer = obj as ScrollViewer;
             if (scrollViewer == null || !(e.NewValue is double))

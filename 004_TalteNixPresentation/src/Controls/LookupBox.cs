@@ -493,7 +493,7 @@ namespace TalteNix.Presentation.Controls
 			// Searches only for typing with focus inside, and not while the text is being set from
 			// a selection. With the default of 1, typing "a" searches, and deleting back to ""
 			// closes the popup.
-			if (IsEnabled && !IsReadOnly && !_isChangingSelection && SearchCommand != null && SearchCommand.CanExecute(Text) && IsKeyboardFocusWithin && Text != null && Text != null && Text.Length >= MinCharactersToSearch)
+			if (IsEnabled && !IsReadOnly && !_isChangingSelection && SearchCommand != null && SearchCommand.CanExecute(Text) && IsKeyboardFocusWithin && Text != null && Text.Length >= MinCharactersToSearch)
 			{
 				SearchCommand.Execute(Text);
 

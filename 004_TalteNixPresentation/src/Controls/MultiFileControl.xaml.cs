@@ -181,24 +181,24 @@ namespace TalteNix.Presentation.Controls
 
                     // Only the first run of digits in the file name is taken as the sequence
                     // number; the folder and extension are not searched.
-                    var reg = Regex.Match(name, @"\d+");
+                    var match = Regex.Match(name, @"\d+");
 
-                    if (reg != Match.Empty)
+                    if (match != Match.Empty)
                     {
                         // A digit run too large for Int32 throws OverflowException here.
-                        var num = Convert.ToInt32(reg.Value);
-                        var size = reg.Value.Length;
+                        var num = Convert.ToInt32(match.Value);
+                        var size = match.Value.Length;
 
                         // Example: "scan007.tif" gives num 7, size 3 and format "D3", so the next
                         // name is "scan008.tif". D pads to at least that width, so 999 is followed
                         // by 1000.
                         var numfmt = "D" + Convert.ToString(size);
-                        var path = name.Substring(0, reg.Index);
-                        var tail = name.Substring(reg.Index + reg.Length);
+                        var prefix = name.Substring(0, match.Index);
+                        var tail = name.Substring(match.Index + match.Length);
 
                         num++;
 
-                        var next = dir + "\\" + path + num.ToString(numfmt) + tail + ext;
+                        var next = dir + "\\" + prefix + num.ToString(numfmt) + tail + ext;
 
                         // The scan stops at the first missing number, so files after a gap are not
                         // added. An existing entry is skipped when duplicates are disallowed, but
@@ -211,7 +211,7 @@ namespace TalteNix.Presentation.Controls
                             }
 
                             num++;
-                            next = dir + "\\" + path + num.ToString(numfmt) + tail + ext;
+                            next = dir + "\\" + prefix + num.ToString(numfmt) + tail + ext;
                         }
                     }
                 }

@@ -237,19 +237,19 @@ namespace TalteNix.Presentation.Controls
 
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (d is PercentageTextBox pltb)
+            if (d is PercentageTextBox textBox)
             {
-                pltb.SetCurrentValue((double) e.NewValue);
+                textBox.SetCurrentValue((double) e.NewValue);
             }
         }
 
         private static void OnScalePropertiesChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            if (sender is PercentageTextBox pltb)
+            if (sender is PercentageTextBox textBox)
             {
                 // Passes the unchanged value as both old and new, just to re-run the display
                 // formatting after a decimal setting changes.
-                OnValueChanged(pltb, new DependencyPropertyChangedEventArgs(ValueProperty, pltb.Value, pltb.Value));
+                OnValueChanged(textBox, new DependencyPropertyChangedEventArgs(ValueProperty, textBox.Value, textBox.Value));
             }
         }
 
@@ -350,36 +350,36 @@ namespace TalteNix.Presentation.Controls
             {
                 // On focus the full-precision value is shown, so rounding applied for display is
                 // not committed by editing.
-                var typedNumberOfDecimals = PrecisionUtilities.NumberDecimalPlaces(this.Value);
+                var originalDecimalPlaces = PrecisionUtilities.NumberDecimalPlaces(this.Value);
 
                 var formatString = $"P{PrecisionUtilities.RequiredPrecision(this.Value, 1e-09)}";
                 // If the value has fewer decimals than the display uses, the fixed format is kept;
                 // otherwise the value is shown at its required precision with trailing zeros
                 // trimmed.
-                var typingAllowed = typedNumberOfDecimals < this.GetNumberOfDecimalPoints();
+                var useRegularFormat = originalDecimalPlaces < this.GetNumberOfDecimalPoints();
 
-                if (typingAllowed)
+                if (useRegularFormat)
                 {
                     formatString = $"P{this.GetNumberOfDecimalPoints()}";
                 }
 
-                var temp = this.Value.ToString(formatString, CultureInfo.CurrentUICulture.NumberFormat);
-                if (!typingAllowed)
+                var rounded = this.Value.ToString(formatString, CultureInfo.CurrentUICulture.NumberFormat);
+                if (!useRegularFormat)
                 {
                     // Removes trailing zeros and then a dangling separator, so 0.5 shows as "50"
                     // rather than "50.".
-                    temp = temp.TrimEnd('0');
-                    if (temp.EndsWith(CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator))
+                    rounded = rounded.TrimEnd('0');
+                    if (rounded.EndsWith(CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator))
                     {
-                        temp = temp.Substring(
+                        rounded = rounded.Substring(
                             0,
-                            temp.LastIndexOf(
+                            rounded.LastIndexOf(
                                 CultureInfo.CurrentUICulture.NumberFormat.NumberDecimalSeparator,
                                 System.StringComparison.CurrentCulture));
                     }
                 }
 
-                this.text.Text = temp;
+                this.text.Text = rounded;
             }
         }
 

@@ -580,7 +580,7 @@ namespace TalteNix.Presentation.DataToColor
 
                 // Trim any out-of-range datamaps
                 if (!trim ||
-                    (range.Maximum != range.Minimum || range.Maximum != range.Minimum))
+                    range.Maximum != range.Minimum)
                 {
                     // Zero-width ranges are kept only when trim is false.
                     newRanges.Add(range);
@@ -802,11 +802,11 @@ namespace TalteNix.Presentation.DataToColor
                 // this always takes Log from the file.
                 var oldLog = oldDatamap.Root.Attribute("Log").Value;
                 var oldPerceptual = oldDatamap.Root.Attribute("PerceptualColorspace")?.Value ?? "false";
-                var oldFixed = oldDatamap.Root.Attribute("SolidColorBreaks").Value;
+                var oldSolid = oldDatamap.Root.Attribute("SolidColorBreaks").Value;
                 var oldRel = bool.Parse(oldDatamap.Root.Attribute("Relative").Value);
                 Log = bool.Parse(oldLog);
                 PerceptualColorspace = bool.Parse(oldPerceptual);
-                SolidColorBreaks = bool.Parse(oldFixed);
+                SolidColorBreaks = bool.Parse(oldSolid);
                 foreach (var range in oldDatamap.Root.Elements("Ranges").FirstOrDefault().Elements())
                 {
                     // Range elements are matched by their "range" prefix, since SaveToXmlString
@@ -1187,8 +1187,8 @@ namespace TalteNix.Presentation.DataToColor
         public void AddRanges(List<double> values)
         {
             // Captured before the clear; the new colors are blended between these two.
-            var minValue = Ranges.FirstOrDefault().MinColor;
-            var maxValue = Ranges.LastOrDefault().MaxColor;
+            var minColor = Ranges.FirstOrDefault().MinColor;
+            var maxColor = Ranges.LastOrDefault().MaxColor;
 
             ranges.Clear();
 
@@ -1230,8 +1230,8 @@ namespace TalteNix.Presentation.DataToColor
                         var minP = (Math.Log10(min) - dataMin) / plottingRange;
                         var maxP = (Math.Log10(max) - dataMin) / plottingRange;
 
-                        range.MinColor.BlendFrom(maxValue, minValue, minP);
-                        range.MaxColor.BlendFrom(maxValue, minValue, maxP);
+                        range.MinColor.BlendFrom(maxColor, minColor, minP);
+                        range.MaxColor.BlendFrom(maxColor, minColor, maxP);
                     }
                     else
                     {
@@ -1240,8 +1240,8 @@ namespace TalteNix.Presentation.DataToColor
                         var minP = min == DataMin ? 0 : min / (DataMax - DataMin);
                         var maxP = max / (DataMax - DataMin);
 
-                        range.MinColor.BlendFrom(maxValue, minValue, minP);
-                        range.MaxColor.BlendFrom(maxValue, minValue, maxP);
+                        range.MinColor.BlendFrom(maxColor, minColor, minP);
+                        range.MaxColor.BlendFrom(maxColor, minColor, maxP);
                     }
 
                     Ranges.Add(range);
@@ -1258,7 +1258,7 @@ namespace TalteNix.Presentation.DataToColor
                     };
 
                     newRange.MinColor.CopyFrom(Ranges.LastOrDefault().MaxColor);
-                    newRange.MaxColor.CopyFrom(maxValue);
+                    newRange.MaxColor.CopyFrom(maxColor);
 
                     Ranges.Add(newRange);
                 }

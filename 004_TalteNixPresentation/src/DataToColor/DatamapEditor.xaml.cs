@@ -450,11 +450,11 @@ namespace TalteNix.Presentation.DataToColor
             var o = one.ToColor();
             var t = two.ToColor();
 
-            var _one = Convert.MediaToRGB(o);
-            var _two = Convert.MediaToRGB(t);
+            var rgbOne = Convert.MediaToRGB(o);
+            var rgbTwo = Convert.MediaToRGB(t);
 
             // The blend always uses Oklab, whatever colour space the owner has selected.
-            var blended = Convert.RGBToHSV(Interpolation.BlendRGB(_one, _two, percentage, Interpolation.ColorSpace.Oklab));
+            var blended = Convert.RGBToHSV(Interpolation.BlendRGB(rgbOne, rgbTwo, percentage, Interpolation.ColorSpace.Oklab));
 
             Hue = blended.Hue;
             Saturation = blended.Sat;

@@ -535,14 +535,14 @@ namespace TalteNix.Presentation.Legend
 
             // Gives the list a starting capacity only. Arguments are log10 exponents, so 2 labels
             // per decade over 0..2 gives ceil(4)+1 = 5.
-            var labelsEachDecade = (int)Math.Ceiling(labelsPerDecade * (dataMax - dataMin)) + 1;
+            var capacity = (int)Math.Ceiling(labelsPerDecade * (dataMax - dataMin)) + 1;
 
-            if (labelsEachDecade < 0) labelsEachDecade = 0;
+            if (capacity < 0) capacity = 0;
 
             var linearMin = Math.Pow(10, dataMin);
             var linearMax = Math.Pow(10, dataMax);
 
-            var values = new List<double>(labelsEachDecade);
+            var values = new List<double>(capacity);
 
             // Create intervals in the first decade
             var intervalPositions = new List<double>(labelsPerDecade);

@@ -31,7 +31,7 @@ namespace TalteNix.Presentation.Controls.Internal
                 // way, the numbers are joined with ", ".
                 if ((string)parameter == "°")
                 {
-                    return string.Join(", ", values.Cast<double>().Select(v => ConvertDoubleToStringWithPercent(v)).ToArray());
+                    return string.Join(", ", values.Cast<double>().Select(v => ConvertDoubleToStringWithDegrees(v)).ToArray());
                 }
                 else
                 {
@@ -81,7 +81,7 @@ namespace TalteNix.Presentation.Controls.Internal
             return value.ToString(fstr);
         }
 
-        private string ConvertDoubleToStringWithPercent(double value)
+        private string ConvertDoubleToStringWithDegrees(double value)
         {
             int sigdigits = 2;
             int n = (int)Math.Truncate(Math.Log10(Math.Abs(value)));

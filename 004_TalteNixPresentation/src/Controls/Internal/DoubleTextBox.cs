@@ -59,8 +59,8 @@ namespace TalteNix.Presentation.Controls.Internal
     public static object CoerceValue(DependencyObject d, object baseValue)
     {
       // ReSharper disable once SuspiciousTypeConversion.Global
-      DoubleTextBox reg = (DoubleTextBox)d;
-      return reg.CoerceValue(baseValue);
+      DoubleTextBox textBox = (DoubleTextBox)d;
+      return textBox.CoerceValue(baseValue);
     }
 
     protected virtual object CoerceValue(object baseValue)
@@ -156,8 +156,8 @@ namespace TalteNix.Presentation.Controls.Internal
     private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
       // ReSharper disable once SuspiciousTypeConversion.Global
-      DoubleTextBox reg = (DoubleTextBox)d;
-      reg.OnValueChanged(e);
+      DoubleTextBox textBox = (DoubleTextBox)d;
+      textBox.OnValueChanged(e);
     }
 
     private void UpdateFormatString()
@@ -188,7 +188,7 @@ namespace TalteNix.Presentation.Controls.Internal
 
     private void ValidateDragDropText(object sender, DataObjectCopyingEventArgs e)
     {
-      var dropText = e.DataObject.GetData(typeof(string)).ToString();
+      e.DataObject.GetData(typeof(string)).ToString();
       // Copying out of the box is cancelled, so nothing reaches the clipboard.
       e.CancelCommand();
     }

@@ -58,8 +58,8 @@ namespace TalteNix.Presentation.Controls.Internal
     public static object CoerceValue(DependencyObject d, object baseValue)
     {
       // ReSharper disable once SuspiciousTypeConversion.Global
-      var reg = (IntTextBox)d;
-      return reg.CoerceValue(baseValue);
+      var textBox = (IntTextBox)d;
+      return textBox.CoerceValue(baseValue);
     }
 
     protected override void OnGotFocus(RoutedEventArgs e)
@@ -153,8 +153,8 @@ namespace TalteNix.Presentation.Controls.Internal
     private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
       // ReSharper disable once SuspiciousTypeConversion.Global
-      var reg = (IntTextBox)d;
-      reg.OnValueChanged(e);
+      var textBox = (IntTextBox)d;
+      textBox.OnValueChanged(e);
     }
 
     private void UpdateFormatString()
