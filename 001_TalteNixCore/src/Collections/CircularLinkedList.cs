@@ -30,9 +30,7 @@ namespace TalteNix.Core.Collections
                 return;
             }
 
-            // Despite its name, secondLastNode ends up holding the final node, which becomes
-            // Head's Previous to close the ring.
-            CircularLinkedListNode<T> lastNode = null, secondLastNode = null;
+            CircularLinkedListNode<T> previousNode = null, lastNode = null;
             for (var i = 0; i < items.Count; i++)
             {
                 var node = new CircularLinkedListNode<T>(items[i]);
@@ -44,27 +42,27 @@ namespace TalteNix.Core.Collections
 
                 if (i == items.Count - 1)
                 {
-                    secondLastNode = node;
+                    lastNode = node;
                 }
 
-                if (lastNode != null)
+                if (previousNode != null)
                 {
-                    node.Previous = lastNode;
+                    node.Previous = previousNode;
                 }
 
-                lastNode = node;
+                previousNode = node;
             }
 
             // Closing the back links first lets the second pass run from Head backwards with no
             // null checks. For three items A, B, C, Head.Previous becomes C, and the walk then
             // sets C.Next=A, B.Next=C and A.Next=B.
-            this.Head.Previous = secondLastNode;
+            this.Head.Previous = lastNode;
 
-            var node1 = this.Head;
+            var current = this.Head;
             for (var i = 0; i < items.Count; i++)
             {
-                node1.Previous.Next = node1;
-                node1 = node1.Previous;
+                current.Previous.Next = current;
+                current = current.Previous;
             }
         }
 

@@ -155,9 +155,9 @@ namespace TalteNix.Core.Configuration
         private bool ValueExist(string settingPath, string valueName)
         {
             // Enumerating the result fails if the user layer returns null paths.
-            foreach (string av in this.UserConfiguration.GetPaths(settingPath, valueName))
+            foreach (string path in this.UserConfiguration.GetPaths(settingPath, valueName))
             {
-                if (av.Contains(valueName))
+                if (path.Contains(valueName))
                 { return true; }
             }
             return false;

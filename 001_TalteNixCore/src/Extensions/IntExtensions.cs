@@ -35,7 +35,6 @@ namespace TalteNix.Core.Extensions
                 // The exponent starts at 1, so the smallest result is 2; for example 1 gives 2 and
                 // 5 gives 8.
                 int powerValue = Convert.ToInt32(System.Math.Pow(2, i));
-                int oldPowerValue = Convert.ToInt32(System.Math.Pow(2, i - 1));
                 // An input that is already a power of two is skipped at its own exponent and moves
                 // on to the next one, e.g. 4 gives 8 instead of 4.
                 if (number <= powerValue && number != powerValue)
@@ -51,13 +50,13 @@ namespace TalteNix.Core.Extensions
         /// Determines whether a number is a multiple of another.
         /// </summary>
         /// <param name="number">The number to modulo.</param>
-        /// <param name="num">The number to modulo by.</param>
+        /// <param name="divisor">The number to modulo by.</param>
         /// <returns>true if the number is divisible by the other with no remainder</returns>
-        public static bool IsMultipleOf(this int number, int num)
+        public static bool IsMultipleOf(this int number, int divisor)
         {
             // A zero divisor throws DivideByZeroException; a negative number can still count as a
             // multiple, e.g. -6 of 3.
-            return ((number % num) == 0);
+            return ((number % divisor) == 0);
 
         }
         /// <summary>

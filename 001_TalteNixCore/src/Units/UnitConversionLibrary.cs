@@ -200,7 +200,6 @@ namespace TalteNix.Core.Units
         private void PopulateUnitsInCategoryFromFile(XmlFileHandler fileHandler, string categoryInFile, UnitCategory unitCategoryToAdd)
         {
             string[] unitsInCategoryInFile = fileHandler.GetPaths(categoryInFile + "/Unit", "Name");
-            fileHandler.GetPaths("UnitConversions", "Name");
 
             foreach (string unitInCategoryInFile in unitsInCategoryInFile)
             {

@@ -120,13 +120,13 @@ namespace TalteNix.Licensing.AsyncSupport
             /// Converts an Error result into a thrown exception. Callers of RequestOrThrow get a
             /// plain string on success and an exception on any failure, including a refused token.
             /// </summary>
-            public override FSharpAsync<string> Invoke(FSharpResult<string, Exception> test)
+            public override FSharpAsync<string> Invoke(FSharpResult<string, Exception> result)
             {
-                if (test.IsError)
+                if (result.IsError)
                 {
-                    throw test.ErrorValue;
+                    throw result.ErrorValue;
                 }
-                return AsyncPrimitives.MakeAsync(new StringValueReturner(test.ResultValue));
+                return AsyncPrimitives.MakeAsync(new StringValueReturner(result.ResultValue));
             }
 
             /// <summary>

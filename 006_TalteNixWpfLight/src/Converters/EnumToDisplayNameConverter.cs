@@ -131,9 +131,9 @@ namespace TalteNix.Wpf.Light.Converters
             reverseValues = new Dictionary<string, object>();
             // An enum's public static fields are exactly its members.
             var fields = (type ?? throw new InvalidOperationException("The converter has no enum type.")).GetFields(BindingFlags.Static | BindingFlags.Public);
-            foreach (var staticConversionField in fields)
+            foreach (var memberField in fields)
             {
-                var enumValue = staticConversionField.GetValue(null);
+                var enumValue = memberField.GetValue(null);
                 var displayValue = GetDisplayStringValue(enumValue!);
                 // Excluded members are skipped in both directions. Two members with the same
                 // numeric value, or two sharing a display string, collide and make Add throw.
