@@ -9,9 +9,9 @@ namespace Views.Display
 	[DefaultMember("Item")]
 	public partial class OctonaryItemView : IndexedValueCollectionBase<ta5xNyh0m0ubdPq0om2Q.HandleTargetType26>, IDisposable
 	{
-		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* firstNativeHandle;
+		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* itemsHandle;
 
-		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* secondNativeHandle;
+		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* ownerHandle;
 
 		/// <summary>
 		/// Every item is read first, and the base collection then gets the complete array in one

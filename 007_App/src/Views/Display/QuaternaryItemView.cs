@@ -9,9 +9,9 @@ namespace Views.Display
 	[DefaultMember("Item")]
 	public partial class QuaternaryItemView : IndexedValueCollectionBase<dqxdnEhpXYR56pGauQU4.HandleTargetType37>, IDisposable
 	{
-		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* firstNativeHandle;
+		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* itemsHandle;
 
-		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* secondNativeHandle;
+		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* ownerHandle;
 
 		/// <summary>
 		/// The full item array is read before it reaches the base collection through one

@@ -9,9 +9,9 @@ namespace Views.Display
 	[DefaultMember("Item")]
 	public partial class SecondaryItemView : IndexedValueCollectionBase<HandleNamespace11.HandleType11>, IDisposable
 	{
-		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* firstNativeHandle;
+		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* itemsHandle;
 
-		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* secondNativeHandle;
+		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* ownerHandle;
 
 		/// <summary>
 		/// The whole item array is read before AssignValues, so the base collection receives every

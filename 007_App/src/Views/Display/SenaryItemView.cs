@@ -9,9 +9,9 @@ namespace Views.Display
 	[DefaultMember("Item")]
 	public partial class SenaryItemView : IndexedValueCollectionBase<CkxlLxhBYl3UyZmunjgb.HandleTargetType33>, IDisposable
 	{
-		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* firstNativeHandle;
+		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* itemsHandle;
 
-		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* secondNativeHandle;
+		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* ownerHandle;
 
 		/// <summary>
 		/// Items are read as a full array and assigned to the base collection in one call.

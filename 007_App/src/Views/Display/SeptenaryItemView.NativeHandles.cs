@@ -7,21 +7,21 @@ namespace Views.Display
 		/// <summary>
 		/// Takes the kernel's list of items (gcroots) and the handle of the object that owns it.
 		/// </summary>
-		internal unsafe SeptenaryItemView(NativeHandleStruct* firstNativeHandle, NativeHandleStruct* secondNativeHandle)
+		internal unsafe SeptenaryItemView(NativeHandleStruct* itemsHandle, NativeHandleStruct* ownerHandle)
 		{
-			this.firstNativeHandle = firstNativeHandle;
-			this.secondNativeHandle = secondNativeHandle;
+			this.itemsHandle = itemsHandle;
+			this.ownerHandle = ownerHandle;
 		}
 
-		private unsafe fLSpA1hcn12XFk2dXUwF.HandleTargetType32[] ReadItems() => ReadHandleTargets(this.firstNativeHandle);
+		private unsafe fLSpA1hcn12XFk2dXUwF.HandleTargetType32[] ReadItems() => ReadHandleTargets(this.itemsHandle);
 
 		/// <summary>
 		/// Hands both handles back to the kernel; a second call finds nothing to release.
 		/// </summary>
 		private unsafe void ReleaseNativeHandles()
 		{
-			ReleaseHandle(ref this.firstNativeHandle);
-			ReleaseHandle(ref this.secondNativeHandle);
+			ReleaseHandle(ref this.itemsHandle);
+			ReleaseHandle(ref this.ownerHandle);
 		}
 	}
 }

@@ -9,9 +9,9 @@ namespace Views.Display
 	[DefaultMember("Item")]
 	public partial class SeptenaryItemView : IndexedValueCollectionBase<fLSpA1hcn12XFk2dXUwF.HandleTargetType32>, IDisposable
 	{
-		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* firstNativeHandle;
+		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* itemsHandle;
 
-		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* secondNativeHandle;
+		private unsafe BNXUxiDsFLWwAPvGXDs6.NativeHandleStruct* ownerHandle;
 
 		/// <summary>
 		/// The item array is complete before AssignValues, so the base collection receives all
