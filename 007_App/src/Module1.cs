@@ -51,7 +51,7 @@ internal partial class Module1
         ulong count = *_Capacity;
         // A count above the largest signed 64-bit value would overflow when doubled into a byte
         // size, so it is rejected first.
-        if (count > 9223372036854775807)
+        if (count > long.MaxValue)
             ThrowLengthError();
 
         ulong bytes = 2 * count;
@@ -167,7 +167,7 @@ internal partial class Module1
     {
         if (GetGcHandleTarget((RawBlock08*)handle) != _new_ptr)
         {
-            if ((GetGcHandleTarget((RawBlock08*)handle) == null ? 0 : 1) != 0)
+            if (GetGcHandleTarget((RawBlock08*)handle) != null)
             {
                 IManagedResource? _current_ptr = GetGcHandleTarget((RawBlock08*)handle);
                 if (_current_ptr != null)
@@ -184,7 +184,7 @@ internal partial class Module1
     {
         if (GetGcHandleTargetAi((RawBlock09*)handle) != _new_ptr)
         {
-            if ((GetGcHandleTargetAi((RawBlock09*)handle) == null ? 0 : 1) != 0)
+            if (GetGcHandleTargetAi((RawBlock09*)handle) != null)
             {
                 ManagedScript? _current_ptr = GetGcHandleTargetAi((RawBlock09*)handle);
                 if (_current_ptr != null)
@@ -199,7 +199,7 @@ internal partial class Module1
     {
         if (GetGcHandleTargetAj((RawBlock10*)handle) != _new_ptr)
         {
-            if ((GetGcHandleTargetAj((RawBlock10*)handle) == null ? 0 : 1) != 0)
+            if (GetGcHandleTargetAj((RawBlock10*)handle) != null)
             {
                 ManagedScriptHost? _current_ptr = GetGcHandleTargetAj((RawBlock10*)handle);
                 if (_current_ptr != null)
@@ -495,7 +495,7 @@ internal partial class Module1
     {
         // The native conversion takes an int length, so counts above int.MaxValue are refused
         // before the cast.
-        if (_count > 2147483647)
+        if (_count > int.MaxValue)
             throw new System.ArgumentOutOfRangeException("Size of string exceeds INT_MAX.");
 
         ulong _bytes_copied = (ulong)MultiByteToWideChar(
@@ -700,7 +700,7 @@ internal partial class Module1
     {
         if (GetJDUqlTarget((RawBlock15*)handle) != _new_ptr)
         {
-            if ((GetJDUqlTarget((RawBlock15*)handle) == null ? 0 : 1) != 0)
+            if (GetJDUqlTarget((RawBlock15*)handle) != null)
             {
                 DisposableTarget? _current_ptr = GetJDUqlTarget((RawBlock15*)handle);
                 if (_current_ptr != null)
@@ -732,7 +732,7 @@ internal partial class Module1
     /// Compares the raw 64-bit pattern with zero, so only +0.0 counts; -0.0 has its sign bit set
     /// and returns false.
     /// </summary>
-    internal static unsafe bool IsZeroDouble(double* _Val) => (byte)(*(nint*)_Val == 0 ? 1 : 0) != 0;
+    internal static unsafe bool IsZeroDouble(double* _Val) => *(nint*)_Val == 0;
 
     [System.Security.SecuritySafeCritical]
     internal static unsafe HandleTargetType01? GetHi1Target(Block18* handle)

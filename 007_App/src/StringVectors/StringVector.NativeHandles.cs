@@ -28,7 +28,7 @@ namespace StringVectors
 			{
 				sbyte* text = Module1.GetStringAt(this.nativeValues, index);
 				array[index] = Module1.ToManaged(text);
-				Module1.hmf((void*)text);
+				Module1.hmf(text);
 			}
 			GC.KeepAlive(this);
 			return array;

@@ -40,11 +40,7 @@ namespace msclr
 				{
 					// The old bitmap is disposed before being replaced, so callers must not keep
 					// using it after SetBitmap.
-					System.Drawing.Bitmap previous = bitmap;
-					if (previous != null)
-					{
-						((IDisposable)previous).Dispose();
-					}
+					bitmap.Dispose();
 				}
 				bitmap = value;
 			}
@@ -54,11 +50,7 @@ namespace msclr
 		{
 			if (bitmap != null)
 			{
-				System.Drawing.Bitmap current = bitmap;
-				if (current != null)
-				{
-					((IDisposable)current).Dispose();
-				}
+				bitmap.Dispose();
 			}
 			GC.KeepAlive(this);
 		}

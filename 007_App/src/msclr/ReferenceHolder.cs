@@ -10,25 +10,9 @@ namespace msclr
         #region privates
         private void DisposeReference()
         {
-            int result;
-            if (((this.reference != null)))
+            if (this.reference != null)
             {
-                result = 1;
-            }
-
-            else
-            {
-                result = 0;
-            }
-
-            // The null check is done twice; the second one guards the cast to IDisposable.
-            if (((byte)result != 0))
-            {
-                IManagedResource resource = this.reference;
-                if (resource != null)
-                {
-                    ((System.IDisposable)resource).Dispose();
-                }
+                this.reference.Dispose();
             }
             System.GC.KeepAlive(this);
         }
@@ -36,18 +20,7 @@ namespace msclr
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         private bool HasReference()
         {
-            int result;
-            if (((this.reference != null)))
-            {
-                result = 1;
-            }
-
-            else
-            {
-                result = 0;
-            }
-
-            return ((byte)result != 0);
+            return this.reference != null;
         }
 
         protected virtual void Dispose(

@@ -39,10 +39,9 @@ namespace msclr.interop
             string text)
         {
             // StringToHGlobalUni gives a null-terminated copy; a null text gives IntPtr.Zero.
-            System.IntPtr intPtr = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(text);
-            this.nativeString = intPtr;
+            this.nativeString = System.Runtime.InteropServices.Marshal.StringToHGlobalUni(text);
 
-            *destination = (char*)(void*)this.nativeString;
+            *destination = (char*)this.nativeString;
             System.GC.KeepAlive(this);
         }
 

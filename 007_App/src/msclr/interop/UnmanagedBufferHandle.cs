@@ -11,13 +11,13 @@ namespace msclr.interop
 
         private unsafe void ReleaseBuffer()
         {
-            NativeModule.FreeMemory((void*)this.buffer);
+            NativeModule.FreeMemory(this.buffer);
             System.GC.KeepAlive(this);
         }
 
         private unsafe void ReleaseBufferOnFinalize()
         {
-            NativeModule.FreeMemory((void*)this.buffer);
+            NativeModule.FreeMemory(this.buffer);
             System.GC.KeepAlive(this);
         }
 
@@ -28,7 +28,7 @@ namespace msclr.interop
             // Both paths free the same buffer; the explicit path clears the buffer pointer afterwards.
             if (disposing)
             {
-                NativeModule.FreeMemory((void*)this.buffer);
+                NativeModule.FreeMemory(this.buffer);
                 this.buffer = null;
                 System.GC.KeepAlive(this);
                 return;
