@@ -19,27 +19,26 @@ namespace FlagCodec
             // kind and mode are not masked here, so a kind above 15 or a mode above 3 spills into
             // the higher fields; IsValidHeader is what rejects such values. Example: kind 3, mode
             // 2, continuation and final set gives 3 | 32 | 64 | 128 = 227.
-            int @in = ((byte)kind) | ((byte)mode << 4);
-            int num;
+            int kindAndMode = ((byte)kind) | ((byte)mode << 4);
+            int continuationBit;
             if (!continuation)
             {
-                num = 0;
+                continuationBit = 0;
             }
             else
             {
-                num = 64;
+                continuationBit = 64;
             }
-            int num2 = @in | num;
-            int num3;
+            int finalBit;
             if (!final)
             {
-                num3 = 0;
+                finalBit = 0;
             }
             else
             {
-                num3 = 128;
+                finalBit = 128;
             }
-            return num2 | num3;
+            return kindAndMode | continuationBit | finalBit;
         }
 
         [Description(@"~D5E3A90B/05F8C21D9B476A3E")]
@@ -79,10 +78,10 @@ namespace FlagCodec
                 // accepts it. The final flag places no limit on kind.
                 if (HasContinuationFlag(header))
                 {
-                    NumericKind s = ExtractKind(header);
-                    if (s != (NumericKind)5)
+                    NumericKind kind = ExtractKind(header);
+                    if (kind != (NumericKind)5)
                     {
-                        return s != (NumericKind)9;
+                        return kind != (NumericKind)9;
                     }
                     return false;
                 }
@@ -94,16 +93,7 @@ namespace FlagCodec
         [Description(@"~D5E3A90B/9C30F5A27E1B648D")]
         private static bool IsKnownKind(NumericKind kind)
         {
-            bool result;
-            if ((byte)kind <= 9u)
-            {
-                result = true;
-            }
-            else
-            {
-                result = false;
-            }
-            return result;
+            return (byte)kind <= 9u;
         }
 
         [Description(@"~D5E3A90B/74D1A8C52B6F903E")]

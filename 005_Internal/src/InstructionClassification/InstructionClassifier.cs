@@ -39,7 +39,7 @@ internal static class InstructionClassifier
 		{
 			return ClassifyExtendedOperand(instruction, operand);
 		}
-		HashSeedOption result = operand switch
+		return operand switch
 		{
 			0 => ClassifyFirstOperand(code), 
 			1 => ClassifySecondOperand(instruction), 
@@ -47,7 +47,6 @@ internal static class InstructionClassifier
 			3 => ClassifyFourthOperand(code), 
 			_ => throw new ArgumentOutOfRangeException(IntFormatter.Format(30175)), 
 		};
-		return result;
 	}
 
 	/// <summary>

@@ -109,12 +109,7 @@ internal sealed class RunTable : IEnumerable<IReadOnlyList<ExceptionRegion>>
                 }
                 // Each row is copied, so later changes to the caller's list do not reach the
                 // table.
-                ExceptionRegion[]? copy = ((current == null) ? null : current.ToArray());
-                if (copy == null)
-                {
-                    throw new ArgumentException("CLI6035", "maps");
-                }
-                ExceptionRegion[] row = copy;
+                ExceptionRegion[] row = current?.ToArray() ?? throw new ArgumentException("CLI6035", "maps");
                 // Empty rows get no run; GetRowAt returns EmptyRow for these gaps.
                 if (row.Length == 0)
                 {
@@ -130,12 +125,10 @@ internal sealed class RunTable : IEnumerable<IReadOnlyList<ExceptionRegion>>
                     // e.g. run (3,2) covering 3..4 becomes (3,3) when position 5 repeats it.
                     if (last.ComputeEnd() == position && SequenceEquals(distinctRows[last.GetTag()], row))
                     {
-                        List<Geometry.Coordinate> target = segmentList;
-                        int index = segmentList.Count - 1;
                         updated = last;
                         // checked throws on overflow instead of wrapping the length negative.
                         updated.SetLength(checked(last.GetLength() + 1));
-                        target[index] = updated;
+                        segmentList[segmentList.Count - 1] = updated;
                         position++;
                         continue;
                     }

@@ -9,9 +9,8 @@ namespace Core.ArrayElements
 	{
 		internal static long ReadElementAsLong( Array array, int index, PrimitiveKind kind )
 		{
-			object element = array.GetValue( index )
+			object value = array.GetValue( index )
 				?? throw new NullReferenceException();
-			object value = element;
 			Type type = value.GetType();
 			// Enum elements are first reduced to their underlying integral value before the
 			// kind-specific conversion.

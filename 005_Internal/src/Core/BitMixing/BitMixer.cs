@@ -34,7 +34,7 @@ namespace Core.BitMixing
 			bool firstNegative = first < 0;
 			bool secondNegative = second < 0;
 			if (firstNegative == secondNegative)
-				return (long)-1;
+				return -1L;
 
 			int negative =
 				firstNegative

@@ -48,7 +48,7 @@ namespace Core.Buffers
             }
             // Byte 0 is least significant. Example: bytes 01 02 00 00 00 00 00 00 give 0x0201 =
             // 513.
-            return (uint)((int)buffer[offset]) | ((ulong)(uint)((int)buffer[offset + 1]) << 8) | ((ulong)(uint)((int)buffer[offset + 2]) << 16) | ((ulong)(uint)((int)buffer[offset + 3]) << 24) | ((ulong)(uint)((int)buffer[offset + 4]) << 32) | ((ulong)(uint)((int)buffer[offset + 5]) << 40) | ((ulong)(uint)((int)buffer[offset + 6]) << 48) | ((ulong)(uint)((int)buffer[offset + 7]) << 56);
+            return buffer[offset] | ((ulong)buffer[offset + 1] << 8) | ((ulong)buffer[offset + 2] << 16) | ((ulong)buffer[offset + 3] << 24) | ((ulong)buffer[offset + 4] << 32) | ((ulong)buffer[offset + 5] << 40) | ((ulong)buffer[offset + 6] << 48) | ((ulong)buffer[offset + 7] << 56);
         }
 
         internal static bool IsByRefLike(Type type)

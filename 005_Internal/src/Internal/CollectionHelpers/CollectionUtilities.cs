@@ -51,8 +51,7 @@ internal static class CollectionUtilities
         {
             while (enumerator.MoveNext())
             {
-                object? current = enumerator.Current;
-                items.Add(current);
+                items.Add(enumerator.Current);
             }
         }
         finally

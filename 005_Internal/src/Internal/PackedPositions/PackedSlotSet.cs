@@ -163,18 +163,12 @@ internal struct PackedSlotSet : IEquatable<PackedSlotSet>
     
     public bool Equals(PackedSlotSet other)
     {
-        bool result;
         // Two sets are equal only when all three words, the row and the column match.
         if (System.Collections.Generic.EqualityComparer<ulong>.Default.Equals(firstWord, other.firstWord) && System.Collections.Generic.EqualityComparer<ulong>.Default.Equals(secondWord, other.secondWord) && System.Collections.Generic.EqualityComparer<ulong>.Default.Equals(thirdWord, other.thirdWord) && System.Collections.Generic.EqualityComparer<int>.Default.Equals(row, other.row))
         {
-            result = System.Collections.Generic.EqualityComparer<int>.Default.Equals(column, other.column);
+            return System.Collections.Generic.EqualityComparer<int>.Default.Equals(column, other.column);
         }
-        else
-        {
-            result = false;
-        }
-        
-        return result;
+        return false;
     }
     
     /// <summary>
