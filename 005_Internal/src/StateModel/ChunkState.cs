@@ -50,9 +50,9 @@ namespace StateModel
             return source;
         }
 
-        public void SetSource(OperandKind o)
+        public void SetSource(OperandKind value)
         {
-            source = o;
+            source = value;
         }
 
         public int GetPosition()
@@ -60,9 +60,9 @@ namespace StateModel
             return position;
         }
 
-        public void SetPosition(int o)
+        public void SetPosition(int value)
         {
-            position = o;
+            position = value;
         }
 
         public PrimitiveKind GetNode()
@@ -70,9 +70,9 @@ namespace StateModel
             return node;
         }
 
-        public void SetNode(PrimitiveKind o)
+        public void SetNode(PrimitiveKind value)
         {
-            node = o;
+            node = value;
         }
 
         public bool GetIsComplete()
@@ -80,9 +80,9 @@ namespace StateModel
             return isComplete;
         }
 
-        public void SetIsComplete(bool o)
+        public void SetIsComplete(bool value)
         {
-            isComplete = o;
+            isComplete = value;
         }
 
         public object GetPayload()
@@ -90,9 +90,9 @@ namespace StateModel
             return payload;
         }
 
-        public void SetPayload(object o)
+        public void SetPayload(object value)
         {
-            payload = o;
+            payload = value;
         }
 
         public int GetDepth()
@@ -100,9 +100,9 @@ namespace StateModel
             return depth;
         }
 
-        public void SetDepth(int o)
+        public void SetDepth(int value)
         {
-            depth = o;
+            depth = value;
         }
 
         public int GetIndex()
@@ -110,9 +110,9 @@ namespace StateModel
             return index;
         }
 
-        public void SetIndex(int o)
+        public void SetIndex(int value)
         {
-            index = o;
+            index = value;
         }
 
         public object GetTag()
@@ -120,9 +120,9 @@ namespace StateModel
             return tag;
         }
 
-        public void SetTag(object o)
+        public void SetTag(object value)
         {
-            tag = o;
+            tag = value;
         }
 
         public override string ToString()
@@ -133,19 +133,19 @@ namespace StateModel
         /// <summary>
         /// Always returns false, so it adds no members to any output.
         /// </summary>
-        private bool PrintMembers(StringBuilder o)
+        private bool PrintMembers(StringBuilder builder)
         {
             return false;
         }
 
-        public static bool operator !=(ChunkState o, ChunkState s)
+        public static bool operator !=(ChunkState left, ChunkState right)
         {
-            return !(o == s);
+            return !(left == right);
         }
 
-        public static bool operator ==(ChunkState o, ChunkState s)
+        public static bool operator ==(ChunkState left, ChunkState right)
         {
-            return o.Equals(s);
+            return left.Equals(right);
         }
 
         /// <summary>
@@ -157,18 +157,18 @@ namespace StateModel
             return ((((((EqualityComparer<OperandKind>.Default.GetHashCode(source) * -1521134295 + EqualityComparer<int>.Default.GetHashCode(position)) * -1521134295 + EqualityComparer<PrimitiveKind>.Default.GetHashCode(node)) * -1521134295 + EqualityComparer<bool>.Default.GetHashCode(isComplete)) * -1521134295 + EqualityComparer<object>.Default.GetHashCode(payload)) * -1521134295 + EqualityComparer<int>.Default.GetHashCode(depth)) * -1521134295 + EqualityComparer<int>.Default.GetHashCode(index)) * -1521134295 + EqualityComparer<object>.Default.GetHashCode(tag);
         }
 
-        public override bool Equals(object o)
+        public override bool Equals(object obj)
         {
-            return o is ChunkState x && Equals(x);
+            return obj is ChunkState other && Equals(other);
         }
 
-        public bool Equals(ChunkState o)
+        public bool Equals(ChunkState other)
         {
             // Payload and tag are compared with object.Equals, so reference types without an
             // override only match when they are the same instance.
-            if (EqualityComparer<OperandKind>.Default.Equals(source, o.source) && EqualityComparer<int>.Default.Equals(position, o.position) && EqualityComparer<PrimitiveKind>.Default.Equals(node, o.node) && EqualityComparer<bool>.Default.Equals(isComplete, o.isComplete) && EqualityComparer<object>.Default.Equals(payload, o.payload) && EqualityComparer<int>.Default.Equals(depth, o.depth) && EqualityComparer<int>.Default.Equals(index, o.index))
+            if (EqualityComparer<OperandKind>.Default.Equals(source, other.source) && EqualityComparer<int>.Default.Equals(position, other.position) && EqualityComparer<PrimitiveKind>.Default.Equals(node, other.node) && EqualityComparer<bool>.Default.Equals(isComplete, other.isComplete) && EqualityComparer<object>.Default.Equals(payload, other.payload) && EqualityComparer<int>.Default.Equals(depth, other.depth) && EqualityComparer<int>.Default.Equals(index, other.index))
             {
-                return EqualityComparer<object>.Default.Equals(tag, o.tag);
+                return EqualityComparer<object>.Default.Equals(tag, other.tag);
             }
             return false;
         }

@@ -11,11 +11,11 @@ internal struct KeyValueRecord : IEquatable<KeyValueRecord>
 
 	private YG157kuooVcoIdQs5FdV.ValueToken token;
 
-	public KeyValueRecord(int o, YG157kuooVcoIdQs5FdV.ValueToken s)
+	public KeyValueRecord(int rowIndex, YG157kuooVcoIdQs5FdV.ValueToken token)
 	{
 		Bootstrap.Initializer.EnsureLoaded();
-		rowIndex = o;
-		token = s;
+		this.rowIndex = rowIndex;
+		this.token = token;
 	}
 
 	public int GetRowIndex()
@@ -27,9 +27,9 @@ internal struct KeyValueRecord : IEquatable<KeyValueRecord>
 	/// This is a mutable struct, so changing a field of a record already used as a dictionary key
 	/// or set member changes its hash and breaks lookup.
 	/// </summary>
-	public void SetRowIndex(int o)
+	public void SetRowIndex(int value)
 	{
-		rowIndex = o;
+		rowIndex = value;
 	}
 
 	public YG157kuooVcoIdQs5FdV.ValueToken GetToken()
@@ -37,9 +37,9 @@ internal struct KeyValueRecord : IEquatable<KeyValueRecord>
 		return token;
 	}
 
-	public void SetToken(YG157kuooVcoIdQs5FdV.ValueToken o)
+	public void SetToken(YG157kuooVcoIdQs5FdV.ValueToken value)
 	{
-		token = o;
+		token = value;
 	}
 
 	public override string ToString()
@@ -47,19 +47,19 @@ internal struct KeyValueRecord : IEquatable<KeyValueRecord>
 		return global::Text.Formatting.IntFormatter.GetString(30228);
 	}
 
-	private bool PrintMembers(System.Text.StringBuilder o)
+	private bool PrintMembers(System.Text.StringBuilder builder)
 	{
 		return false;
 	}
 
-	public static bool operator !=(KeyValueRecord o, KeyValueRecord s)
+	public static bool operator !=(KeyValueRecord left, KeyValueRecord right)
 	{
-		return !(o == s);
+		return !(left == right);
 	}
 
-	public static bool operator ==(KeyValueRecord o, KeyValueRecord s)
+	public static bool operator ==(KeyValueRecord left, KeyValueRecord right)
 	{
-		return o.Equals(s);
+		return left.Equals(right);
 	}
 
 	public override int GetHashCode()
@@ -69,22 +69,22 @@ internal struct KeyValueRecord : IEquatable<KeyValueRecord>
 		return System.Collections.Generic.EqualityComparer<int>.Default.GetHashCode(rowIndex) * -1521134295 + System.Collections.Generic.EqualityComparer<YG157kuooVcoIdQs5FdV.ValueToken>.Default.GetHashCode(token);
 	}
 
-	public override bool Equals(object o)
+	public override bool Equals(object obj)
 	{
-		if (o is KeyValueRecord)
+		if (obj is KeyValueRecord)
 		{
-			return Equals((KeyValueRecord)o);
+			return Equals((KeyValueRecord)obj);
 		}
 		return false;
 	}
 
-	public bool Equals(KeyValueRecord o)
+	public bool Equals(KeyValueRecord other)
 	{
 		// Records are equal only when both the row index and the token match, the token compared
 		// by the default comparer.
-		if (System.Collections.Generic.EqualityComparer<int>.Default.Equals(rowIndex, o.rowIndex))
+		if (System.Collections.Generic.EqualityComparer<int>.Default.Equals(rowIndex, other.rowIndex))
 		{
-			return System.Collections.Generic.EqualityComparer<YG157kuooVcoIdQs5FdV.ValueToken>.Default.Equals(token, o.token);
+			return System.Collections.Generic.EqualityComparer<YG157kuooVcoIdQs5FdV.ValueToken>.Default.Equals(token, other.token);
 		}
 		return false;
 	}
@@ -92,9 +92,9 @@ internal struct KeyValueRecord : IEquatable<KeyValueRecord>
 	/// <summary>
 	/// Yields the row index first, then the token.
 	/// </summary>
-	public void Deconstruct(out int o, out YG157kuooVcoIdQs5FdV.ValueToken s)
+	public void Deconstruct(out int rowIndex, out YG157kuooVcoIdQs5FdV.ValueToken token)
 	{
-		o = GetRowIndex();
-		s = GetToken();
+		rowIndex = GetRowIndex();
+		token = GetToken();
 	}
 }
