@@ -16,7 +16,7 @@ namespace Core.Buffers
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         internal static void ThrowIfNull<T>(T value, string paramName) where T : class
         {
-            if(value == (object)null)
+            if(value == null)
             {
 #pragma warning disable CA2208
                 throw new ArgumentNullException(paramName);
@@ -29,8 +29,8 @@ namespace Core.Buffers
         {
             // Masking the count keeps it in 0 to 31, so a negative count rotates right. A count of
             // 0 makes the right shift 32 & 31 = 0, which gives value | value = value.
-            int t = count & 31;
-            return ((value << t) | (value >> ((32 - t) & 31)));
+            int shift = count & 31;
+            return ((value << shift) | (value >> ((32 - shift) & 31)));
         }
 
         internal static ulong ReadUInt64LittleEndian(byte[] buffer, int offset)
@@ -73,11 +73,11 @@ namespace Core.Buffers
         /// </summary>
         internal static void ClearSpan(Span<byte> span)
         {
-            int s = 0;
-            while (s < span.Length)
+            int i = 0;
+            while (i < span.Length)
             {
-                span[s] = 0;
-                s++;
+                span[i] = 0;
+                i++;
             }
         }
 
@@ -100,19 +100,19 @@ namespace Core.Buffers
 
         internal static void ReadExactly(Stream stream, Span<byte> buffer)
         {
-            int s = 0;
+            int total = 0;
             // Stream.Read may return fewer bytes than requested, so the loop keeps reading until
             // the span is full. A return of 0 means the stream ended first. The bytes already
             // copied stay in the buffer when that exception is thrown. An empty span returns
             // without reading.
-            while (s != buffer.Length)
+            while (total != buffer.Length)
             {
-                int t = stream.Read(buffer.Slice(s));
-                if (t == 0)
+                int read = stream.Read(buffer.Slice(total));
+                if (read == 0)
                 {
                     throw new EndOfStreamException();
                 }
-                s += t;
+                total += read;
             }
         }
 
@@ -129,15 +129,15 @@ namespace Core.Buffers
             // 81920 bytes stays below the 85000-byte large object heap threshold. The stream is
             // copied from its current position to the end, and neither stream is flushed or
             // rewound.
-            byte[] t = new byte[81920];
+            byte[] buffer = new byte[81920];
             int read;
-            while ((read = source.Read(t, 0, t.Length)) != 0)
+            while ((read = source.Read(buffer, 0, buffer.Length)) != 0)
             {
-                destination.Write(t, 0, read);
+                destination.Write(buffer, 0, read);
             }
             // The buffer is cleared so copied data does not linger in the array. This step is
             // skipped if Read or Write throws.
-            Array.Clear(t, 0, t.Length);
+            Array.Clear(buffer, 0, buffer.Length);
         }
     }
 }
