@@ -24,12 +24,10 @@ internal partial class Module1
 	{
 		// The exit list is built only when PrepareAndCheckStored returns true. Otherwise the
 		// method returns 0 and the list fields stay as they were.
-		bool flag = true;
 		int result = 0;
-		bool flag2 = Module1.PrepareAndCheckStored() == flag;
 		checked
 		{
-			if (flag2)
+			if (Module1.PrepareAndCheckStored())
 			{
 				// This is a 256-byte block of function pointers. At 8 bytes per pointer it holds
 				// 32 entries, which matches the capacity stored in __exit_list_size.
@@ -56,11 +54,9 @@ internal partial class Module1
 	internal static int _initatexit_app_domain()
 	{
 		// Unlike _initatexit_m, this method returns 1 whether or not the list was built.
-		bool flag = true;
-		bool flag2 = Module1.PrepareAndCheckStored() == flag;
 		checked
 		{
-			if (flag2)
+			if (Module1.PrepareAndCheckStored())
 			{
 				// This is the same 256-byte, 32-entry layout as the module-level exit list, kept
 				// separately for the app domain.
@@ -103,13 +99,12 @@ internal partial class Module1
 	internal static bool __scrt_is_safe_for_managed_code()
 	{
 		// A reason of 0 or 1 reports false. Only larger reason values allow managed code.
-		uint num = Module1.__scrt_native_dllmain_reason;
-		uint num2 = num;
-		if (num2 <= 0U)
+		uint reason = Module1.__scrt_native_dllmain_reason;
+		if (reason <= 0U)
 		{
 			return false;
 		}
-		if (num2 == 1U)
+		if (reason == 1U)
 		{
 			return false;
 		}
@@ -222,9 +217,9 @@ internal partial class Module1
 		{
 			// The counter is decremented before the app exit callback. Only the caller that brings
 			// it to zero runs hkf.
-			bool flag2 = Interlocked.Decrement(ref Module1.enu) == 0;
+			bool isLastDomain = Interlocked.Decrement(ref Module1.enu) == 0;
 			Module1.RunAppExitCallback();
-			if (flag2)
+			if (isLastDomain)
 			{
 				Module1.hkf();
 			}
@@ -240,9 +235,9 @@ internal partial class Module1
 		// neither exception is lost.
 		try
 		{
-			bool flag = Interlocked.Decrement(ref Module1.enu) == 0;
+			bool isLastDomain = Interlocked.Decrement(ref Module1.enu) == 0;
 			Module1.RunAppExitCallback();
-			if (flag)
+			if (isLastDomain)
 			{
 				Module1.hkf();
 			}
@@ -271,9 +266,9 @@ internal partial class Module1
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	internal unsafe static void RunManagedEntry(MU7ow3DORriwlBA2JVhK.DrtxjZDONFxVqFNH95V3* a)
 	{
-		// The flag records whether the counter was raised, so the failure path undoes the
-		// increment only when it happened.
-		bool flag = false;
+		// countIncremented records whether the counter was raised, so the failure path undoes
+		// the increment only when it happened.
+		bool countIncremented = false;
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
@@ -289,13 +284,13 @@ internal partial class Module1
 				// The increment sits in a finally block of a constrained region so it cannot be
 				// interrupted partway through.
 				Interlocked.Increment(ref Module1.enu);
-				flag = true;
+				countIncremented = true;
 			}
 			Module1.hkc(a);
 		}
 		catch (Exception ex)
 		{
-			if (flag)
+			if (countIncremented)
 			{
 				Module1.HandleUnloadFailure(a, ex);
 			}
