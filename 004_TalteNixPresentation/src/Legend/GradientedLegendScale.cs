@@ -141,8 +141,8 @@ namespace TalteNix.Presentation.Legend
 
             using (SKPaint tickPaint = new SKPaint() { Color = new SKColor(TickColor.Red, TickColor.Green, TickColor.Blue) })
             {
-                // These lists are cleared here, so unlike the block scales this method can be
-                // called repeatedly without piling up.
+                // These lists are cleared here, as in the block scales, so this method can be called
+                // repeatedly without piling up.
                 _centeredLabelPositions.Clear();
                 _labelPositions.Clear();
                 float? lastTick = null;
