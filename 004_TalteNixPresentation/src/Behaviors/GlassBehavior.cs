@@ -180,15 +180,17 @@ namespace TalteNix.Presentation.Behaviors
                 var targetPoint = element.TransformToVisual(Target).Transform(new Point());
                 double width = element.ActualWidth;
                 double height = element.ActualHeight;
-                if ((int)(width * dpi / 96.0) <= 0 || (int)(height * dpi / 96.0) <= 0)
+                // At 96 dpi one pixel equals one device-independent unit: a 200 x 100 element
+                // gives a 200 x 100 bitmap; fractions are truncated.
+                int pixelWidth = (int)(width * dpi / 96.0);
+                int pixelHeight = (int)(height * dpi / 96.0);
+                if (pixelWidth <= 0 || pixelHeight <= 0)
                 {
                     return;
                 }
                 Rect bounds = new Rect(0, 0, element.ActualWidth, element.ActualHeight);
 
-                // At 96 dpi one pixel equals one device-independent unit: a 200 x 100 element
-                // gives a 200 x 100 bitmap; fractions are truncated.
-                var bmp = new RenderTargetBitmap((int)(width * dpi / 96.0), (int)(height * dpi / 96.0), dpi, dpi, PixelFormats.Pbgra32);
+                var bmp = new RenderTargetBitmap(pixelWidth, pixelHeight, dpi, dpi, PixelFormats.Pbgra32);
                 var dv = new DrawingVisual();
 
                 using (var ctx = dv.RenderOpen())
