@@ -162,9 +162,9 @@ namespace TalteNix.Core.Tracking
         /// <param name="ex">The ex.</param>
         public void TrackException(Exception ex)
         {
-            // These checks are needed so nothing is sent before Initialize, when tracking is
-            // switched off, or when no client was created.
-            if (initialized && AllowTracking && client != null)
+            // Only Initialize creates the client, so nothing is sent before it, when it ran with
+            // tracking off, or while tracking is switched off.
+            if (AllowTracking && client != null)
             {
                 var dict = new Dictionary<string, string>();
 
@@ -190,7 +190,7 @@ namespace TalteNix.Core.Tracking
         /// <param name="operationName">Name of the operation.</param>
         public void TrackException(Exception ex, string operationCategory, string operationName)
         {
-            if (initialized && AllowTracking && client != null)
+            if (AllowTracking && client != null)
             {
                 var dict = new Dictionary<string, string>();
                 dict.Add("Category", operationCategory);
