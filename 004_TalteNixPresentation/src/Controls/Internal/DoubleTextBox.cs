@@ -56,6 +56,10 @@ namespace TalteNix.Presentation.Controls.Internal
 
     private string FormatString { get; set; }
 
+    // The full-precision text shown while focused. Zero is handled separately because trimming
+    // '0' from "F24" output of zero leaves only the separator.
+    private string FocusedText => Value == 0 ? "0" : Value.ToString("F24").Trim(new[] { '0' });
+
     public static object CoerceValue(DependencyObject d, object baseValue)
     {
       // ReSharper disable once SuspiciousTypeConversion.Global
@@ -84,9 +88,7 @@ namespace TalteNix.Presentation.Controls.Internal
 
       if (IsKeyboardFocused)
       {
-        // Zero is handled separately because trimming '0' from "F24" output of zero leaves only
-        // the separator.
-        Text = Value == 0 ? "0" : Value.ToString("F24").Trim(new[] { '0' });
+        Text = FocusedText;
       }
       else
       {
@@ -103,7 +105,7 @@ namespace TalteNix.Presentation.Controls.Internal
       // isValidating stops the text change from being parsed back into Value while the display is
       // rewritten.
       isValidating = true;
-      Text = Value == 0 ? "0" : Value.ToString("F24").Trim(new[] { '0' });
+      Text = FocusedText;
       isValidating = false;
     }
 
