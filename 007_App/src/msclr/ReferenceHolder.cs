@@ -10,7 +10,7 @@ namespace msclr
         #region privates
         private void DisposeReference()
         {
-            if (this.reference != null)
+            if (this.HasReference())
             {
                 this.reference.Dispose();
             }
