@@ -431,17 +431,26 @@ namespace TalteNix.Presentation.DataToColor
                 }
                 else if (newIsLog && !Log)
                 {
-                    // Linear to log: a fraction f becomes min + 10^(f × decades). With min 1 and
-                    // max 1000 (3 decades), f = 0.5 gives about 32.6 and f = 1 gives 1001, which
-                    // EnforceExtents below clips to max.
+                    // Linear to log: a fraction f becomes min × 10^(f × decades). With min 1 and
+                    // max 1000 (3 decades), f = 0.5 gives about 31.6 and f = 1 gives 1000.
                     var old = Maximum - Minimum;
                     var newSpan = Math.Log10(max) - Math.Log10(min);
 
                     var relativeMin = (range.Minimum == Minimum) ? 0 : (range.Minimum - Minimum) / old;
                     var relativeMax = (range.Maximum == Minimum) ? 1 : (range.Maximum - Minimum) / old;
 
-                    newRange.Minimum = relativeMin == 0 ? min : min + Math.Pow(10, relativeMin * newSpan);
-                    newRange.Maximum = relativeMax == 0 ? min : min + Math.Pow(10, relativeMax * newSpan);
+                    newRange.Minimum = relativeMin == 0 ? min : min * Math.Pow(10, relativeMin * newSpan);
+                    newRange.Maximum = relativeMax == 0 ? min : min * Math.Pow(10, relativeMax * newSpan);
+                }
+                else
+                {
+                    // Log to linear: each break keeps its fraction of the old decades. Example: old
+                    // 1..1000, new 0..300, range 10..100 becomes 100..200.
+                    var oldSpan = Math.Log10(Maximum) - Math.Log10(Minimum);
+                    var newPortion = max - min;
+
+                    newRange.Minimum = min + (Math.Log10(range.Minimum) - Math.Log10(Minimum)) / oldSpan * newPortion;
+                    newRange.Maximum = min + (Math.Log10(range.Maximum) - Math.Log10(Minimum)) / oldSpan * newPortion;
                 }
 
                 newRanges.Add(newRange);
@@ -1235,10 +1244,10 @@ namespace TalteNix.Presentation.DataToColor
                     }
                     else
                     {
-                        // Linear fractions divide the value by the extent width: DataMin 0,
-                        // DataMax 100, range 20..50 gets 0.2 and 0.5.
-                        var minP = min == DataMin ? 0 : min / (DataMax - DataMin);
-                        var maxP = max / (DataMax - DataMin);
+                        // Linear fractions measure the value from DataMin across the extent:
+                        // DataMin 100, DataMax 200, range 120..150 gets 0.2 and 0.5.
+                        var minP = min == DataMin ? 0 : (min - DataMin) / (DataMax - DataMin);
+                        var maxP = (max - DataMin) / (DataMax - DataMin);
 
                         range.MinColor.BlendFrom(maxColor, minColor, minP);
                         range.MaxColor.BlendFrom(maxColor, minColor, maxP);
@@ -1332,10 +1341,10 @@ namespace TalteNix.Presentation.DataToColor
                     Maximum = GetMidRangeValue(currentRange.Minimum, currentRange.Maximum, Log, 0.5)
                 };
 
-                previousRange.MaxColor.CopyFrom(middleRange.MinColor);
-                currentRange.MinColor.CopyFrom(middleRange.MaxColor);
                 middleRange.MinColor.BlendFrom(previousRange.MinColor, previousRange.MaxColor, .5);
                 middleRange.MaxColor.BlendFrom(currentRange.MinColor, currentRange.MaxColor, .5);
+                previousRange.MaxColor.CopyFrom(middleRange.MinColor);
+                currentRange.MinColor.CopyFrom(middleRange.MaxColor);
 
                 ranges.Insert(newRangeIndex, middleRange);
                 previousRange.Maximum = middleRange.Minimum;

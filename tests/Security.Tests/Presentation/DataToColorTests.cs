@@ -59,6 +59,12 @@ namespace Security.Tests.Presentation
             map.EvenlySpaceBreaksCommand.Execute(null);
             Assert.Equal(new[] { 1.0, 21.544347, 21.544347, 464.158883, 464.158883, 10000 }, Bounds(map));
 
+            // Rescaling between log and linear extents keeps each break's share of the scale.
+            map.ScaleToNewExtents(0, 300, false);
+            Assert.Equal(new[] { 0.0, 100, 100, 200, 200, 300 }, Bounds(map));
+            map.ScaleToNewExtents(1, 1000, true);
+            Assert.Equal(new[] { 1.0, 10, 10, 100, 100, 1000 }, Bounds(map));
+
             // By default a log map reads the value as an exponent.
             Assert.Equal(map.GetColor(1000, Datamap.DataProcessingType.ValueIsReal), map.GetColor(3));
             Assert.Equal(map.GetColor(3), map.GetColor(3, Datamap.DataProcessingType.ValueIsLog));
