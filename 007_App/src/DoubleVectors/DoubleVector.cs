@@ -28,7 +28,7 @@ namespace DoubleVectors
 
 		protected override unsafe void SetSingleValueToAvs(int index, double value)
 		{
-			Module1.hsm(this.nativeValues, index, (float)value);
+			Module1.hsm(this.nativeValues, index, value);
 			Module1.hla(this.nativeValues, false);
 			GC.KeepAlive(this);
 		}

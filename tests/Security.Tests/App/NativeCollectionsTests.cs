@@ -30,8 +30,8 @@ namespace Security.Tests.App
             var doubleVector = new DoubleVector(doubles, owner);
             doubleVector.FillFromAvs();
             Assert.Equal(new[] { 1.5, -2, 8 }, doubleVector);
-            doubleVector[1] = 0.25;
-            Assert.Equal(new[] { 1.5, 0.25, 8 }, NativeKernel.StoredValues<double>(doubles));
+            doubleVector[1] = 0.1;
+            Assert.Equal(new[] { 1.5, 0.1, 8 }, NativeKernel.StoredValues<double>(doubles));
             doubleVector.Dispose();
             doubleVector.Dispose();
             Assert.False(NativeKernel.IsLive(doubles) || NativeKernel.IsLive(owner));
