@@ -726,6 +726,11 @@ namespace TalteNix.Presentation.Controls
             builder.TypeInLabels.AddRange(Labels);
             (LegendScale? scale, List<string>? labels) result = builder.GetScaleAndLabels();
             LegendScale scale = result.scale!;
+            // With no contours or geology the scale is a gradient; its ticks, and so the labels,
+            // take the LabelPositions in place of even spacing.
+            var gradientScale = (GradientedLegendScale)scale;
+            gradientScale.TickPositions.Clear();
+            gradientScale.TickPositions.AddRange(LabelPositions);
             List<string> labels = result.labels!;
 
             Legend.Legend legend = builder.FillLegend(scale, labels);
