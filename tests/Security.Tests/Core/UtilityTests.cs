@@ -45,6 +45,7 @@ namespace Security.Tests.Core
         }
 
         [Theory]
+        [InlineData(1, 2)]
         [InlineData(4, 8)]
         [InlineData(5, 8)]
         public void NearestHigherPowerOfTwoFollowsItsExamples(int number, int expected)

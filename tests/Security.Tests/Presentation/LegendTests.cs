@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using TalteNix.Colors;
@@ -65,6 +66,26 @@ namespace Security.Tests.Presentation
 
             Assert.Equal(builder.BuildLegendToBytesFromProperties(), builder.BuildLegendToBytesFromProperties());
             Assert.False(builder.Flip);
+        }
+
+        [Fact]
+        public void ARecordedLegendIsCentredInTheBitmapItIsCopiedTo()
+        {
+            var grey = new RgbColor(255, 128, 128, 128);
+            var builder = new LegendBuilder
+            {
+                Datamap = Datamap.CreateDatamap(0, 100, false, false), Orientation = Orientation.Vertical, AspectRatio = 0.2f, ShowScale = true,
+                BoundaryColor = grey, TickColor = grey, Title = "", TitleColor = grey,
+            };
+            var (scale, labels) = builder.GetScaleAndLabels();
+            var legend = builder.FillLegend(scale, labels);
+            legend.RecordLegendToPicture();
+            byte[] pixels = legend.RecordPictureToBytes(100, 100);
+
+            // The 0.2 by 1 legend becomes about 20 by 100 pixels in the middle of the bitmap.
+            var columns = Enumerable.Range(0, 100 * 100).Where(p => pixels[p * 4 + 3] != 0).Select(p => p % 100).ToList();
+            Assert.InRange(columns.Min(), 35, 45);
+            Assert.InRange(columns.Max(), 55, 65);
         }
     }
 }
