@@ -424,7 +424,7 @@ namespace TalteNix.Presentation.DataToColor
                     var newPortion = (max - min);
 
                     var relativeMin = (range.Minimum == Minimum) ? 0 : ((range.Minimum - Minimum) / oldPortion);
-                    var relativeMax = (range.Maximum == Minimum) ? 1 : ((range.Maximum - Minimum) / oldPortion);
+                    var relativeMax = (range.Maximum == Maximum) ? 1 : ((range.Maximum - Minimum) / oldPortion);
 
                     newRange.Minimum = min + (relativeMin * newPortion);
                     newRange.Maximum = min + (relativeMax * newPortion);
@@ -437,7 +437,7 @@ namespace TalteNix.Presentation.DataToColor
                     var newSpan = Math.Log10(max) - Math.Log10(min);
 
                     var relativeMin = (range.Minimum == Minimum) ? 0 : (range.Minimum - Minimum) / old;
-                    var relativeMax = (range.Maximum == Minimum) ? 1 : (range.Maximum - Minimum) / old;
+                    var relativeMax = (range.Maximum == Maximum) ? 1 : (range.Maximum - Minimum) / old;
 
                     newRange.Minimum = relativeMin == 0 ? min : min * Math.Pow(10, relativeMin * newSpan);
                     newRange.Maximum = relativeMax == 0 ? min : min * Math.Pow(10, relativeMax * newSpan);

@@ -43,6 +43,11 @@ namespace Security.Tests.Presentation
             map.DeleteRangeCommand.Execute(null);
             Assert.Equal(new[] { 0.0, 33.333333, 33.333333, 100 }, Bounds(map));
 
+            // A range collapsed onto the bottom stays collapsed when the map is rescaled, and is trimmed.
+            map.Ranges[0].Maximum = 0;
+            map.ScaleToNewExtents(0, 10, false);
+            Assert.Equal(new[] { 0.0, 10 }, Bounds(map));
+
             map.SetExtents(1, 3, true);
             Assert.Equal((10.0, 1000.0, true), (map.Minimum, map.Maximum, map.Log));
         }
