@@ -22,15 +22,13 @@ namespace TalteNix.Colors
             return Convert.HSVToRGB(new HsvColor(Lerp(from.Alpha, to.Alpha, t), Lerp(from.Hue, to.Hue, t), Lerp(from.Sat, to.Sat, t), Lerp(from.Val, to.Val, t)));
         }
 
-        // Here share is the weight of the first colour, as ColorViewModel.BlendFrom's callers use
-        // it: 1 gives one and 0 gives two.
-        public static RgbColor BlendRGB(RgbColor one, RgbColor two, double share, ColorSpace colorSpace)
+        public static RgbColor BlendRGB(RgbColor from, RgbColor to, double t, ColorSpace colorSpace)
         {
             if (colorSpace == ColorSpace.Oklab)
             {
-                return BlendOklab(two, one, share);
+                return BlendOklab(from, to, t);
             }
-            return BlendHSV(Convert.RGBToHSV(two), Convert.RGBToHSV(one), share, ColorSpace.Hsv);
+            return BlendHSV(Convert.RGBToHSV(from), Convert.RGBToHSV(to), t, ColorSpace.Hsv);
         }
 
         private static double Lerp(double from, double to, double t) => from + (to - from) * t;

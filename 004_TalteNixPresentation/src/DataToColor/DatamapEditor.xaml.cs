@@ -453,8 +453,9 @@ namespace TalteNix.Presentation.DataToColor
             var rgbOne = Convert.MediaToRGB(o);
             var rgbTwo = Convert.MediaToRGB(t);
 
-            // The blend always uses Oklab, whatever colour space the owner has selected.
-            var blended = Convert.RGBToHSV(Interpolation.BlendRGB(rgbOne, rgbTwo, percentage, Interpolation.ColorSpace.Oklab));
+            // The blend always uses Oklab, whatever colour space the owner has selected. percentage
+            // is the weight of one, as the callers pass it: 1 gives one and 0 gives two.
+            var blended = Convert.RGBToHSV(Interpolation.BlendRGB(rgbTwo, rgbOne, percentage, Interpolation.ColorSpace.Oklab));
 
             Hue = blended.Hue;
             Saturation = blended.Sat;
